@@ -1,0 +1,107 @@
+using System;
+using UnityEngine;
+
+class CBgModel : CTask
+{
+	private CObjectModelEx mMdl;
+	private int mStageID;
+	private static bool gDrawFlag = true;
+	private static bool gDrawSetting = false;
+
+	public CBgModel(
+		CTask pParent, 
+		int stage_no) 
+		: base(pParent)
+	{
+		mStageID = stage_no;
+
+		// 모델 생성.
+		if (!CreateModel())
+		{
+			Kill();
+		}
+		
+		// Each new backdrop starts visible, and any switch requested before it existed is dropped.
+		gDrawSetting = false;
+		gDrawFlag = true;
+	}
+
+	public static void SetDrawSwitch(bool sw)
+	{
+		gDrawSetting = true;
+		gDrawFlag = sw;
+		return;
+	}
+	
+	public static bool GetDrawSwitch()
+	{
+		return gDrawFlag;
+	}
+	
+	~CBgModel()
+	{
+	}
+	
+	public override void Dispose()
+	{
+		// 모델의 배제.
+		ReleaseModel();
+		
+		base.Dispose();
+	}
+	
+	public override void Exec()
+	{
+	}
+	
+	public override void Disp()
+	{		
+		// A pending switch is applied once here and then cleared, so the model is built or
+		// released only when the setting changes.
+		if (gDrawSetting)
+		{
+			gDrawSetting = false;
+			if (gDrawFlag)
+			{
+				// 모델 생성.
+				if (mMdl == null)
+				{
+					CreateModel();
+				}
+			}
+			else
+			{
+				// 모델 배제.
+				if (mMdl != null)
+				{
+					ReleaseModel();
+				}
+			}
+		}
+
+		return;
+	}
+	
+	public bool CreateModel()
+	{
+		mMdl = new CObjectModelEx();
+		// Stage numbers map to backdrops in groups of five within each block of fifty: stage 57
+		// gives 57 % 50 = 7, then 7 / 5 = 1.
+		int chip_type = mStageID % 50;
+		chip_type /= 5;
+		mMdl.MakeModel(KiwiResourceMap.Get(chip_type));
+		mMdl.SetMatrix(new Vector3(0, 0, 250f), new Vector3(0, 180f, 0), Vector3.one);
+		return true;
+	}
+
+	public void ReleaseModel()
+	{
+		// 모델 삭제.
+		PjGlobal.PSTM_SAFE_DELETE(mMdl);
+		mMdl = null;
+	}
+	
+	public void DisableDraw(String mdl_name, bool disable)
+	{
+	}
+}

@@ -1,0 +1,66 @@
+using UnityEngine;
+using Gpu = PjGlobal;
+
+class CInputDevice : Gpu
+{
+	public const uint BUTTON_A = 0x00000010;
+	public const uint BUTTON_B = 0x00000020;
+
+	static uint mBtnHold = 0;
+	static uint mBtnTrig = 0;
+
+	/*---------------------------------------------------------------------*/
+
+	public static bool Initialize()
+	{
+		mBtnHold = 0;
+		mBtnTrig = 0;
+
+		return true;
+	}
+
+	public static void FinalizeEx()
+	{
+	}
+
+	/// <summary>
+	/// Mouse button 0 maps to A, button 1 to B. Hold is set while pressed.
+	/// </summary>
+	public static void Server()
+	{
+		for (int ii = 0; ii < 2; ii++)
+		{
+			bool bPush = Input.GetMouseButton(ii);
+			uint uButton = 0;
+			switch (ii)
+			{
+				case 0:
+					uButton = BUTTON_A;
+					break;
+				case 1:
+					uButton = BUTTON_B;
+					break;
+			}
+
+			if (bPush)
+			{
+				// Trigger bit stays set for as long as the button is held and clears on release,
+				// same as hold.
+				if (!Gpu.PSTM_TEST_BIT(mBtnTrig, uButton))
+				{
+					Gpu.PSTM_SET_BIT(ref mBtnTrig, uButton);
+				}
+
+				Gpu.PSTM_SET_BIT(ref mBtnHold, uButton);
+			}
+			else
+			{
+				Gpu.PSTM_CLEAR_BIT(ref mBtnTrig, uButton);
+				Gpu.PSTM_CLEAR_BIT(ref mBtnHold, uButton);
+			}
+		}
+	}
+
+	public static uint GetButtonHold() { return mBtnHold; }
+	public static uint GetButtonTrigger() { return mBtnTrig; }
+}

@@ -1,0 +1,218 @@
+using UnityEngine;
+
+/// <summary>
+/// State 0 waits for the player, state 1 breaks the block once, and state 2 is the dead state.
+/// </summary>
+internal class CObjectKeyBlock : CObjectChipBase
+{
+	private const int STATE_WAIT = 0;
+
+	private const int STATE_SETUP_BREAK = 1;
+
+	private const int STATE_BREAK = 2;
+
+	private CObjectModelEx[] mModelHedge;
+
+	private CHARACOLLI_ID mCharaColliID;
+
+	private int mMdlNum;
+
+	private int mX;
+
+	private int mY;
+
+	private int mMinX;
+
+	private int mMinY;
+
+	private int mMaxX;
+
+	private int mMaxY;
+
+	private int mIdx;
+
+	private int mBreakIdx;
+
+	private int mBreakCount;
+
+	private int mX1;
+
+	private int mY1;
+
+	private int mX2;
+
+	private int mY2;
+
+	private int mCount;
+
+	private int mState;
+
+	private enum eState
+	{
+		e_STATE_WAIT,
+		e_STATE_SETUP_BREAK,
+		e_STATE_BREAK
+	}
+
+	public CObjectKeyBlock(CTask pParent, SObjectParam obj_param)
+		: base(pParent, obj_param)
+	{
+		mModelHedge = null;
+		SetTaskID();
+		mModel.MakeModel(KiwiResource.GetPref(19));
+		mX = (int)(mPosition.x / 1f);
+		mY = (int)(mPosition.y / 1f);
+		CalcMatrix(false);
+		mState = 0;
+		mCount = 0;
+	}
+
+	~CObjectKeyBlock()
+	{
+	}
+
+	public override void Dispose()
+	{
+		CKiwiGame.UnlockUnPause();
+		mModel.ReleaseModel();
+		NCharaColliSystem.ReleaseCharacterCollision(mCharaColliID);
+		if (mModelHedge != null)
+		{
+			for (uint num = 0u; num < mMdlNum; num++)
+			{
+				mModelHedge[num].ReleaseModel();
+			}
+			mModelHedge = null;
+		}
+		base.Dispose();
+	}
+
+	public void Init(CCreateHedge pFunc)
+	{
+		pFunc.Create(out var minX, out var minY, out var maxX, out var maxY, this);
+		if (minX > maxX)
+		{
+			int num = minX;
+			minX = maxX;
+			maxX = num;
+		}
+		if (minY > maxY)
+		{
+			int num2 = minY;
+			minY = maxY;
+			maxY = num2;
+		}
+		// Counts hedge pieces on a straight line, excluding the block's own tile: a span from 3 to
+		// 7 gives 4 pieces, which is what the placement loop fills.
+		mMdlNum = maxX - minX + (maxY - minY);
+		// An empty span or one of 256 or more tiles kills the block before any hedge model or
+		// collision is created.
+		if (0 >= mMdlNum || 256 <= mMdlNum)
+		{
+			mMdlNum = 0;
+			Kill();
+			return;
+		}
+		mModelHedge = new CObjectModelEx[mMdlNum];
+		if (mModelHedge == null)
+		{
+			PjGlobal.PROJECT_ASSERT("can't create model.\n");
+			return;
+		}
+		for (int i = 0; i < mMdlNum; i++)
+		{
+			mModelHedge[i] = new CObjectModelEx();
+		}
+		int num3 = 0;
+		for (int j = minY; j <= maxY; j++)
+		{
+			for (int k = minX; k <= maxX; k++)
+			{
+				// Skips the block's own tile so that only its neighbours get hedge models.
+				if (j != mY || k != mX)
+				{
+					mModelHedge[num3].MakeModel(KiwiResource.GetPref(23));
+					PjGlobal.Vec3Set(out var vec, (float)k * 1f, (float)j * 1f, mPosition.z);
+					float num4 = 0f;
+					// A horizontal span turns each hedge piece 90 degrees about z.
+					if (minX != maxX)
+					{
+						num4 = 90f;
+					}
+					mModelHedge[num3].SetMatrix(vec, new Vector3(mRotation.x, mRotation.y, mRotation.z + num4), mScale);
+					num3++;
+				}
+			}
+		}
+		float num5 = 2f;
+		float num6 = 1f;
+		PjGlobal.Vec3Set(out var vec2, (float)(maxX - minX) * 1f * 0.5f + (float)minX * 1f, (float)(maxY - minY) * 1f * 0.5f + (float)minY * 1f, 0f);
+		// The collision column is centred on the block's own position, not on the span centre in
+		// vec2.
+		SEntryColliInfo entryCollisionInfo = PjGlobal.CCM_SHAPE_COLUMN(mPosition.x, mPosition.y, mPosition.z, num5, num6, 1f);
+		mCharaColliID = NCharaColliSystem.EntryCharacterCollision(entryCollisionInfo, (TASK_ID)uint.MaxValue, CHARACOLLI_CATEGORY.FIXED);
+		NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, true);
+		NCharaColliSystem.SetPushLevel(mCharaColliID, NCharaColliSystem_Define.EPushLevel.cv_CC_PUSHLEVEL_FIXED);
+		mX1 = minX;
+		mY1 = minY;
+		mX2 = maxX;
+		mY2 = maxY;
+	}
+
+	public override void Exec()
+	{
+		switch (mState)
+		{
+		case 0:
+		{
+			uint num2 = NCharaColliSystem.CheckHit(mCharaColliID, 1u, NCharaColliUtil.GetSearchTreeType(mPlayerID));
+			// Opening needs both a player hit and player status 10.
+			if (0 < num2)
+			{
+				CObjectKiwi player = CKiwiGame.GetPlayer(mPlayerID);
+				if (player != null && player.CheckStatus(10))
+				{
+					// Dispose calls UnlockUnPause whether or not this pause was ever started.
+					CKiwiGame.UnlockPause(0.4f);
+					CSoundManage.Play(22);
+					mState = 1;
+				}
+			}
+			break;
+		}
+		case 1:
+		{
+			for (int i = 0; i < mMdlNum; i++)
+			{
+				mModelHedge[i].ReleaseModel();
+			}
+			mModel.ReleaseModel();
+			// Clears every tile in the span, the block's own tile included.
+			for (int j = mY1; j <= mY2; j++)
+			{
+				for (int k = mX1; k <= mX2; k++)
+				{
+					CMap map = CKiwiGame.GetMap(mPlayerID);
+					if (map != null)
+					{
+						map.SetMapChipNone(k, j);
+					}
+				}
+			}
+			CSoundManage.Play(3, 30);
+			Kill();
+			// Once Kill is called, state 2 only counts down until the task goes away.
+			mState = 2;
+			break;
+		}
+		case 2:
+			mCount--;
+			break;
+		}
+	}
+
+	public override void Disp()
+	{
+		ExecCull();
+	}
+}

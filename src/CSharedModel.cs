@@ -1,0 +1,12 @@
+using UnityEngine;
+using Gpu = PjGlobal;
+
+/// <summary>
+/// Holds no data.
+/// </summary>
+class CSharedModel
+{
+  public CSharedModel()
+  {
+  }
+}

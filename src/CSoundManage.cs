@@ -1,0 +1,204 @@
+using UnityEngine;
+
+/// <summary>
+/// サウンド管理
+/// </summary>
+class CSoundManage : PjGlobal
+{
+    /// <summary>
+    /// 岩砕き用オーディオソース(cat_id指定が使用できないため)
+    /// </summary>
+    public static GameObject g_BreakRock = null;
+
+    /// <summary>
+    /// 初期化
+    /// </summary>
+    public static bool Initialize()
+    {
+        g_BreakRock = null;
+        return true;
+    }
+
+    /// <summary>
+    /// 後始末
+    /// </summary>
+    public static void FinalizeEx()
+    {
+    }
+
+    /// <summary>
+    /// 稼働
+    /// </summary>
+    public static void Server()
+    {
+    }
+
+    /// <summary>
+    /// 全ての音を一時停止（ポーズ）する
+    /// </summary>
+    /// <param name="flg">true:一時停止する</param>
+    public static void PauseAll(bool flg)
+    {
+    }
+
+    /// <summary>
+    /// 再生
+    /// </summary>
+    public static void Play(int cat_id, int se_id)
+    {
+        // The category id is ignored here, so every sound played this way is gated only by the
+        // sound-effect setting.
+        Play(se_id);
+    }
+
+
+    /// <summary>
+    /// （UnityAudioでの実装）
+    /// </summary>
+    public static void Play(int se_id)
+    {
+        if (CheckEnableSE() == false)
+        {
+            return;
+        }
+
+        // Effect 30 gets one persistent source that is reused, so repeated rock breaks restart the
+        // same playback instead of stacking new ones.
+        if (se_id == 30) {
+            if(g_BreakRock == null)
+            {
+                g_BreakRock = new GameObject("KiwiAudioSource_BreakRock");
+                AudioSource as_a = g_BreakRock.AddComponent<AudioSource>();
+                as_a.clip =  KiwiResourceSE.GetAudioClip(se_id);
+            }
+            // The persistent source is created once and kept; later calls only replay its clip.
+            g_BreakRock.audio.Play();
+
+        }
+        else {
+            AudioClip iClip = KiwiResourceSE.GetAudioClip(se_id);
+            if (iClip != null)
+            {
+                // PlayClipAtPoint creates and cleans up its own temporary source, so nothing is
+                // returned for the caller to stop.
+                AudioSource.PlayClipAtPoint(iClip, Vector3.zero);
+            }
+        }
+    }
+
+    /// <summary>
+    /// 再生（3次元ポジションで再生する）
+    /// </summary>
+    public static void Play( int cat_id, int se_id, AudioSource p_hdl, bool loop_flg)
+    {
+        // Category 2 is checked against the music setting; every other category is checked against
+        // the effect setting.
+        if (cat_id == 2)
+        {
+            if (CheckEnableBGM() == false)
+            {
+                return;
+            }
+        }
+        else
+        {
+            if (CheckEnableSE() == false)
+            {
+                return;
+            }
+        }
+        Play(se_id,p_hdl,loop_flg);
+    }
+
+    /// <summary>
+    /// 再生（3次元ポジションで再生する）
+    /// </summary>
+    private static void Play(int se_id, AudioSource p_hdl, bool loop_flg)
+    {
+        // This also requires the music setting, so an effect played through here stays silent when
+        // music is off even if effects are on.
+        if(CheckEnableBGM() == false)
+        {
+            return;
+        }
+
+        if (p_hdl != null)
+        {
+            // リソースデータ取得
+            AudioClip iClip = KiwiResourceSE.GetAudioClip(se_id);
+            if (iClip != null)
+            {
+                p_hdl.clip = iClip;
+                p_hdl.loop = loop_flg;
+                p_hdl.Play();
+            }
+        }
+    }
+
+    /// <summary>
+    /// BGM有効/無効をチェック
+    /// </summary>
+    public static bool CheckEnableBGM() {
+        return GlobalDataManage.CheckSettingBGM();
+
+    }
+
+    /// <summary>
+    /// SE有効/無効をチェック
+    /// </summary>
+    public static bool CheckEnableSE()
+    {
+        return GlobalDataManage.CheckSettingSE();
+    }
+
+    /// <summary>
+    /// （UnityAudioでの実装）
+    /// </summary>
+    public static AudioSource PlayOneShot(int se_id)
+    {
+        if(CheckEnableSE() == false)
+        {
+            return null;
+        }
+
+        AudioClip iClip = KiwiResourceSE.GetAudioClip(se_id);
+        if (iClip != null)
+        {
+            GameObject o = new GameObject("SoundAudioSource");
+            AudioSource as_a =  o.AddComponent<AudioSource>();
+            as_a.clip = iClip;
+
+            as_a.Play();
+            // The object is destroyed after the clip's length, so the returned source is valid
+            // only until then.
+            Object.Destroy(o, iClip.length);
+
+            return as_a;
+        }
+
+        return null;
+    }
+
+    public static GameObject CreateSoundGameObject(int se_id)
+    {
+        if (CheckEnableSE() == false)
+        {
+            return null;
+        }
+
+        AudioClip iClip = KiwiResourceSE.GetAudioClip(se_id);
+        if (iClip != null)
+        {
+            // Unlike PlayOneShot, nothing here starts playback or schedules destruction; the
+            // caller owns the object.
+            GameObject o = new GameObject("KiwiAudioSource");
+            AudioSource as_a = o.AddComponent<AudioSource>();
+            as_a.clip = iClip;
+
+            return o;
+        }
+
+        return null;
+    }
+
+}

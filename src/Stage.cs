@@ -1,0 +1,610 @@
+using System;
+using UnityEngine;
+
+public class StageButton
+{
+	public bool mOpen;
+
+	public int mStageIdx;
+
+	public GameObject mButtonTop;
+
+	public GameObject mButtonButton;
+
+	private UISprite[] mpSpriteBuf;
+
+	private enum eSprite
+	{
+		Background,
+		Chap_0,
+		Chap_1,
+		Chap_2,
+		Chap_minus,
+		ItemComp,
+		Score_0,
+		Score_1,
+		Score_2,
+		Score_3,
+		Score_4,
+		Time_0,
+		Time_1,
+		Time_2,
+		Time_3,
+		Time_4,
+		Time_5,
+		Time_Sep_0,
+		Time_Sep_1,
+		Challenge,
+		Max
+	}
+
+	private enum eMedal
+	{
+		Normal,
+		Bronze,
+		Silver,
+		Gold,
+		Max
+	}
+
+	private static string[] OBJECT_SPRITE_NAME_BUF = new string[20]
+	{
+		"Background",
+		"chap_0",
+		"chap_1",
+		"chap_2",
+		"chap_minus",
+		"item_comp",
+		"score_0",
+		"score_1",
+		"score_2",
+		"score_3",
+		"score_4",
+		"time_0",
+		"time_1",
+		"time_2",
+		"time_3",
+		"time_4",
+		"time_5",
+		"time_sep_0",
+		"time_sep_1",
+		"challenge"
+	};
+
+	private static string SPRITE_NAME_BG_Lock = "kiwi_stageBtnLock";
+
+	private static string[] SPRITE_NAME_Medal = new string[4]
+	{
+		"kiwi_stageBtnNon",
+		"kiwi_stageBtnBronze",
+		"kiwi_stageBtnSilver",
+		"kiwi_stageBtnGold"
+	};
+
+	public StageButton(GameObject p_pref_btn, Transform p_parent)
+	{
+		mStageIdx = -1;
+		mOpen = false;
+		mButtonTop = (GameObject)UnityEngine.Object.Instantiate(p_pref_btn);
+		mButtonTop.transform.parent = p_parent;
+		mpSpriteBuf = new UISprite[20];
+		Transform transform = mButtonTop.transform;
+		transform.localPosition = Vector3.zero;
+		transform.localScale = Vector3.one;
+		Transform transform2 = transform.Find("Button");
+		mButtonButton = transform2.gameObject;
+		if (transform2 == null)
+		{
+			return;
+		}
+		// Looked up by the names in OBJECT_SPRITE_NAME_BUF, whose order must match eSprite; a
+		// missing child leaves a null slot.
+		for (int i = 0; i < 20; i++)
+		{
+			string name = OBJECT_SPRITE_NAME_BUF[i];
+			Transform transform3 = transform2.Find(name);
+			if (transform3 != null)
+			{
+				mpSpriteBuf[i] = transform3.gameObject.GetComponent<UISprite>();
+			}
+			else
+			{
+				mpSpriteBuf[i] = null;
+			}
+		}
+	}
+
+	public void SetPosition(float xx, float yy)
+	{
+		mButtonTop.transform.localPosition = new Vector3(xx, yy, 0f);
+	}
+
+	public void Update(int stage_idx)
+	{
+		// Skips all sprite work when the button already shows this stage; mStageIdx starts at -1
+		// so the first call always fills it.
+		if (stage_idx == mStageIdx)
+		{
+			return;
+		}
+		mStageIdx = stage_idx;
+		GlobalDataManage.GetStageInfo(stage_idx, out bool unlocked, out int score, out bool item_comp, out int time_ms);
+		if (unlocked)
+		{
+			CGameManage.ConvertChapterStage(out int chapter, out int stage, stage_idx);
+			int medal_type = 0;
+			// Without all items collected the stage shows the plain medal background whatever its
+			// time.
+			if (item_comp)
+			{
+				MedalTimeData.eRank rank = MedalTimeData.GetRank(stage_idx, time_ms);
+				medal_type = (int)rank;
+			}
+			bool challenge_flg = GameCenter.CheckChallengeStage(stage_idx);
+			Init(chapter + 1, stage + 1, score, time_ms, item_comp, medal_type, challenge_flg);
+		}
+		else
+		{
+			Init_Lock();
+		}
+	}
+
+	public void Init_Lock()
+	{
+		mOpen = false;
+		ChangeSprite(eSprite.Background, SPRITE_NAME_BG_Lock);
+		// Starts at 1 so Background stays visible and only the lock art shows; every sprite must
+		// have been found in the prefab or this throws.
+		for (int i = 1; i < 20; i++)
+		{
+			mpSpriteBuf[i].gameObject.SetActive(value: false);
+		}
+	}
+
+	public void Init(int chap_chap, int chap_stg, int score, int time_milli_sec, bool item_comp, int medal_type, bool challenge_flg)
+	{
+		mOpen = true;
+		byte[] array = MenuUtilEx.ConvertNum(chap_chap, 2, turn_flg: true);
+		// Chapters below 10 blank the tens sprite so a single digit shows; turn_flg appears to
+		// return the digits in reverse order, so array[1] is the tens place.
+		if (chap_chap < 10)
+		{
+			SetNumber(eSprite.Chap_0, -1);
+			SetNumber(eSprite.Chap_1, array[0]);
+		}
+		else
+		{
+			SetNumber(eSprite.Chap_0, array[1]);
+			SetNumber(eSprite.Chap_1, array[0]);
+		}
+		array = MenuUtilEx.ConvertNum(chap_stg, 1, turn_flg: false);
+		SetNumber(eSprite.Chap_2, array[0]);
+		ChangeActive(eSprite.Chap_minus, flg: true);
+		array = MenuUtilEx.ConvertNum(score, 5, turn_flg: false);
+		for (int i = 0; i < array.Length; i++)
+		{
+			// Score digits fill the sprites from Score_4 down toward Score_0; digits not returned
+			// are blanked with -1.
+			SetNumber((eSprite)(10 - i), array[i]);
+		}
+		for (int j = array.Length; j < 5; j++)
+		{
+			SetNumber((eSprite)(10 - j), -1);
+		}
+		mpSpriteBuf[5].gameObject.SetActive(item_comp);
+		if (item_comp)
+		{
+			int[] array2 = MenuUtilEx.ConvertTime(time_milli_sec);
+			for (int k = 0; k < array2.Length; k++)
+			{
+				SetNumber((eSprite)(11 + k), array2[k]);
+			}
+			ChangeActive(eSprite.Time_Sep_0, flg: true);
+			ChangeActive(eSprite.Time_Sep_1, flg: true);
+		}
+		else
+		{
+			for (int l = 0; l < 6; l++)
+			{
+				ChangeActive((eSprite)(11 + l), flg: false);
+			}
+			ChangeActive(eSprite.Time_Sep_0, flg: false);
+			ChangeActive(eSprite.Time_Sep_1, flg: false);
+		}
+		mpSpriteBuf[19].gameObject.SetActive(challenge_flg);
+		// Any medal value outside the four background sprites falls back to the plain background.
+		if (medal_type < 0 || medal_type >= 4)
+		{
+			medal_type = 0;
+		}
+		ChangeSprite(eSprite.Background, SPRITE_NAME_Medal[medal_type]);
+	}
+
+	private void ChangeSprite(eSprite idx, string name)
+	{
+		UISprite uISprite = mpSpriteBuf[(int)idx];
+		if (string.IsNullOrEmpty(name))
+		{
+			uISprite.gameObject.SetActive(value: false);
+			return;
+		}
+		uISprite.gameObject.SetActive(value: true);
+		uISprite.spriteName = name;
+		uISprite.MakePixelPerfect();
+	}
+
+	private void ChangeActive(eSprite idx, bool flg)
+	{
+		mpSpriteBuf[(int)idx].gameObject.SetActive(flg);
+	}
+
+	private void SetNumber(eSprite idx, int num)
+	{
+		StageSelectUtil.SetNumber(mpSpriteBuf[(int)idx], num);
+	}
+}
+public class ChapterButton
+{
+	private enum eMode
+	{
+		On,
+		FadeOut,
+		FadeIn,
+		Off
+	}
+
+	private GameObject mButtonTop;
+
+	private GameObject mSpriteObj;
+
+	private UISprite mSprite;
+
+	private eMode mMode;
+
+	private float mAlpha;
+
+	public ChapterButton(GameObject p_obj, bool flg)
+	{
+		mButtonTop = p_obj;
+		mSpriteObj = p_obj.transform.Find("Background").gameObject;
+		mSprite = mSpriteObj.GetComponent<UISprite>();
+		if (mSprite == null)
+		{
+			Debug.Log("null");
+		}
+		if (flg)
+		{
+			mMode = eMode.On;
+			mAlpha = 1f;
+		}
+		else
+		{
+			mMode = eMode.Off;
+			mAlpha = 0f;
+		}
+		SetDrawSwitch(flg);
+	}
+
+	/// <summary>
+	/// Call once per frame with the wanted visibility. Fades move 0.05 alpha per call, so a full
+	/// fade takes 20 frames, and a reversal mid-fade resumes from the current alpha.
+	/// </summary>
+	public void Exec(bool flg)
+	{
+		float num = 0.05f;
+		switch (mMode)
+		{
+		case eMode.On:
+			if (!flg)
+			{
+				mMode = eMode.FadeOut;
+				mAlpha = 1f;
+			}
+			break;
+		case eMode.FadeOut:
+			if (flg)
+			{
+				mMode = eMode.FadeIn;
+				break;
+			}
+			mAlpha -= num;
+			// Deactivation happens only after alpha reaches zero so the fade is seen to
+			// completion.
+			if (mAlpha <= 0f)
+			{
+				mAlpha = 0f;
+				mMode = eMode.Off;
+				SetDrawSwitch(flg: false);
+			}
+			UpdateAlpha(mAlpha);
+			break;
+		case eMode.FadeIn:
+			if (!flg)
+			{
+				mMode = eMode.FadeOut;
+				break;
+			}
+			mAlpha += num;
+			// FadeIn stays in that mode after reaching full alpha, clamped at 1, until hidden
+			// again.
+			if (mAlpha >= 1f)
+			{
+				mAlpha = 1f;
+			}
+			UpdateAlpha(mAlpha);
+			break;
+		case eMode.Off:
+			if (flg)
+			{
+				mMode = eMode.FadeIn;
+				mAlpha = 0f;
+				SetDrawSwitch(flg: true);
+				UpdateAlpha(mAlpha);
+			}
+			break;
+		}
+	}
+
+	public void SetDrawSwitch(bool flg)
+	{
+		// Compares against activeInHierarchy, so if a parent is inactive this still calls
+		// SetActive even when the object's own flag already matches.
+		bool activeInHierarchy = mButtonTop.activeInHierarchy;
+		if (activeInHierarchy != flg)
+		{
+			mButtonTop.SetActive(flg);
+			mSpriteObj.SetActive(flg);
+		}
+	}
+
+	public void UpdateAlpha(float aa)
+	{
+		Color color = Color.white;
+		color.a = aa;
+		mSprite.color = color;
+	}
+}
+public class StageSelectBG
+{
+	public Camera mCamera;
+
+	public int mChapIdx;
+
+	public GameObject mpMdl;
+
+	public int mLayer;
+
+	public StageSelectBG()
+	{
+		mCamera = null;
+		mChapIdx = -1;
+		mpMdl = null;
+		mLayer = 0;
+	}
+
+	public void Init(Camera main_camera, int idx)
+	{
+		// Each background owns layer 9 + idx so its camera culls only its own model; cameras for
+		// different chapters never draw each other's backgrounds.
+		mLayer = 9 + idx;
+		GameObject gameObject = new GameObject("bg camera " + idx);
+		mCamera = gameObject.AddComponent<Camera>();
+		mCamera.CopyFrom(main_camera);
+		mCamera.cullingMask = 1 << mLayer;
+		mCamera.clearFlags = CameraClearFlags.Skybox;
+		// Depth -2 - idx keeps every background camera below the main camera and orders them by
+		// index.
+		mCamera.depth = -2 - idx;
+	}
+
+	public void CreateMdl(int chap_idx)
+	{
+		// Same chapter keeps the existing model; only a change destroys and rebuilds it. A
+		// negative index just clears it.
+		if (mChapIdx != chap_idx)
+		{
+			mChapIdx = chap_idx;
+			if (mpMdl != null)
+			{
+				UnityEngine.Object.Destroy(mpMdl);
+				mpMdl = null;
+			}
+			if (chap_idx < 0)
+			{
+				return;
+			}
+			Transform transform = KiwiResourceMap.Get(chap_idx);
+			if (transform != null)
+			{
+				Transform transform2 = (Transform)UnityEngine.Object.Instantiate(transform);
+				if (transform2 != null)
+				{
+					// The instantiated hierarchy keeps its prefab layers, so every child is moved
+					// onto this camera's layer or it would be culled.
+					Transform[] componentsInChildren = transform2.GetComponentsInChildren<Transform>();
+					foreach (Transform transform3 in componentsInChildren)
+					{
+						transform3.gameObject.layer = mLayer;
+					}
+					mpMdl = transform2.gameObject;
+					mpMdl.transform.localPosition = new Vector3(0f, 0f, 250f);
+					mpMdl.transform.localScale = Vector3.one;
+					mpMdl.layer = mLayer;
+				}
+			}
+			mCamera.gameObject.SetActive(value: true);
+		}
+	}
+
+	public void SetDrawSwitch(bool flg)
+	{
+		mCamera.gameObject.SetActive(flg);
+	}
+
+	public void Move(float px)
+	{
+		CalcMoveCamera(mCamera, px);
+	}
+
+	public static void CalcMoveCamera(Camera cam, float px)
+	{
+		Rect pixelRect = new Rect(0f, 0f, 0f, 0f);
+		// Negative px slides the view left and clips its right edge; positive px clips the left
+		// edge. Either way the width shrinks by the absolute value of px.
+		if (px < 0f)
+		{
+			pixelRect.x = 0f;
+			pixelRect.width = (float)Screen.width + px;
+		}
+		else
+		{
+			pixelRect.x = px;
+			pixelRect.width = (float)Screen.width - px;
+		}
+		// Once the slide covers the whole screen there is nothing to draw, so the camera is turned
+		// off instead of being given a zero or negative rect.
+		if (pixelRect.width <= 0f)
+		{
+			pixelRect.width = 0.1f;
+			cam.gameObject.SetActive(value: false);
+		}
+		else
+		{
+			cam.gameObject.SetActive(value: true);
+			pixelRect.y = 0f;
+			pixelRect.height = Screen.height;
+			cam.pixelRect = pixelRect;
+			float nearClipPlane = cam.nearClipPlane;
+			float farClipPlane = cam.farClipPlane;
+			// The window center is where the screen center lands after sliding by px; the
+			// difference from the clipped rect center is scaled to near-plane units so the frustum
+			// shifts with it. Example: Screen.width 800, px 200 gives rect x 200, width 600,
+			// center 500, slid center 600, so the offset is -100 * 800 / 600 in pixels before
+			// scaling by num3 / 800.
+			float num = Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float num2 = nearClipPlane * num * 2f;
+			float num3 = num2 * cam.aspect;
+			float num4 = (0f - num3) * 0.5f;
+			float num5 = num3 * 0.5f;
+			float num6 = num2 * 0.5f;
+			float num7 = (0f - num2) * 0.5f;
+			float num8 = pixelRect.x + pixelRect.width * 0.5f;
+			float num9 = px + (float)Screen.width * 0.5f;
+			float num10 = (0f - (num9 - num8)) * (float)Screen.width / pixelRect.width;
+			num10 *= num3 / (float)Screen.width;
+			num4 += num10;
+			num5 += num10;
+			// Standard off-center perspective matrix built from the shifted left/right and
+			// unchanged top/bottom, so the visible part of the background does not squash into the
+			// narrower viewport.
+			float m = 2f * nearClipPlane / (num5 - num4);
+			float m2 = 2f * nearClipPlane / (num6 - num7);
+			float m3 = (num5 + num4) / (num5 - num4);
+			float m4 = (num6 + num7) / (num6 - num7);
+			float m5 = (0f - (farClipPlane + nearClipPlane)) / (farClipPlane - nearClipPlane);
+			float m6 = -2f * farClipPlane * nearClipPlane / (farClipPlane - nearClipPlane);
+			float m7 = -1f;
+			Matrix4x4 identity = Matrix4x4.identity;
+			identity[0, 0] = m;
+			identity[0, 1] = 0f;
+			identity[0, 2] = m3;
+			identity[0, 3] = 0f;
+			identity[1, 0] = 0f;
+			identity[1, 1] = m2;
+			identity[1, 2] = m4;
+			identity[1, 3] = 0f;
+			identity[2, 0] = 0f;
+			identity[2, 1] = 0f;
+			identity[2, 2] = m5;
+			identity[2, 3] = m6;
+			identity[3, 0] = 0f;
+			identity[3, 1] = 0f;
+			identity[3, 2] = m7;
+			identity[3, 3] = 0f;
+			cam.projectionMatrix = identity;
+		}
+	}
+}
+public class StageTotalScore
+{
+	public StageTotalScore()
+	{
+	}
+
+	public static GameObject Create(GameObject p_pref, GameObject p_panel, bool extra_flag, bool trial_flag)
+	{
+		bool flag = false;
+		int pOutTotalTime = 0;
+		int num = 0;
+		MedalTimeData.eRank eRank;
+		if (trial_flag)
+		{
+			flag = GlobalDataManage.GetAllTime_Trial(ref pOutTotalTime);
+			num = GlobalDataManage.GetAllScore_Trial();
+			eRank = MedalTimeData.GetTotalRankTrial(pOutTotalTime);
+		}
+		else if (extra_flag)
+		{
+			flag = GlobalDataManage.GetAllTime_Extra(ref pOutTotalTime);
+			num = GlobalDataManage.GetAllScore_Extra();
+			eRank = MedalTimeData.GetTotalRankExtra(pOutTotalTime);
+		}
+		else
+		{
+			flag = GlobalDataManage.GetAllTime_Normal(ref pOutTotalTime);
+			num = GlobalDataManage.GetAllScore_Normal();
+			eRank = MedalTimeData.GetTotalRankNormal(pOutTotalTime);
+		}
+		// No panel is created when the total time query reports failure; callers get null.
+		if (!flag)
+		{
+			return null;
+		}
+		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(p_pref);
+		if (gameObject == null)
+		{
+			return null;
+		}
+		gameObject.transform.parent = p_panel.transform;
+		StageSelect2.CalcScale(out var point_x, out var _, out var _);
+		// Offsets from the top-right corner are scaled by the same factor as the panel so
+		// placement matches at any resolution.
+		float x = 114f * point_x;
+		float y = 64f * point_x;
+		if (!GlobalDataManage.IsFullGame())
+		{
+			Vector3 localScale = gameObject.transform.Find("Background").localScale;
+			y = 120f + localScale.y * 0.5f * point_x;
+		}
+		gameObject.transform.localPosition = new Vector3((float)Screen.width * 0.5f - x, -y + (float)Screen.height, 0f);
+		gameObject.transform.localScale = new Vector3(point_x, point_x, point_x);
+		int num2 = 7;
+		byte[] array = MenuUtilEx.ConvertNum(num, num2, turn_flg: false);
+		UISprite[] array2 = new UISprite[num2];
+		for (int i = 0; i < array2.Length; i++)
+		{
+			// score_6 holds the first digit, descending to score_0, mirroring the stage button
+			// digit order.
+			array2[i] = gameObject.transform.Find("score_" + (num2 - i - 1)).GetComponent<UISprite>();
+		}
+		for (int i = 0; i < array.Length; i++)
+		{
+			StageSelectUtil.SetNumber(array2[i], array[i]);
+		}
+		for (int i = array.Length; i < num2; i++)
+		{
+			StageSelectUtil.SetNumber(array2[i], -1);
+		}
+		int[] array3 = MenuUtilEx.ConvertTime(pOutTotalTime);
+		for (int j = 0; j < array3.Length; j++)
+		{
+			UISprite component = gameObject.transform.Find("time_" + j).GetComponent<UISprite>();
+			StageSelectUtil.SetNumber(component, array3[j]);
+		}
+		UISprite component2 = gameObject.transform.Find("Background").GetComponent<UISprite>();
+		string[] array4 = new string[4] { "kiwi_stageTotalNon", "kiwi_stageTotalBronz", "kiwi_stageTotalSilver", "kiwi_stageTotalGold" };
+		// The rank value indexes this array directly, so it must be within 0 to 3.
+		component2.spriteName = array4[(int)eRank];
+		return gameObject;
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component that does nothing at runtime.
+/// </summary>
+public class Task : MonoBehaviour
+{
+	// Use this for initialization
+	void Start ()
+	{
+	
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+	
+	}
+}
