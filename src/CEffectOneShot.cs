@@ -8,6 +8,14 @@ using Object = UnityEngine.Object;
 internal class CEffectOneShot : CTask
 {
     /// <summary>
+    /// エフェクトの種類（リソース番号）
+    /// </summary>
+    public enum eTYPE
+    {
+        SPLASH = KiwiResource.ePref_EffSuiteki,     // 水滴の着地
+    };
+
+    /// <summary>
     /// モデル
     /// </summary>
     public CObjectModelEx mModel;

@@ -5,6 +5,7 @@ class CInputDevice : Gpu
 {
 	public const uint BUTTON_A = 0x00000010;
 	public const uint BUTTON_B = 0x00000020;
+	public const uint INP_A = BUTTON_A;
 
 	static uint mBtnHold = 0;
 	static uint mBtnTrig = 0;

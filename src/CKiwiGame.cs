@@ -790,7 +790,7 @@ class CKiwiGame : CTask
 	/// </summary>
 	/// <param name="sw"></param>
 	/// <param name="dec_enable"></param>
-	public static void SetTimerEnable(bool sw, bool dec_enable)
+	public static void SetTimerEnable(bool sw, bool dec_enable = false)
 	{
 		CKiwiGame pclObject = CKiwiGame.GetInstance();
 		if (pclObject) {

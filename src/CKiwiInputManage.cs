@@ -6,6 +6,9 @@ using UnityEngine;
 class CKiwiInputManage : PjGlobal
 {
 	public const int REMOCON_MAX = 1; // リモコンの接続可能数
+	public const uint PLAYER_NUM = REMOCON_MAX; // プレイヤー数
+	public const uint eTriangleButton = SKiwiInputStatus.BUTTON_STRING; // ひも描き（左ボタン）
+	public const uint eCrossButton = SKiwiInputStatus.BUTTON_PULL; // 引っ張り（左ボタン）
 
 	public static SKiwiInputStatus[] mStatus	= new SKiwiInputStatus[REMOCON_MAX];
 	public static uint gDisableButtonBit = 0;

@@ -5,6 +5,13 @@ using UnityEngine;
 /// </summary>
 class CKiwiMapLoader : PjGlobal
 {
+    // ConvStageBg の背景番号（チャプター番号）
+    public const int eStage_BgRock = 4;
+    public const int eStage_BgRockA = 5;
+    public const int eStage_BgRockB = 7;
+    public const int eStage_BgRenga = 8;
+    public const int eStage_BgDebune = 9;
+
     public static int ConvStageBg(int stage_id)
     {
         if (0 > stage_id)

@@ -35,6 +35,11 @@ internal class CMapChip : PjGlobal
 	/// </summary>
 	public const float DMG_SPACE	= 0.4f;
 
+	public const float CHIP_HALF	= CMap.CHIP_HALF;	//チップの半分.
+
+	//ゴールスコア加算の種類数(下の表の長さ)
+	public const int KIND_MAP	= 5;
+
 	//ゴールスコア加算の点数
 	public static readonly uint[]	sScoreNormal	=
 	//							, 地面		, きりみ	小木材		,大木材		,ボーダー

@@ -48,6 +48,21 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 	public const int eGoal_Goal		= 1;
 	public const int eGoal_Retire	= 2;
 
+	//ステータス(SetStatus のビット番号).
+	public enum eKiwiStatus
+	{
+		e_bStat_Pause				= PjGlobal.eKiwiStat_Pause,		// ポーズ.
+		e_bStat_Undead				= PjGlobal.eKiwiStat_DbgUnDead,	// 無敵(デバッグ).
+		e_bStat_RemoteControl		= PjGlobal.eKiwiStat_Max,		// 以下、キウィ側では見ない.
+		e_bStat_RemoteSensor,
+		e_bStat_NoDrawByScreenID,
+	};
+	public enum EKiwiStatusFlag
+	{
+		Dead	= PjGlobal.eKiwiStat_Dead,	// 死亡.
+	};
+	public const int eStat_DisableScoreMapChip	= PjGlobal.eKiwiStat_AddGoalScore;	// ゴールスコア加算済み.
+
 	private const float DRAW_SCALE = 0.65f;
 	//SOUND
 	private const int eStepMotion_Run		= 0;

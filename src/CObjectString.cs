@@ -22,6 +22,15 @@ class CObjectString : PjGlobal, System.IDisposable
 	public const uint FLAG_CREATE_END = 0x00000008u;
 	public const uint FLAG_DISABLE = 0x00000010u;
 
+	// ひものフラグ(SetFlag の byte に入るマスク).
+	public enum eCObjectString_Flag : uint
+	{
+		e_Cut			= FLAG_CUT,			// 切れた.
+		e_PullEnd		= FLAG_KIRIMOMI,	// 引っ張りを離した(きりもみ開始).
+		e_CreateEnd		= FLAG_CREATE_END,	// 作成完了.
+		e_Consolidation	= 0x00000020u,		// 接続済み(ひも側では立てない空きビット).
+	};
+
 	///------------------------------------------------------------
 	
 	public const uint JOINT_NUM = (12);

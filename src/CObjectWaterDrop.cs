@@ -38,6 +38,7 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 	const float	COL_RADIUS			= 0.2f;
 	const float COL_STRING_RADIUS	= 0.4f;
 	const float COL_OFFSET_Y		= 0.1f;
+	const float MAP_SIZE			= CMap.CHIP_SIZE;	// 1チップの大きさ
 
 	public const int eMode_Ceiling		= 0;
 	public const int eMode_Fall			= 1;

@@ -11,6 +11,44 @@ class CSoundManage : PjGlobal
     public static GameObject g_BreakRock = null;
 
     /// <summary>
+    /// メニューのサウンドＩＤ
+    /// </summary>
+    public enum PlayId
+    {
+        S24_Back    = SND_SYSTEM_SYS_MENU_CANCEL,
+        S25_Menu00  = SND_SYSTEM_SYS_MENU_DECIDE,
+        S26_MenuBuy = SND_SYSTEM_SYS_MENU_FAIL,
+    };
+
+    /// <summary>
+    /// デバイス（サウンドカテゴリ）
+    /// </summary>
+    public enum eDevice
+    {
+        eDev_BGM    = E_SOUND_CATEGORY_BGM,
+    };
+
+    public enum eSeCategory
+    {
+        Btn_Decide  = SND_SYSTEM_SYS_MENU_DECIDE,
+    };
+
+    /// <summary>
+    /// トグル音（専用の音がないのでメニューの音）
+    /// </summary>
+    public enum eSoundDesignerId
+    {
+        OnToggle    = SND_SYSTEM_SYS_MENU_DECIDE,
+        OffToggle   = SND_SYSTEM_SYS_MENU_CANCEL,
+    };
+
+    public enum eSound_NormalEtc
+    {
+        cue_SE_BALLBREAK    = SND_PC_BREAKROCK,
+        cue_SE_RELEASE      = SND_PC_RELEASE_IVY,
+    };
+
+    /// <summary>
     /// 初期化
     /// </summary>
     public static bool Initialize()
@@ -50,6 +88,9 @@ class CSoundManage : PjGlobal
         // sound-effect setting.
         Play(se_id);
     }
+    public static void Play(uint cat_id, int se_id) { Play((int)cat_id, se_id); }
+    public static void Play(uint se_id) { Play((int)se_id); }
+    public static void Play(System.Enum se_id) { Play(System.Convert.ToInt32(se_id)); }
 
 
     /// <summary>

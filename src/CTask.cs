@@ -6,6 +6,8 @@ using UnityEngine;
 struct TASK_ID
 {
     private uint id;
+    public const uint Null = PjGlobal.TID_NONE;           // タスクなし
+    public const uint TASK_ID_NONE = PjGlobal.TID_NONE;   // タスクなし
 
     // コンストラクタ
     public TASK_ID( uint vv ) {

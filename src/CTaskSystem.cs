@@ -18,6 +18,7 @@ class CTaskSystem : PjGlobal
 	public static CTask	TL_SUEND;
 	
 	public static CTask TL_SU = null;
+	public static readonly TASK_ID TL_ALL = TASK_ID.TASK_ID_NONE;	// タスクなし.
 	
 	static CTask mpMainTask;
 	static uint mMainTaskFlag;

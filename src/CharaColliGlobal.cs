@@ -16,6 +16,9 @@ struct CHARACOLLI_ID
 	/// </summary>
 	uint	id;
 
+	public const uint	Null				= PjGlobal.CID_NONE;	//無効ＩＤ.
+	public const uint	CHARACOLLI_ID_NULL	= PjGlobal.CID_NONE;	//無効ＩＤ.
+
 	//イニシャライザ.
 	public CHARACOLLI_ID( uint vv ){ id = vv; }
 
@@ -36,6 +39,36 @@ struct CHARACOLLI_CATEGORY
 	/// no-category value.
 	/// </summary>
 	uint		id;
+
+	//登録するカテゴリー(NCharaColliSystem.CC_CATEGORY_* の1ビットずつ).
+	public const uint	CHARACOLLI_CATEGORY_KIWI		= NCharaColliSystem.CC_CATEGORY_PLAYER;		//キウィ本体(鍵ブロックは 1u で探す).
+	public const uint	CHARACOLLI_CATEGORY_ENEMY_HIT	= NCharaColliSystem.CC_CATEGORY_ATTACK;		//キウィの攻撃(きりもみ・無敵).
+	public const uint	ENEMY							= NCharaColliSystem.CC_CATEGORY_ENEMY_AIR;	//カラス.
+	public const uint	HATE_PLAYER						= NCharaColliSystem.CC_CATEGORY_ENEMY;		//ネズミ.
+	public const uint	CHARACOLLI_CATEGORY_GIMMICK		= NCharaColliSystem.CC_CATEGORY_WATER_DAMAGE;//水滴.
+	public const uint	cv_CC_CATEGORY_ROUNDROCK		= NCharaColliSystem.CC_CATEGORY_OBJECT;		//転がる岩.
+	public const uint	cv_CC_CATEGORY_ROUNDROCK_ATK	= NCharaColliSystem.CC_CATEGORY_DAMAGE;		//転がる岩の攻撃.
+	public const uint	cv_CC_CATEGORY_EVENT			= NCharaColliSystem.CC_CATEGORY_ETC;		//羽.
+	public const uint	cv_CC_CATEGORY_STAR				= NCharaColliSystem.CC_CATEGORY_MUTEKI;		//星(無敵).
+	public const uint	cv_CC_CATEGORY_ONEUP			= NCharaColliSystem.CC_CATEGORY_1UP;		//1UP.
+	public const uint	ITEM							= NCharaColliSystem.CC_CATEGORY_KEY;		//鍵.
+	public const uint	HURT							= NCharaColliSystem.CC_CATEGORY_BREAK;		//壊れる岩・固い岩・アイテムブロック.
+	public const uint	FIXED							= NCharaColliSystem.CC_CATEGORY_NPC;		//鍵ブロック.
+	//探すカテゴリー(上の組み合わせ).
+	public const uint	CHARACOLLI_CATEGORY_ENEMY_BODY	= ENEMY | HATE_PLAYER;						//キウィのダメージ:敵.
+	public const uint	CHARACOLLI_CATEGORY_ENEMY_ATTACK= cv_CC_CATEGORY_ROUNDROCK_ATK;				//キウィのダメージ:転がる岩.
+	public const uint	CHARACOLLI_CATEGORY_PUT			= PjGlobal.CC_CATEGORY_NONE;				//キウィのダメージ:置物(登録なし).
+	public const uint	CHARACOLLI_CATEGORY_MISS		= CHARACOLLI_CATEGORY_GIMMICK;				//キウィのダメージ:水滴(水滴と同値で比べる).
+	public const uint	CHARACOLLI_CATEGORY_DRESS		= cv_CC_CATEGORY_ROUNDROCK;					//キウィの押し出し:転がる岩.
+	public const uint	CHARACOLLI_CATEGORY_ITEM		= cv_CC_CATEGORY_EVENT;						//キウィが取る:羽.
+	public const uint	CHARACOLLI_CATEGORY_ITEM_BUFF_1	= cv_CC_CATEGORY_STAR;						//キウィが取る:星.
+	public const uint	CHARACOLLI_CATEGORY_ITEM_SHORTEN= ITEM;										//キウィが取る:鍵.
+	public const uint	CHARACOLLI_CATEGORY_ITEM_1UP	= cv_CC_CATEGORY_ONEUP;						//キウィが取る:1UP.
+	public const uint	HIT_PLAYER_ATTACK				= CHARACOLLI_CATEGORY_KIWI;					//敵を押す:キウィ本体.
+	public const uint	PLAYER_VULNERABLE				= CHARACOLLI_CATEGORY_ENEMY_HIT;			//敵を倒す:キウィの攻撃.
+	public const uint	HERO_RIGIDBODY					= CHARACOLLI_CATEGORY_KIWI;					//岩を壊す:キウィ本体.
+	public const uint	HERO_ATTACK_HARD				= CHARACOLLI_CATEGORY_ENEMY_HIT;			//岩を壊す:キウィの攻撃.
+	public const uint	cv_CC_CATEGORY_STRING			= PjGlobal.CC_CATEGORY_NONE;				//転がる岩を押す:ひも(登録なし).
 
 	//イニシャライザ.
 	public CHARACOLLI_CATEGORY( uint vv ){ id = vv; }
@@ -98,6 +131,12 @@ class NCharaColliSystem_Define:PjGlobal
 
 		//変数 => 種別.
 		public static implicit operator ETreeType( int vv ){ return ( new ETreeType( vv ) ); }
+
+		//種別 => 変数(uint).
+		public static explicit operator uint( ETreeType vv ){ return (uint)vv.id; }
+
+		public const int	CC_TREE_INFO	= CC_TREETYPE_PUSHED;	// 押し出し判定の木.
+		public const int	CC_TREE_0		= CC_TREETYPE_SEARCH_0;	// 最初の情報探索の木.
 	}
 	/// <summary>
 	/// These are bit masks for the PSTM_*_BIT helpers; bit 1 is unassigned, so a new flag can use

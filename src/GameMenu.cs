@@ -283,7 +283,7 @@ public class GameMenu : MonoBehaviour {
     //! @param[in]  種類が違うスプライト達
     //! @param[in]  変更する数値
     //---------------------------------------------------------------
-    public static void SetNumber( UISprite[] num_buf, int val, bool zero_flag, bool minus_ok = false )    {
+    public static void SetNumber( UISprite[] num_buf, int val, bool zero_flag = false, bool minus_ok = false )    {
         bool minus_check = false;
         if( minus_ok && 0 > val ) {
             minus_check = true;

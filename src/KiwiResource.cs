@@ -42,6 +42,19 @@ public class KiwiResource : MonoBehaviour {
     public const int ePref_EffDeath = 28;
     public const int ePref_Max = 29;
 
+    // 別名.
+    public const int ePref_Goal = ePref_GoalBlock;
+    public const int ePref_itemKey = ePref_Key;
+    public const int ePref_map_tamaiwa = ePref_HibiBlock;
+    public const int ePref_map_tamaiwa_hard = ePref_HardBlock;
+    public const int ePref_eff_iwatubuteyu = ePref_BlockBreakEffect;
+    public enum Path {
+        OBJ_STAR = ePref_Star,
+        OBJ_ROUND_ROCK = ePref_Iwa,
+        OBJ_SCORE_ITEM = ePref_Feather,
+        OBJ_ONE_UP = ePref_OneUp,
+    };
+
     /// <summary>
     /// Private mirror of the public constants, used only to size and fill gPrefBuf; ePref_Max (29)
     /// is the array length, so a new prefab goes before it in both lists.

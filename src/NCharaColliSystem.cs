@@ -308,7 +308,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 	/*======================================================*/
 	// セッター単形状関数
 
-	public static bool SetPositionSingle(CHARACOLLI_ID c_id, Vector3 position, bool ground)
+	public static bool SetPositionSingle(CHARACOLLI_ID c_id, Vector3 position, bool ground = false)
 	{
 		SCharaColliSingle pSingle = GetColliPtrSingle(c_id);
 		if (!pSingle)

@@ -14,6 +14,7 @@ class PjGlobal
 	public const float		PROJECT_FRAMERATE_F	= 60.0f;	//設計のFPS.
 
 	public const float		PSTD_ZERO_SCALE		= 0.00001f;	// Vec3 zero scale.
+	public const float		SCALE_1				= CMap.CHIP_SIZE;	// 1マップセルの長さ(1.0).
 
 	//----------------------.
 

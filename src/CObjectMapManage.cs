@@ -1,0 +1,21 @@
+//----------------------------------------------------------------------------
+//  CObjectMapManage.
+//	水滴が下に探すマップチップ種別(CMap のチップ番号).
+//	STOP: 固定の地面(その高さで止まる) / GOAL: 消える物など(マップ全体で判定する).
+//----------------------------------------------------------------------------
+class CObjectMapManage
+{
+	public enum eObjectMapManageMapType
+	{
+		e_ONEWAY_STOP_UP		= CMap.CHIP_DAMAGE_TOP,		// とげ(上).
+		e_ONEWAY_STOP_DOWN		= CMap.CHIP_DAMAGE_BOTTOM,	// とげ(下).
+		e_ONEWAY_STOP_LEFT		= CMap.CHIP_DAMAGE_LEFT,	// とげ(左).
+		e_ONEWAY_STOP_RIGHT		= CMap.CHIP_DAMAGE_RIGHT,	// とげ(右).
+		e_MAP_MAX				= CMap.CHIP_BLOCK,			// ブロック.
+		e_ONEWAY_GOAL_UP		= CMap.CHIP_BROKEN_ROCK,	// 壊れる岩.
+		e_ONEWAY_GOAL_DOWN		= CMap.CHIP_HARD_ROCK,		// 固い岩.
+		e_ONEWAY_GOAL_LEFT		= CMap.CHIP_ITEM_BLOCK,		// アイテムブロック.
+		e_ONEWAY_GOAL_RIGHT		= CMap.CHIP_KEY_HEDGE,		// 生垣.
+		e_GOAL					= CMap.CHIP_GOAL_1,			// ゴールブロック.
+	};
+}
