@@ -32,10 +32,8 @@ namespace UnityEngine
 			get
 			{
 				foreach (GameObject o in Engine.Objects())
-				{
-					Camera c = o.GetComponent<Camera>();
-					if (c != null && c.enabled && o.activeInHierarchy) return c;
-				}
+					foreach (Camera c in o.GetComponents<Camera>())
+						if (c.enabled && o.activeInHierarchy) return c;
 				return null;
 			}
 		}
