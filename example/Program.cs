@@ -111,11 +111,13 @@ public static class Program
 		Frames(1);
 	}
 
-	// A button is also named by the sprite it shows (the menu's footer buttons are copies of one prefab).
+	// A button is also named by the sprite or model texture it shows (the menu's footer buttons and
+	// the costume buttons are copies of one prefab).
 	static bool Shows(GameObject button, string sprite)
 	{
 		if (button.GetComponents<UIButtonMessage>().Length == 0) return false;
 		foreach (UISprite s in button.GetComponentsInChildren<UISprite>()) if (s.spriteName == sprite) return true;
+		foreach (Renderer r in button.GetComponentsInChildren<Renderer>()) if (r.material != null && r.material.mainTexture != null && r.material.mainTexture.name == sprite) return true;
 		return false;
 	}
 
@@ -140,6 +142,8 @@ public static class Program
 				if (w is UITexture && ((UITexture)w).mainTexture != null) sb.Append(" texture=").Append(((UITexture)w).mainTexture.name);
 				sb.Append(" alpha=").Append(w.color.a.ToString("0.00"));
 			}
+			foreach (Renderer r in o.GetComponents<Renderer>())
+				if (r.material != null && r.material.mainTexture != null) sb.Append(" texture=").Append(r.material.mainTexture.name);
 			sb.Append('\n');
 		}
 		return sb.ToString();
