@@ -1,7 +1,7 @@
 // Stand-in for the Google Play in-app billing plug-in (GoogleIAB, GoogleIABManager, GooglePurchase,
 // GoogleSkuInfo). There is no store here: it answers unpaid. Its events come on the next frame, as
 // the plug-in's come from the store. Billing is supported and nothing is owned, unless a test's own
-// call says otherwise; a purchase always fails.
+// call says otherwise; a purchase always fails (and is printed, as the store would show it).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -48,11 +48,11 @@ public static class GoogleIAB
 
 	/// <summary>For tests only: whether the device reports billing as supported.</summary>
 	public static void SetSupportedForTest(bool supported) { sSupported = supported; }
-	/// <summary>For tests only: a product the store reports as owned (bought before), or none when null.</summary>
-	public static void SetOwnedForTest(string productId)
+	/// <summary>For tests only: the products the store reports as owned (bought before), or none when null.</summary>
+	public static void SetOwnedForTest(params string[] productIds)
 	{
 		sOwned.Clear();
-		if (productId != null) sOwned.Add(productId);
+		if (productIds != null) foreach (string id in productIds) if (id != null) sOwned.Add(id);
 	}
 
 	public static void init(string publicKey)
@@ -70,6 +70,7 @@ public static class GoogleIAB
 
 	public static void purchaseProduct(string sku)
 	{
+		Console.WriteLine("billing: purchaseProduct(\"" + sku + "\"): not bought");
 		Engine.Later(() => GoogleIABManager.PurchaseFailed("purchase not completed: " + sku));
 	}
 }
