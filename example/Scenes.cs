@@ -45,15 +45,22 @@ public static class Scenes
 		string num = name.EndsWith("JP") ? name.Substring(0, name.Length - 2) : name;
 		if (num.StartsWith("KiwiBookPage") && int.TryParse(num.Substring(12), out page) && page <= 13)
 		{
-			Engine.AddToScene<BookPage>(p => p.mPageIdx = page);
+			Engine.AddToScene<BookPage>(p => { p.mPageIdx = page; p.mPageTexture = new Texture2D { name = num }; });
 			return true;
 		}
 		if (num.StartsWith("KiwiPage") && int.TryParse(num.Substring(8), out page) && page >= 1 && page <= 10)
 		{
+			// Chapter 1 opens with a two-page prologue (its captions are 00 and 01, PageScene.cs:104-112).
+			int pages = page == 1 ? 2 : 1;
 			Engine.AddToScene<PageScene>(p =>
 			{
-				p.mPageTextures = new Texture[] { new Texture2D { name = "mPageTextures" } };
-				p.mTextTextures = new Texture[] { new Texture2D { name = "mTextTextures" } };
+				p.mPageTextures = new Texture[pages];
+				p.mTextTextures = new Texture[pages];
+				for (int i = 0; i < pages; i++)
+				{
+					p.mPageTextures[i] = new Texture2D { name = "mPageTextures" + i };
+					p.mTextTextures[i] = new Texture2D { name = "mTextTextures" + i };
+				}
 			});
 			return true;
 		}
