@@ -75,6 +75,8 @@ public static class Scenes
 		Digits(m.m_NodeItem, "Sprite_cnt_", 2);
 		Digits(m.m_NodeChallengeEnemy, "Sprite_num_", 3);
 		Digits(m.m_NodeChallengePlayer, "Sprite_num_", 3);
+		// The key mark beside the item count, found through m_NodeItem's parent (GameMenu.cs:194).
+		Engine.AddChild<UISprite>(m.m_NodeItem.transform.parent, "Sprite_Key");
 	}
 
 	static void Digits(GameObject node, string prefix, int count)
