@@ -1,0 +1,231 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>The rules a stage rests on: what each object of the trial stages does to the kiwi and
+/// the score, met where the stages place them.</summary>
+public class StageRuleTests : Stage
+{
+	static string Hud(string path) { return Show("GameMenu/" + path); }
+
+	// ---- Things the kiwi takes ----
+
+	/// <summary>Each feather gives 500 and is counted on the HUD; a breakable rock in the way
+	/// breaks when the kiwi runs into it (100) and opens the way.</summary>
+	[Fact]
+	public void FeathersScoreAndCountAndBreakableRocksBreak()
+	{
+		Play(0);
+		Assert.Equal(5u, CKiwiGame.GetMap(0).GetScoreItemNum());
+		RunTo(5.5f);
+		Assert.Equal(500u, Kiwi.GetScore());
+		Assert.Equal(1u, Kiwi.GetScoreItemNumStage());
+		RunTo(8.5f);
+		Assert.Equal(1000u, Kiwi.GetScore());
+		Assert.Contains("Sprite_cnt_0 (0.0, 0.0, 0.0) sprite=kiwi_StageNumS2", Hud("m_NodeItem"));
+		Assert.Contains("Sprite_num_0 (-159.0, -60.0, 0.0) sprite=kiwi_StageNumS0", Hud("m_NodeScore"));
+		Assert.Contains("Sprite_num_3 (-159.0, -60.0, 0.0) sprite=kiwi_StageNumS1", Hud("m_NodeScore"));
+		DrawIvy(10.3f, 1.6f, 14.7f, 1.6f);
+		RunTo(15f);
+		Assert.Equal(3u, Kiwi.GetScoreItemNumStage());
+		Assert.Equal(CMap.CHIP_BROKEN_ROCK, (int)CKiwiGame.GetMap(0).GetMapChipType(20, 2));
+		uint before = Kiwi.GetScore();
+		RunTo(21f);
+		Assert.Equal(before + 100, Kiwi.GetScore());
+		Assert.Equal(CMap.CHIP_NONE, (int)CKiwiGame.GetMap(0).GetMapChipType(20, 2));
+	}
+
+	/// <summary>The item block breaks at a touch (100) and lets out a 1UP, which the kiwi takes
+	/// when it comes back that way (3000); a wall too high turns the kiwi round.</summary>
+	[Fact]
+	public void ItemBlockGivesA1UpAndWallsTurnTheKiwi()
+	{
+		Play(1);
+		RunTo(9f);
+		Assert.Equal(600u, Kiwi.GetScore());		// a feather and the item block
+		Assert.Equal(CMap.CHIP_NONE, (int)CKiwiGame.GetMap(0).GetMapChipType(10, 2));
+		Assert.True(WaitFor(() => Kiwi.GetVelocity().x < 0, 200), "the step turns the kiwi back");
+		Assert.InRange(X, 13.5f, 14.1f);
+		Assert.True(WaitFor(() => Kiwi.GetScore() == 3600u || Dead, 200), "the 1UP on the way back");
+		Assert.Equal(3600u, Kiwi.GetScore());
+		Assert.True(Kiwi.CheckStatus(11));
+	}
+
+	/// <summary>The key is taken (HUD key mark) and opens the key block with its hedge, which
+	/// would stop the kiwi otherwise.</summary>
+	[Fact]
+	public void TheKeyOpensItsKeyBlock()
+	{
+		Play(5);
+		CMap map = CKiwiGame.GetMap(0);
+		Assert.Equal(CMap.CHIP_KEY_BLOCK_LENGTH, (int)map.GetMapChipType(10, 2));
+		Assert.Equal(CMap.CHIP_KEY_HEDGE, (int)map.GetMapChipType(10, 4));
+		Assert.DoesNotContain("Sprite_Key", Hud("Sprite_Key"));
+		RunTo(7.2f);
+		Assert.True(Kiwi.CheckStatus(10));
+		Assert.Contains("Sprite_Key", Hud("Sprite_Key"));
+		RunTo(11f);
+		for (int y = 2; y <= 4; y++) Assert.Equal(CMap.CHIP_NONE, (int)map.GetMapChipType(10, y));
+		Assert.Equal(CMap.CHIP_BLOCK, (int)map.GetMapChipType(10, 5));
+	}
+
+	/// <summary>The star makes the kiwi invincible: enemies it touches are beaten (200 each) and
+	/// spikes do not hurt it, until the star runs out; then stage 10 is played to its goal through
+	/// the key block in the floor and onto the goal blocks.</summary>
+	[Fact]
+	public void TheStarBeatsEnemiesAndStage10PlaysToTheGoal()
+	{
+		Play(10);
+		RunTo(5.5f);
+		Assert.True(Kiwi.CheckStatus(3), "invincible");
+		RunTo(9.5f);
+		Assert.Equal(200u, Kiwi.GetScore());		// the crow in the low passage
+		DrawIvy(12.3f, 1.6f, 16.7f, 1.6f);
+		RunTo(22f);
+		Assert.Equal(700u, Kiwi.GetScore());
+		Assert.True(WaitFor(() => Kiwi.GetScore() >= 900u, 300), "the flying crow meets the kiwi and is beaten");
+		Assert.False(Dead);
+		Assert.True(Kiwi.CheckStatus(10), "the key");
+		Assert.True(WaitFor(() => CKiwiGame.CheckPlayerGoalAll(), 300), "the floor opens onto the goal blocks");
+		CMap map = CKiwiGame.GetMap(0);
+		Assert.Equal(CMap.CHIP_NONE, (int)map.GetMapChipType(28, 1));
+		int landed = map.GetMapChipType((int)(X + 0.5f), (int)(Y - 0.5f));
+		Assert.InRange(landed, CMap.CHIP_GOAL_4, CMap.CHIP_GOAL_5);
+		Assert.Equal(900u + (landed == CMap.CHIP_GOAL_4 ? 300u : 500u), Kiwi.GetScore());
+	}
+
+	/// <summary>Without the ivy, stage 10's invincible kiwi falls into the spike pit and lives on
+	/// there until the star runs out.</summary>
+	[Fact]
+	public void SpikesHurtOnceTheStarRunsOut()
+	{
+		Play(10);
+		RunTo(5.5f);
+		Assert.True(WaitFor(() => Y < 1.5f, 300), "into the pit");
+		Frames(200);
+		Assert.False(Dead);
+		Assert.True(Kiwi.CheckStatus(3));
+		Assert.True(WaitFor(() => Dead, 600), "the spikes once the star is gone");
+		Assert.False(Kiwi.CheckStatus(3));
+	}
+
+	// ---- Hazards: each causes a miss ----
+
+	/// <summary>A pit with spikes at its bottom (stage 0) and spikes on a wall the kiwi runs into
+	/// (stage 5) each cost the kiwi its life.</summary>
+	[Fact]
+	public void SpikesCauseAMiss()
+	{
+		Play(0);
+		Assert.True(WaitFor(() => Dead, 600));
+		Assert.InRange(Y, 0.5f, 1.1f);
+		Assert.Equal(CMap.CHIP_DAMAGE_TOP, (int)CKiwiGame.GetMap(0).GetMapChipType(12, 0));
+
+		Play(5);
+		Assert.True(WaitFor(() => Dead, 900), "the spiky side of the trough");
+		Assert.InRange(X, 15f, 17.5f);
+		Assert.Equal(CMap.CHIP_DAMAGE_LEFT, (int)CKiwiGame.GetMap(0).GetMapChipType(18, 1));
+	}
+
+	/// <summary>A water drop falling on the kiwi (stage 1, under the drip) is a miss.</summary>
+	[Fact]
+	public void AWaterDropCausesAMiss()
+	{
+		Play(1);
+		Assert.True(WaitFor(() => Dead, 3000), "the drop");
+		Assert.InRange(X, 12.5f, 14.5f);
+		Assert.Equal(2f, Y, 1);
+		Assert.Equal((byte)CMap.CHIP_WATER_DROP, CKiwiGame.GetMap(0).GetMapChipType(13, 7));
+	}
+
+	/// <summary>The mouse in its trough is a miss to touch; a spin dive onto it beats it (200).</summary>
+	[Fact]
+	public void TheMouseCausesAMissAndADiveBeatsIt()
+	{
+		Play(5);
+		RunTo(11.5f);
+		DrawIvy(14.3f, 1.6f, 18.7f, 1.6f);
+		Assert.True(WaitFor(() => Dead, 600), "the mouse");
+		Assert.InRange(X, 23f, 28.5f);
+		Assert.True(Y < 1.5f);
+
+		Play(5);
+		RunTo(11.5f);
+		DrawIvy(14.3f, 1.6f, 18.7f, 1.6f);
+		RunTo(15f);
+		uint before = Kiwi.GetScore();
+		PullIvy(16.5f, 1.6f, 1.4f);
+		Assert.True(WaitFor(() => Kiwi.IsKirimomi(), 30));
+		Assert.True(WaitFor(() => Kiwi.GetScore() - before >= 700u, 200), "a feather and the mouse");
+		Frames(120);
+		Assert.False(Dead);
+		Assert.Equal(before + 700u, Kiwi.GetScore());
+	}
+
+	/// <summary>A round rock at rest only turns the kiwi back; set rolling by an ivy it is a miss.</summary>
+	[Fact]
+	public void TheRoundRockTurnsTheKiwiAndARollingRockCausesAMiss()
+	{
+		Play(6);
+		RunTo(8f);
+		Assert.True(WaitFor(() => Kiwi.GetVelocity().x < 0, 120), "turned back by the rock");
+		Assert.InRange(X, 8f, 9.2f);
+		Assert.False(Dead);
+
+		Play(6);
+		RunTo(5f);
+		DrawIvy(11.2f, 2.0f, 8.5f, 2.0f, 6);	// a stroke through the rock, towards the kiwi
+		Assert.True(WaitFor(() => Dead, 120), "the rolling rock");
+		Assert.InRange(X, 5f, 10f);
+	}
+
+	// ---- Goals ----
+
+	/// <summary>Landing on a goal block is a goal and scores by its kind (stage 1: 100); the
+	/// total is the score plus 30 for each second left.</summary>
+	[Fact]
+	public void LandingOnGoalBlocksScores()
+	{
+		Play(1);
+		RunTo(7.5f);
+		DrawIvy(9.2f, 1.6f, 15.2f, 4.7f, 12);	// a ramp up the step
+		RunTo(37f);							// on the upper floor, past its last feather
+		Assert.False(Dead);
+		Assert.Equal(5f, Y, 1);
+		uint before = Kiwi.GetScore();
+		Assert.True(WaitFor(() => CKiwiGame.CheckPlayerGoalAll(), 600));
+		Assert.Equal(before + 100u, Kiwi.GetScore());
+		Assert.Equal(CMap.CHIP_GOAL_1, (int)CKiwiGame.GetMap(0).GetMapChipType((int)(X + 0.5f), (int)(Y - 0.5f)));
+		int rest = (int)CKiwiGame.GetRestTimeSec();
+		Assert.True(WaitFor(() => Shown(Result + "ScoreA_0"), 600));
+		Assert.True(WaitFor(() => Shown(Menu), 1200), "the result buttons");
+		Assert.Equal((int)Kiwi.GetScoreStage() + 30 * rest, Number(Result + "ScoreA_"));
+		Assert.Equal((int)Kiwi.GetScoreStage() + 30 * rest, GlobalDataManage.GetScore(1));
+	}
+
+	/// <summary>Touching the goal chip is a goal (stage 0), the kiwi stops there in front of the
+	/// goal stand; Retry from the result menu plays the stage again, and a total that does not beat
+	/// the best is not NEW and keeps the best score.</summary>
+	[Fact]
+	public void TouchingTheGoalEndsTheStageAndRetryKeepsTheBest()
+	{
+		Play(0);
+		RunTo(8.5f);
+		DrawIvy(10.3f, 1.6f, 14.7f, 1.6f);
+		Assert.True(WaitFor(() => CKiwiGame.CheckPlayerGoalAll(), 600));
+		Assert.InRange(X, 28.5f, 30f);
+		Assert.Equal(CMap.CHIP_BLOCK, (int)CKiwiGame.GetMap(0).GetMapChipType(31, 2));	// beside the stand
+		Assert.True(WaitFor(() => Shown(Menu + "/Button_Retry"), 1800));
+		int best = GlobalDataManage.GetScore(0);
+		Click("kiwi_menuReplayBtn");
+		Assert.True(WaitFor(() => Kiwi != null && X < 3 && Kiwi.CheckStatus(0), 120), "Retry");
+		Assert.True(WaitFor(() => !Kiwi.CheckStatus(0), 600));
+		RunTo(8.5f);
+		DrawIvy(10.3f, 1.6f, 14.7f, 1.6f);
+		Assert.True(WaitFor(() => CKiwiGame.CheckPlayerGoalAll(), 600));
+		Assert.True(WaitFor(() => Shown(Result + "ScoreA_0"), 600));
+		Assert.True(WaitFor(() => Shown(Menu + "/Button_Retry"), 1800));
+		Assert.False(Shown(Result + "New_Score"));
+		Assert.Equal(best, Number(Result + "ScoreH_"));
+		Assert.Equal(best, GlobalDataManage.GetScore(0));
+	}
+}
