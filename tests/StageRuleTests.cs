@@ -91,6 +91,11 @@ public class StageRuleTests : Stage
 		int landed = map.GetMapChipType((int)(X + 0.5f), (int)(Y - 0.5f));
 		Assert.InRange(landed, CMap.CHIP_GOAL_4, CMap.CHIP_GOAL_5);
 		Assert.Equal(900u + (landed == CMap.CHIP_GOAL_4 ? 300u : 500u), Kiwi.GetScore());
+		// The last trial stage: its result offers only Next (the first time), which leads to PrmGuide.
+		Assert.True(WaitFor(() => Shown(Menu), 1800), "the result buttons");
+		Assert.DoesNotContain("kiwi_menuStageBtn", Show(Menu));
+		Click("kiwi_menuNextBtn");
+		Assert.True(WaitFor(() => Application.loadedLevelName == "PrmGuide", 120));
 	}
 
 	/// <summary>Without the ivy, stage 10's invincible kiwi falls into the spike pit and lives on
