@@ -322,3 +322,42 @@ public class StageTests : Stage
 		Assert.True(WaitFor(() => Application.loadedLevelName == "KiwiStageSelect2", 120));
 	}
 }
+
+/// <summary>The full game's last normal stage and the costume the kiwi wears in a stage.</summary>
+public class FullGameStageTests : Stage
+{
+	/// <summary>With every other normal stage cleared, Next on stage 49's result is the ending: the
+	/// book, whose Back leads to the main menu.</summary>
+	[Fact]
+	public void Stage49ClearedLastLeadsToTheEndingBook()
+	{
+		GoogleIAB.SetOwnedForTest("kiwi_fullgame");
+		Start();
+		Frames(3);
+		for (int stage = 0; stage < 49; stage++) GlobalDataManage.UpdateScore(stage, 100);
+		GlobalDataManage.SaveAll();
+		Play(49);
+		Assert.Equal(49, CGameManage.GetStageNo());
+		Assert.True(WaitFor(() => CKiwiGame.CheckPlayerGoalAll(), 300), "the kiwi reaches the goal");
+		Assert.True(WaitFor(() => Shown(Menu), 1800), "the result buttons");
+		Click("kiwi_menuNextBtn");
+		Assert.True(WaitFor(() => Show("BookScene").Contains("Button_Back"), 300), "the book opens");
+		Assert.True(GlobalDataManage.CheckEndingFinish());
+		Frames(70);		// the book fades in
+		Click("Button_Back");
+		Assert.True(WaitFor(() => Application.loadedLevelName == "KiwiMainMenu", 120));
+	}
+
+	/// <summary>The costume chosen in the menu is what the kiwi wears in a stage.</summary>
+	[Fact]
+	public void TheKiwiWearsTheChosenCostume()
+	{
+		GoogleIAB.SetOwnedForTest("kiwi_costume2");
+		Start();
+		Frames(3);
+		GlobalDataManage.SetCostumeIdx(2);
+		GlobalDataManage.SaveAll();
+		Play(0);
+		Assert.Contains("texture=Costume/kiwich_santa", Show("gPref_Kiwi(Clone)"));
+	}
+}
