@@ -56,7 +56,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool loop, mute;
+		public bool loop;
 		bool mPlaying;
 		float mStart;
 		/// <summary>Plays until stopped, or, when not looping, until the clip's length has passed.</summary>
@@ -78,7 +78,7 @@ namespace UnityEngine
 	public class AnimationState
 	{
 		public WrapMode wrapMode;
-		public float speed = 1f, time, length;
+		public float time, length;
 		public AnimationClip clip = new AnimationClip();
 		public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
 	}

@@ -29,14 +29,6 @@ namespace UnityEngine
 		public static void Destroy(Object o, float t) { Engine.Destroy(o); }
 		public static void DontDestroyOnLoad(Object o) { Engine.Keep(o); }
 		public static Object Instantiate(Object o) { return Engine.Instantiate(o); }
-		public static Object Instantiate(Object o, Vector3 pos, Quaternion rot)
-		{
-			Object c = Engine.Instantiate(o);
-			Transform t = c is GameObject ? ((GameObject)c).transform : ((Component)c).transform;
-			t.position = pos;
-			t.rotation = rot;
-			return c;
-		}
 		public static T Instantiate<T>(T o) where T : Object { return (T)Engine.Instantiate(o); }
 		internal virtual Object CloneObject() { return (Object)MemberwiseClone(); }
 	}
@@ -70,9 +62,7 @@ namespace UnityEngine
 		internal bool mActive = true, mPlaceholder, mKept;
 		Transform mTransform;
 		public int layer;
-		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -176,8 +166,6 @@ namespace UnityEngine
 			if (p != null) p.mChildren.Add(this);
 		}
 		public Transform root { get { return mParent == null ? this : mParent.root; } }
-		public int childCount { get { return mChildren.Count; } }
-		public Transform GetChild(int i) { return mChildren[i]; }
 		public IEnumerator GetEnumerator() { return mChildren.ToArray().GetEnumerator(); }
 
 		public Vector3 position
