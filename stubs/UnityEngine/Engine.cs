@@ -160,10 +160,7 @@ namespace UnityEngine
 
 		internal static T Blank<T>(GameObject go) where T : Component
 		{
-			if (typeof(T).IsAbstract) return null;
-			Component c = Attach(go, typeof(T));
-			c.mBlank = true;
-			return (T)c;
+			return typeof(T).IsAbstract ? null : (T)Blank(go, typeof(T));
 		}
 
 		static void FillPlaceholders(Component c)
@@ -264,7 +261,7 @@ namespace UnityEngine
 			foreach (Transform child in go.transform) AwakeTree(child.gameObject);
 		}
 
-		/// <summary>Runs a of an outside service (the billing plug-in) at the start of the next frame.</summary>
+		/// <summary>Runs a call of an outside service (the billing plug-in) at the start of the next frame.</summary>
 		internal static void Later(Action a) { sLater.Add(a); }
 
 		internal static void LoadLevel(string name) { sPendingLevel = name; }

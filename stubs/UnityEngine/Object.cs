@@ -77,11 +77,6 @@ namespace UnityEngine
 		public void SetActive(bool value) { mActive = value; }
 		public GameObject gameObject { get { return this; } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public void SetActiveRecursively(bool flg)
-		{
-			mActive = flg;
-			foreach (Transform c in mTransform) c.gameObject.SetActiveRecursively(flg);
-		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
@@ -92,9 +87,9 @@ namespace UnityEngine
 		}
 		public T GetComponent<T>() where T : Component
 		{
-			foreach (Component c in mComponents) if (c is T && !c.mDestroyed) return (T)c;
-			if (mPlaceholder) return Engine.Blank<T>(this);
-			return null;
+			T[] own = GetComponents<T>();
+			if (own.Length > 0) return own[0];
+			return mPlaceholder ? Engine.Blank<T>(this) : null;
 		}
 		public T[] GetComponents<T>() where T : Component
 		{
