@@ -17,9 +17,7 @@ public static class Program
 			else words.Add(a);
 		}
 		int at = 0;
-		string first = "KiwiStart";
-		if (words.Count >= 2 && words[0] == "load") { first = words[1]; at = 2; }
-		Start(first);
+		Start();
 		while (at < words.Count)
 		{
 			string cmd = words[at++];
@@ -37,11 +35,11 @@ public static class Program
 	}
 
 	/// <summary>Starts the game at the first scene with the scene table.</summary>
-	public static void Start(string first)
+	public static void Start()
 	{
 		FreshStatics();
 		Engine.SceneTable = Scenes.Build;
-		Engine.Start(first);
+		Engine.Start("KiwiStart");
 	}
 
 	// A new start of the game: the scripts' static fields as they were when the program was

@@ -1,5 +1,6 @@
 // The scene table: the engine's scene files are not in the source, so this says which components
-// each scene holds and sets the few values that blank placeholders cannot guess (see SCENES.md).
+// each scene holds and sets the few values that blank placeholders cannot guess (array lengths, page
+// numbers, the HUD's digit sprites).
 using UnityEngine;
 
 public static class Scenes

@@ -88,8 +88,17 @@ class CSoundManage : PjGlobal
         // sound-effect setting.
         Play(se_id);
     }
+    /// <summary>
+    /// 再生（カテゴリをuintで指定）
+    /// </summary>
     public static void Play(uint cat_id, int se_id) { Play((int)cat_id, se_id); }
+    /// <summary>
+    /// 再生（IDをuintで指定）
+    /// </summary>
     public static void Play(uint se_id) { Play((int)se_id); }
+    /// <summary>
+    /// 再生（IDを列挙型で指定）
+    /// </summary>
     public static void Play(System.Enum se_id) { Play(System.Convert.ToInt32(se_id)); }
 
 

@@ -14,7 +14,6 @@ public class GooglePurchase
 
 public class GoogleSkuInfo
 {
-	public string productId;
 }
 
 public static class GoogleIABManager

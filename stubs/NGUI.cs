@@ -18,7 +18,7 @@ public class UISprite : UIWidget
 public class UITexture : UIWidget
 {
 	public Material material = new Material();
-	public Texture mainTexture { get { return material != null ? material.mainTexture : null; } set { material.mainTexture = value; } }
+	public Texture mainTexture { get { return material != null ? material.mainTexture : null; } }
 }
 
 public class UIButtonMessage : MonoBehaviour

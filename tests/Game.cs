@@ -15,7 +15,7 @@ public abstract class Game
 		GoogleIAB.SetOwnedForTest(null);
 	}
 
-	protected static void Start(string scene = "KiwiStart") { Program.Start(scene); }
+	protected static void Start() { Program.Start(); }
 	protected static void Frames(int n) { Program.Frames(n); }
 	protected static void Click(string name) { Program.Click(name); }
 	protected static string Show(string text = "") { return Program.Show(text); }

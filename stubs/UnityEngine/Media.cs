@@ -1,17 +1,19 @@
-// Stand-in for the Unity engine's devices and renderer (Camera, AudioSource, Animation, Renderer,
-// Material, Texture, the old GUI, Graphics): state is kept (what plays, for how long, which texture
-// a material holds, where a camera looks), nothing is heard or drawn. Camera.ScreenToWorldPoint is
-// computed for real, as ivy is drawn through it.
+// Stand-in for the Unity engine's devices and renderer (Camera, AudioSource, AudioClip, Animation,
+// AnimationState, AnimationClip, Renderer, SkinnedMeshRenderer, Mesh, BoxCollider, LayerMask,
+// Material, Texture, Texture2D, TextAsset, the old GUI with GUITexture, GUISkin, GUIStyle and Event,
+// Graphics, and their enums): state is kept (what plays, for how long, which texture a material
+// holds, where a camera looks), nothing is heard or drawn. Camera.ScreenToWorldPoint is computed for
+// real, as ivy is drawn through it.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, Clamp = 1, ClampForever = 8 }
-	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
+	public enum WrapMode { Loop = 2, Clamp = 1 }
+	public enum AnimationCullingType { BasedOnRenderers = 1 }
 	public enum CameraClearFlags { Skybox = 1, Nothing = 4 }
 	public enum EventType { Layout = 8, Repaint = 7 }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { LowerRight }
 
 	public class Camera : Behaviour
 	{
@@ -80,7 +82,7 @@ namespace UnityEngine
 		public WrapMode wrapMode;
 		public float time, length;
 		public AnimationClip clip = new AnimationClip();
-		public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
+		public float normalizedTime { get { return length > 0 ? time / length : 0; } }
 	}
 
 	/// <summary>Keeps which motion plays; a placeholder model's motions have no length, so they end at once.</summary>

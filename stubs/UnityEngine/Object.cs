@@ -28,7 +28,6 @@ namespace UnityEngine
 		public static void Destroy(Object o) { Engine.Destroy(o); }
 		public static void Destroy(Object o, float t) { Engine.Destroy(o); }
 		public static void DontDestroyOnLoad(Object o) { Engine.Keep(o); }
-		public static Object Instantiate(Object o) { return Engine.Instantiate(o); }
 		public static T Instantiate<T>(T o) where T : Object { return (T)Engine.Instantiate(o); }
 		internal virtual Object CloneObject() { return (Object)MemberwiseClone(); }
 	}
@@ -40,11 +39,8 @@ namespace UnityEngine
 		public GameObject gameObject { get { return mGameObject; } }
 		public Transform transform { get { return mGameObject.transform; } }
 		public override string name { get { return mGameObject.name; } set { mGameObject.name = value; } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public T GetComponent<T>() where T : Component { return mGameObject.GetComponent<T>(); }
-		public T GetComponentInChildren<T>() where T : Component { return mGameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return mGameObject.GetComponentsInChildren<T>(); }
-		public void SendMessage(string method, object arg) { mGameObject.SendMessage(method, arg); }
 	}
 
 	public class Behaviour : Component
@@ -72,7 +68,6 @@ namespace UnityEngine
 			Engine.sObjects.Add(this);
 		}
 		public Transform transform { get { return mTransform; } }
-		public bool activeSelf { get { return mActive; } }
 		public bool activeInHierarchy { get { return mActive && (mTransform.parent == null || mTransform.parent.gameObject.activeInHierarchy); } }
 		public void SetActive(bool value) { mActive = value; }
 		public GameObject gameObject { get { return this; } }
@@ -173,8 +168,7 @@ namespace UnityEngine
 			get { return mParent == null ? localRotation : mParent.rotation * localRotation; }
 			set { localRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 v = localPosition + localRotation * Vector3.Scale(localScale, p);

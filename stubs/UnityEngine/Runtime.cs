@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's static services (Time, Input, Screen, Application, PlayerPrefs,
-// Resources, Debug): a fixed 1/60 s frame, the mouse the host program sets, a 1024 x 768 screen,
+// Resources, Debug) and their types (SerializeField, RuntimePlatform, SystemLanguage,
+// AsyncOperation): a fixed 1/60 s frame, the mouse the host program sets, a 1024 x 768 screen,
 // PlayerPrefs kept in a plain text file in the working folder, Resources read from files beside the
 // program.
 using System;
