@@ -80,23 +80,18 @@ namespace UnityEngine
 			if (!Engine.sBuilding && activeInHierarchy) Engine.Awake(c);
 			return c;
 		}
-		public T GetComponent<T>() where T : Component
-		{
-			T[] own = GetComponents<T>();
-			if (own.Length > 0) return own[0];
-			return mPlaceholder ? Engine.Blank<T>(this) : null;
-		}
+		public T GetComponent<T>() where T : Component { return FirstOrBlank(GetComponents<T>()); }
 		public T[] GetComponents<T>() where T : Component
 		{
 			List<T> list = new List<T>();
 			foreach (Component c in mComponents) if (c is T && !c.mDestroyed) list.Add((T)c);
 			return list.ToArray();
 		}
-		public T GetComponentInChildren<T>() where T : Component
+		public T GetComponentInChildren<T>() where T : Component { return FirstOrBlank(GetComponentsInChildren<T>()); }
+		// The first found; none on a placeholder gives a blank one, as its scene would have held.
+		T FirstOrBlank<T>(T[] found) where T : Component
 		{
-			T[] all = GetComponentsInChildren<T>();
-			if (all.Length > 0) return all[0];
-			return mPlaceholder ? Engine.Blank<T>(this) : null;
+			return found.Length > 0 ? found[0] : mPlaceholder ? Engine.Blank<T>(this) : null;
 		}
 		public T[] GetComponentsInChildren<T>() where T : Component
 		{
