@@ -982,7 +982,7 @@ public class GameMenu : MonoBehaviour {
         } else {
             btn_num = 3;
         }
-        GameObject obj = createPauseMenuCore( btn_num, tex_buf, on_click_buf );
+        GameObject obj = mPauseMenuObj = createPauseMenuCore( btn_num, tex_buf, on_click_buf );
 
         // Once next_stage_flag is cleared, the object still named Button_Retry, which holds the
         // Next callback in slot 2, is removed as well.

@@ -286,6 +286,21 @@ public class StageTests : Stage
 		Assert.Contains(map.mMap[1], c => c == CMap.CHIP_NONE);
 	}
 
+	/// <summary>The result's Select/Retry/Next menu is removed by its delete, and a forced pause
+	/// is not taken while it is open.</summary>
+	[Fact]
+	public void ResultSelectMenuIsDeletedAndBlocksAForcedPause()
+	{
+		Play(49);
+		Assert.True(WaitFor(() => Shown(Menu), 1800), "the result buttons");
+		GameMenu.ForcePause();
+		GameMenu.Exec();
+		Assert.False(GameMenu.CheckButton(GameMenu.eBtn.Pause));
+		GameMenu.DeleteResultSelectMenu();
+		Frames(1);
+		Assert.False(Shown(Menu));
+	}
+
 	/// <summary>The pause button stops the stage; Play goes on, Retry starts it again, Select goes
 	/// to the stage select.</summary>
 	[Fact]
