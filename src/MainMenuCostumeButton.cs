@@ -189,6 +189,6 @@ class MainMenuCostumeButton : System.IDisposable
 		}
 
 		// 移動開始判定を返す
-		return mTween.IsStart();
+		return mTween != null && mTween.IsStart();
 	}
 }

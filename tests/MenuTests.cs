@@ -150,6 +150,16 @@ public class MenuTests : Game
 	}
 
 	[Fact]
+	public void CostumeButtonBeforeItsSlideIsNotAtItsStart()
+	{
+		ToMainMenu();
+		MainMenu mm = GameObject.Find("MainMenu").GetComponent<MainMenu>();
+		MainMenuCostumeButton btn = new MainMenuCostumeButton(mm.m_PanelCostume, mm.m_PrefCostume, mm.m_PrefKiwi, 0, true);
+		Assert.False(btn.Exec());
+		btn.Dispose();
+	}
+
+	[Fact]
 	public void NewSaveHoldsTheDefaults()
 	{
 		ToMainMenu();
