@@ -45,11 +45,14 @@ class CInputDevice : Gpu
 
 			if (bPush)
 			{
-				// Trigger bit stays set for as long as the button is held and clears on release,
-				// same as hold.
-				if (!Gpu.PSTM_TEST_BIT(mBtnTrig, uButton))
+				// Trigger bit is set on the first frame of a press only; hold stays set while held.
+				if (!Gpu.PSTM_TEST_BIT(mBtnHold, uButton))
 				{
 					Gpu.PSTM_SET_BIT(ref mBtnTrig, uButton);
+				}
+				else
+				{
+					Gpu.PSTM_CLEAR_BIT(ref mBtnTrig, uButton);
 				}
 
 				Gpu.PSTM_SET_BIT(ref mBtnHold, uButton);

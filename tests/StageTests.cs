@@ -286,6 +286,22 @@ public class StageTests : Stage
 		Assert.Contains(map.mMap[1], c => c == CMap.CHIP_NONE);
 	}
 
+	/// <summary>A button held for some frames triggers on its first frame only.</summary>
+	[Fact]
+	public void AHeldButtonTriggersOnItsFirstFrameOnly()
+	{
+		Play(0);
+		Program.Run("press", "512", "600");
+		Frames(1);
+		Assert.Equal(CInputDevice.BUTTON_A, CInputDevice.GetButtonTrigger());
+		Frames(3);
+		Assert.Equal(0u, CInputDevice.GetButtonTrigger());
+		Assert.Equal(CInputDevice.BUTTON_A, CInputDevice.GetButtonHold());
+		Program.Run("release");
+		Frames(1);
+		Assert.Equal(0u, CInputDevice.GetButtonHold());
+	}
+
 	/// <summary>The result's Select/Retry/Next menu is removed by its delete, and a forced pause
 	/// is not taken while it is open.</summary>
 	[Fact]
