@@ -817,6 +817,9 @@ public class StageSelect2 : MonoBehaviour {
 			
 			ofs2 = new_ofs_y + ofs2;
 			if (idx >= 0 && idx <= mChapterOpenMax) {
+				if (mTrialMode) {
+					disp_stage_idx = TrialManage.GetTrialStageNo(0);
+				}
 				for (int j=0; j<button_num; j++) {
 					// Only buttons inside the screen plus half a button margin take a slot; the
 					// rest are skipped.
@@ -849,7 +852,9 @@ public class StageSelect2 : MonoBehaviour {
 
 					if (mTrialMode) {
 						// Trial stages are taken in list order: the j-th button gets list entry j.
-						disp_stage_idx = TrialManage.GetTrialStageNo(j+1);
+						if (j+1 < TrialManage.GetTrialStageMax()) {
+							disp_stage_idx = TrialManage.GetTrialStageNo(j+1);
+						}
 					} else {
 						disp_stage_idx++;
 					}
