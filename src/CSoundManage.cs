@@ -165,13 +165,7 @@ class CSoundManage : PjGlobal
     /// </summary>
     private static void Play(int se_id, AudioSource p_hdl, bool loop_flg)
     {
-        // This also requires the music setting, so an effect played through here stays silent when
-        // music is off even if effects are on.
-        if(CheckEnableBGM() == false)
-        {
-            return;
-        }
-
+        // The setting for the sound's category is checked by the caller.
         if (p_hdl != null)
         {
             // リソースデータ取得
