@@ -590,8 +590,9 @@ public class StageSelect2 : MonoBehaviour {
 			} else if (mouse_up) {
 				//弾いた感じを実現する（リリース時点での加速度でページ変更判定）
 				float tmp = (mouse_pos.x - mFirstMousePos.x);
-				// Average pixels per 60 fps frame over the hold. A 480 px drag held 0.5 s gives
-				// 16, right at the limit. A hold of zero time divides by zero here.
+				// Average pixels per 60 fps frame over the hold, counting the release frame. A
+				// 480 px drag held 0.5 s gives 16, right at the limit.
+				mMouseHoldSec += Time.deltaTime;
 				float speed = tmp / mMouseHoldSec * 0.016666668f;
 				float speed_lim = 16;
 				float dist_lim = sw * 0.3f;
