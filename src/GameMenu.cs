@@ -218,6 +218,8 @@ public class GameMenu : MonoBehaviour {
         mChap_Chap = -1;
         mChap_Stg = -1;
         mItemCnt = -1;
+        mChallengeEnemy = -1;
+        mChallengePlayer = -1;
         // 各部を全て更新
         updateScoreCore(0);
         updateChallengeScoreCore(0, 0);
