@@ -567,8 +567,8 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 		float y_val = pSphere.C.y;
 
 		// Above or below the cylinder ends, only the sphere radius is compared with the vertical
-		// gap. Between the ends, the squared distance to the axis segment is tested against the
-		// squared radius sum, and t is set only in that branch.
+		// gap, and t is the end's place on the axis (0 base, 1 top). Between the ends, the squared
+		// distance to the axis segment is tested against the squared radius sum, which sets t.
 		if( y_val < pCylinder.S.P0.y )
 		{
 			if( (pCylinder.S.P0.y - y_val) > pSphere.r )
@@ -582,6 +582,7 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 			{
 				return false;
 			}
+			t = 1.0f;
 		}
 		else
 		{
@@ -593,11 +594,10 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 		
 		if( pResponceSphere || pResponceCylinder )
 		{
-			Vector3 vsv1v0, vsf0v0, p1;
+			Vector3 vsv1v0, p1;
 			vsv1v0 = pCylinder.S.P1 - pCylinder.S.P0;
-			PjGlobal.Vec3Normalize( out vsf0v0, vsv1v0 );
 			
-			p1 = vsf0v0 * t;
+			p1 = vsv1v0 * t;
 			p1 = pCylinder.S.P0 + p1;
 			
 			Vector3 res_vec, res_nml;

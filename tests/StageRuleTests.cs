@@ -233,4 +233,24 @@ public class StageRuleTests : Stage
 		Assert.Equal(best, Number(Result + "ScoreH_"));
 		Assert.Equal(best, GlobalDataManage.GetScore(0));
 	}
+
+	// ---- The collision math under the rules, called directly ----
+
+	static NCharaColliSystem_Struct.SCharaColliSingle Sphere(float r, Vector3 c)
+	{
+		var colli = new NCharaColliSystem_Struct.SCharaColliSingle();
+		colli.SetSphere(r);
+		colli.SetCenter(c);
+		return colli;
+	}
+
+	/// <summary>A sphere resting on a cylinder's top is pushed up off it, by the top's place.</summary>
+	[Fact]
+	public void ASphereOnACylinderIsPushedUp()
+	{
+		var sphere = Sphere(1f, new Vector3(0f, 2.5f, 0f));
+		var cylinder = new NCharaColliSystem_Struct.SCylinder { S = new CSegment3(Vector3.zero, new Vector3(0f, 2f, 0f)), r = 1f };
+		Assert.True(new CCharaColliManager().IntersectionSphereCylinder(sphere.mCircumscribe, cylinder, sphere.mResponce, null));
+		Assert.Equal(1.5f, sphere.mResponce.responce.y, 3);
+	}
 }
