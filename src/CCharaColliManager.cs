@@ -204,15 +204,19 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 							PjGlobal.PSTM_TEST_BIT(pColli.mContact,pColliNext.mContact) &&
 							PjGlobal.IntersectionCSphere(pColli.mCircumscribe,pColliNext.mCircumscribe) )
 					{
-						// Equal levels push both sides. Otherwise only the src response receives
-						// the push.
+						// Equal levels push both sides. Otherwise only the one with the higher
+						// (lighter) level, the src of SinglePushSingle, receives the push.
 						if( pColli.mPushLevel == pColliNext.mPushLevel )
 						{
 							SingleJostleSingle( (NCharaColliSystem_Struct.SCharaColliSingle)pColli, (NCharaColliSystem_Struct.SCharaColliSingle)pColliNext );
 						}
-						else
+						else if( pColli.mPushLevel < pColliNext.mPushLevel )
 						{
 							SinglePushSingle( (NCharaColliSystem_Struct.SCharaColliSingle)pColli, (NCharaColliSystem_Struct.SCharaColliSingle)pColliNext );
+						}
+						else
+						{
+							SinglePushSingle( (NCharaColliSystem_Struct.SCharaColliSingle)pColliNext, (NCharaColliSystem_Struct.SCharaColliSingle)pColli );
 						}
 					}
 					

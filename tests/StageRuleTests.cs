@@ -244,6 +244,23 @@ public class StageRuleTests : Stage
 		return colli;
 	}
 
+	/// <summary>Of two overlapping characters the lighter one is pushed, wherever it stands in the
+	/// list.</summary>
+	[Fact]
+	public void TheLighterOfTwoCharactersIsPushed()
+	{
+		var manager = new CCharaColliManager();
+		var heavy = Sphere(1f, Vector3.zero);
+		var light = Sphere(1f, new Vector3(1f, 0f, 0f));
+		heavy.mPushLevel = NCharaColliSystem_Define.CC_PUSHLEVEL_HEAVE;
+		light.mPushLevel = NCharaColliSystem_Define.CC_PUSHLEVEL_LIGHT;
+		manager.EntryColliTree(heavy, NCharaColliSystem_Define.ETreeType.CC_TREE_INFO);	// later in the list
+		manager.EntryColliTree(light, NCharaColliSystem_Define.ETreeType.CC_TREE_INFO);
+		manager.CalcJostle();
+		Assert.Equal(0u, heavy.mResponce.res_num);
+		Assert.Equal(1f, light.mResponce.responce.x, 3);
+	}
+
 	/// <summary>A sphere resting on a cylinder's top is pushed up off it, by the top's place.</summary>
 	[Fact]
 	public void ASphereOnACylinderIsPushedUp()
