@@ -343,7 +343,10 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 			{
 				if (mShapeType == EShapeType.e_CC_SHAPETYPE_SPHERE)
 				{
-					((SShapeSphere)mpShape).SetShape(ref mCircumscribe, radius);
+					// The shape is a boxed struct: it is resized as a copy and stored back.
+					SShapeSphere sphere = (SShapeSphere)mpShape;
+					sphere.SetShape(ref mCircumscribe, radius);
+					mpShape = sphere;
 					return true;
 				}
 				else
@@ -371,7 +374,9 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 			{
 				if (mShapeType == EShapeType.e_CC_SHAPETYPE_COLUMN)
 				{
-					((SShapeCylinder)mpShape).SetShape(ref mCircumscribe, radius, height);
+					SShapeCylinder cylinder = (SShapeCylinder)mpShape;
+					cylinder.SetShape(ref mCircumscribe, radius, height);
+					mpShape = cylinder;
 					return true;
 				}
 				else

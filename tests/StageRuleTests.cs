@@ -261,6 +261,27 @@ public class StageRuleTests : Stage
 		Assert.Equal(1f, light.mResponce.responce.x, 3);
 	}
 
+	/// <summary>A character's sphere or cylinder set again takes the new size and keeps it.</summary>
+	[Fact]
+	public void AShapeSetAgainKeepsItsNewSize()
+	{
+		var sphere = Sphere(0.75f, Vector3.zero);
+		sphere.SetSphere(1.5f);
+		CSphere info = new CSphere();
+		Assert.True(sphere.GetSphereInfo(ref info));
+		Assert.Equal(1.5f, info.r);
+
+		var cylinder = new NCharaColliSystem_Struct.SCharaColliSingle();
+		cylinder.SetCylinder(1f, 2f);
+		cylinder.SetCylinder(2f, 4f);
+		cylinder.CalcCircumscribe();
+		CCylinder size = new CCylinder();
+		Assert.True(cylinder.GetCylinderInfo(ref size));
+		Assert.Equal(2f, size.r);
+		Assert.Equal(4f, size.h);
+		Assert.Equal(Mathf.Sqrt(8f), cylinder.mCircumscribe.r, 3);
+	}
+
 	/// <summary>A sphere resting on a cylinder's top is pushed up off it, by the top's place.</summary>
 	[Fact]
 	public void ASphereOnACylinderIsPushedUp()
