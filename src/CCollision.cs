@@ -40,23 +40,21 @@ class CCollision : PjGlobal
 		}
 		
 		// 交点、計算
-		PjGlobal.Vec2Normalize(out va, va);
-		// Projects the vector from b1 to a2 onto b's direction, so the point found is the foot of
-		// a2 on line b, not an exact line crossing.
-		float dist = PjGlobal.Vec2Dot(va, vb);
+		// va1 and va2 are the cross products of b with a1 and a2, in proportion to their distances
+		// from line b, so the crossing lies this share of the way from a1 to a2.
+		float dist = va1 / (va1 - va2);
 		
 		// 交点
-		pOut.x = b1.x + va.x * dist;
-		pOut.y = b1.y + va.y * dist;
+		pOut.x = a1.x + (a2.x - a1.x) * dist;
+		pOut.y = a1.y + (a2.y - a1.y) * dist;
 		
 		return true;
 	}
 	
 	/// <summary>
-	/// Line b is unbounded; only segment a must cross it. pOut is passed by value, so the caller
-	/// never sees the point.
+	/// Line b is unbounded; only segment a must cross it.
 	/// </summary>
-	public static bool Segment_Line(Vector2 a1, Vector2 a2, Vector2 b1, Vector2 b2, Vector2 pOut)
+	public static bool Segment_Line(Vector2 a1, Vector2 a2, Vector2 b1, Vector2 b2, ref Vector2 pOut)
 	{
 		Vector2 va = Vector2.zero;
 		Vector2 vb = Vector2.zero;
@@ -73,12 +71,11 @@ class CCollision : PjGlobal
 		}
 		
 		// 交点、計算
-		PjGlobal.Vec2Normalize(out va, va);
-		float dist = PjGlobal.Vec2Dot(va,vb);
+		float dist = va1 / (va1 - va2);
 		
 		// 交点
-		pOut.x = b1.x + va.x * dist;
-		pOut.y = b1.y + va.y * dist;
+		pOut.x = a1.x + (a2.x - a1.x) * dist;
+		pOut.y = a1.y + (a2.y - a1.y) * dist;
 		return true;
 	}
 

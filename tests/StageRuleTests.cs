@@ -282,6 +282,20 @@ public class StageRuleTests : Stage
 		Assert.Equal(Mathf.Sqrt(8f), cylinder.mCircumscribe.r, 3);
 	}
 
+	/// <summary>A path crossing an ivy's segment, or the line through it, gives the caller the
+	/// point where they cross.</summary>
+	[Fact]
+	public void SegmentsGiveTheirCrossingPoint()
+	{
+		Vector2 p = Vector2.zero;
+		Assert.True(CCollision.Segment_Segment(new Vector2(0f, 0f), new Vector2(2f, 1f), new Vector2(1f, -1f), new Vector2(1f, 1f), ref p));
+		Assert.Equal(1f, p.x, 3);
+		Assert.Equal(0.5f, p.y, 3);
+		Assert.True(CCollision.Segment_Line(new Vector2(1f, -1f), new Vector2(1f, 1f), new Vector2(0f, 0f), new Vector2(3f, 0f), ref p));
+		Assert.Equal(1f, p.x, 3);
+		Assert.Equal(0f, p.y, 3);
+	}
+
 	/// <summary>A sphere resting on a cylinder's top is pushed up off it, by the top's place.</summary>
 	[Fact]
 	public void ASphereOnACylinderIsPushedUp()
