@@ -170,7 +170,8 @@ class CCollisionObjectManage : PjGlobal, IDisposable
 		{
 			if (moveFlag)
 			{
-				// The last slot is not cleared after the shift, so it keeps its old entry.
+				// The last slot is cleared after the loop, so a full array keeps no second copy of its
+				// last entry.
 				mpObjectWork[i - 1] = mpObjectWork[i];
 			}
 			else if (pObj == mpObjectWork[i].mpItem)
@@ -183,6 +184,7 @@ class CCollisionObjectManage : PjGlobal, IDisposable
 		
 		if (moveFlag)
 		{
+			mpObjectWork[mObjectMax - 1].mpItem = null;
 			return true;
 		}
 		

@@ -296,6 +296,25 @@ public class StageRuleTests : Stage
 		Assert.Equal(0f, p.y, 3);
 	}
 
+	class Thing : ICollisionObject { public void CollisionString() {} public void CollisionMap() {} }
+
+	/// <summary>With every collision slot taken, one released makes room for a new one.</summary>
+	[Fact]
+	public void AFreedCollisionSlotTakesANewObject()
+	{
+		CCollisionObjectManage.FinalizeEx();
+		CCollisionObjectManage.Initialize();
+		Thing first = new Thing();
+		Assert.True(CCollisionObjectManage.EntryObjectEx(first));
+		for (int i = 1; i < 256; i++)
+		{
+			Assert.True(CCollisionObjectManage.EntryObjectEx(new Thing()));
+		}
+		Assert.True(CCollisionObjectManage.ReleaseObjectEx(first));
+		Assert.True(CCollisionObjectManage.EntryObjectEx(new Thing()));
+		CCollisionObjectManage.FinalizeEx();
+	}
+
 	/// <summary>A sphere resting on a cylinder's top is pushed up off it, by the top's place.</summary>
 	[Fact]
 	public void ASphereOnACylinderIsPushedUp()
