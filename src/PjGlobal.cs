@@ -441,15 +441,13 @@ class PjGlobal
 	//行列に対する拡大.
 	static public void Mtx34Scale( out Matrix4x4 mtx_a, Matrix4x4 mtx_b, Vector3 scl )
 	{
-		mtx_a = mtx_b;
-		mtx_a.m00 *= scl.x; mtx_a.m11 *= scl.y; mtx_a.m22 *= scl.z;
+		mtx_a = mtx_b * Matrix4x4.Scale( scl );
 	}
 
 	//行列に対する拡大/均等.
 	static public void Mtx34Scale( out Matrix4x4 mtx_a, Matrix4x4 mtx_b, float scl )
 	{
-		mtx_a = mtx_b;
-		mtx_a.m00 *= scl; mtx_a.m11 *= scl; mtx_a.m22 *= scl;
+		Mtx34Scale( out mtx_a, mtx_b, new Vector3( scl, scl, scl ) );
 	}
 
 	// 行列面の座標メンバに直接座標を入れる.

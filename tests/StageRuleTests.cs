@@ -315,6 +315,19 @@ public class StageRuleTests : Stage
 		CCollisionObjectManage.FinalizeEx();
 	}
 
+	/// <summary>A turned matrix scaled stretches its own axes and stays unskewed.</summary>
+	[Fact]
+	public void ATurnedMatrixScalesAlongItsAxes()
+	{
+		Matrix4x4 turned, scaled;
+		PjGlobal.Mtx34RotXYZDeg(out turned, 0f, 0f, 90f);
+		PjGlobal.Mtx34Scale(out scaled, turned, new Vector3(2f, 1f, 1f));
+		Assert.Equal(2f, scaled.MultiplyPoint3x4(new Vector3(1f, 0f, 0f)).magnitude, 3);
+		Assert.Equal(1f, scaled.MultiplyPoint3x4(new Vector3(0f, 1f, 0f)).magnitude, 3);
+		PjGlobal.Mtx34Scale(out scaled, turned, 3f);
+		Assert.Equal(3f, scaled.MultiplyPoint3x4(new Vector3(1f, 0f, 0f)).magnitude, 3);
+	}
+
 	/// <summary>A sphere resting on a cylinder's top is pushed up off it, by the top's place.</summary>
 	[Fact]
 	public void ASphereOnACylinderIsPushedUp()
