@@ -97,9 +97,11 @@ internal class CObjectUtil : PjGlobal
         ang0 = SignHalfAngDeg(ang0);
         ang1 = NormalizeAngDeg(ang1);
         ang1 = SignHalfAngDeg(ang1);
+        // The end is taken the near way round, so 170 to -170 runs through 180; the result is
+        // brought back into ±180.
+        ang1 = ang0 + SignHalfAngDeg(ang1 - ang0);
 
-
-        return ang0 * (1.0f - rate) + ang1 * rate;
+        return SignHalfAngDeg(ang0 * (1.0f - rate) + ang1 * rate);
     }
 
     /// <summary>

@@ -328,6 +328,15 @@ public class StageRuleTests : Stage
 		Assert.Equal(3f, scaled.MultiplyPoint3x4(new Vector3(1f, 0f, 0f)).magnitude, 3);
 	}
 
+	/// <summary>An angle turns to another the short way, across 180 where that is nearer.</summary>
+	[Fact]
+	public void AnglesTurnTheShortWay()
+	{
+		Assert.Equal(175f, CObjectUtil.LerpAngDeg(170f, -170f, 0.25f), 3);
+		Assert.Equal(-175f, CObjectUtil.LerpAngDeg(170f, -170f, 0.75f), 3);
+		Assert.Equal(30f, CObjectUtil.LerpAngDeg(20f, 60f, 0.25f), 3);
+	}
+
 	/// <summary>A sphere resting on a cylinder's top is pushed up off it, by the top's place.</summary>
 	[Fact]
 	public void ASphereOnACylinderIsPushedUp()
