@@ -233,4 +233,117 @@ public class StageRuleTests : Stage
 		Assert.Equal(best, Number(Result + "ScoreH_"));
 		Assert.Equal(best, GlobalDataManage.GetScore(0));
 	}
+
+	// ---- The collision math under the rules, called directly ----
+
+	static NCharaColliSystem_Struct.SCharaColliSingle Sphere(float r, Vector3 c)
+	{
+		var colli = new NCharaColliSystem_Struct.SCharaColliSingle();
+		colli.SetSphere(r);
+		colli.SetCenter(c);
+		return colli;
+	}
+
+	/// <summary>Of two overlapping characters the lighter one is pushed, wherever it stands in the
+	/// list.</summary>
+	[Fact]
+	public void TheLighterOfTwoCharactersIsPushed()
+	{
+		var manager = new CCharaColliManager();
+		var heavy = Sphere(1f, Vector3.zero);
+		var light = Sphere(1f, new Vector3(1f, 0f, 0f));
+		heavy.mPushLevel = NCharaColliSystem_Define.CC_PUSHLEVEL_HEAVE;
+		light.mPushLevel = NCharaColliSystem_Define.CC_PUSHLEVEL_LIGHT;
+		manager.EntryColliTree(heavy, NCharaColliSystem_Define.ETreeType.CC_TREE_INFO);	// later in the list
+		manager.EntryColliTree(light, NCharaColliSystem_Define.ETreeType.CC_TREE_INFO);
+		manager.CalcJostle();
+		Assert.Equal(0u, heavy.mResponce.res_num);
+		Assert.Equal(1f, light.mResponce.responce.x, 3);
+	}
+
+	/// <summary>A character's sphere or cylinder set again takes the new size and keeps it.</summary>
+	[Fact]
+	public void AShapeSetAgainKeepsItsNewSize()
+	{
+		var sphere = Sphere(0.75f, Vector3.zero);
+		sphere.SetSphere(1.5f);
+		CSphere info = new CSphere();
+		Assert.True(sphere.GetSphereInfo(ref info));
+		Assert.Equal(1.5f, info.r);
+
+		var cylinder = new NCharaColliSystem_Struct.SCharaColliSingle();
+		cylinder.SetCylinder(1f, 2f);
+		cylinder.SetCylinder(2f, 4f);
+		cylinder.CalcCircumscribe();
+		CCylinder size = new CCylinder();
+		Assert.True(cylinder.GetCylinderInfo(ref size));
+		Assert.Equal(2f, size.r);
+		Assert.Equal(4f, size.h);
+		Assert.Equal(Mathf.Sqrt(8f), cylinder.mCircumscribe.r, 3);
+	}
+
+	/// <summary>A path crossing an ivy's segment, or the line through it, gives the caller the
+	/// point where they cross.</summary>
+	[Fact]
+	public void SegmentsGiveTheirCrossingPoint()
+	{
+		Vector2 p = Vector2.zero;
+		Assert.True(CCollision.Segment_Segment(new Vector2(0f, 0f), new Vector2(2f, 1f), new Vector2(1f, -1f), new Vector2(1f, 1f), ref p));
+		Assert.Equal(1f, p.x, 3);
+		Assert.Equal(0.5f, p.y, 3);
+		Assert.True(CCollision.Segment_Line(new Vector2(1f, -1f), new Vector2(1f, 1f), new Vector2(0f, 0f), new Vector2(3f, 0f), ref p));
+		Assert.Equal(1f, p.x, 3);
+		Assert.Equal(0f, p.y, 3);
+	}
+
+	class Thing : ICollisionObject { public void CollisionString() {} public void CollisionMap() {} }
+
+	/// <summary>With every collision slot taken, one released makes room for a new one.</summary>
+	[Fact]
+	public void AFreedCollisionSlotTakesANewObject()
+	{
+		CCollisionObjectManage.FinalizeEx();
+		CCollisionObjectManage.Initialize();
+		Thing first = new Thing();
+		Assert.True(CCollisionObjectManage.EntryObjectEx(first));
+		for (int i = 1; i < 256; i++)
+		{
+			Assert.True(CCollisionObjectManage.EntryObjectEx(new Thing()));
+		}
+		Assert.True(CCollisionObjectManage.ReleaseObjectEx(first));
+		Assert.True(CCollisionObjectManage.EntryObjectEx(new Thing()));
+		CCollisionObjectManage.FinalizeEx();
+	}
+
+	/// <summary>A turned matrix scaled stretches its own axes and stays unskewed.</summary>
+	[Fact]
+	public void ATurnedMatrixScalesAlongItsAxes()
+	{
+		Matrix4x4 turned, scaled;
+		PjGlobal.Mtx34RotXYZDeg(out turned, 0f, 0f, 90f);
+		PjGlobal.Mtx34Scale(out scaled, turned, new Vector3(2f, 1f, 1f));
+		Assert.Equal(2f, scaled.MultiplyPoint3x4(new Vector3(1f, 0f, 0f)).magnitude, 3);
+		Assert.Equal(1f, scaled.MultiplyPoint3x4(new Vector3(0f, 1f, 0f)).magnitude, 3);
+		PjGlobal.Mtx34Scale(out scaled, turned, 3f);
+		Assert.Equal(3f, scaled.MultiplyPoint3x4(new Vector3(1f, 0f, 0f)).magnitude, 3);
+	}
+
+	/// <summary>An angle turns to another the short way, across 180 where that is nearer.</summary>
+	[Fact]
+	public void AnglesTurnTheShortWay()
+	{
+		Assert.Equal(175f, CObjectUtil.LerpAngDeg(170f, -170f, 0.25f), 3);
+		Assert.Equal(-175f, CObjectUtil.LerpAngDeg(170f, -170f, 0.75f), 3);
+		Assert.Equal(30f, CObjectUtil.LerpAngDeg(20f, 60f, 0.25f), 3);
+	}
+
+	/// <summary>A sphere resting on a cylinder's top is pushed up off it, by the top's place.</summary>
+	[Fact]
+	public void ASphereOnACylinderIsPushedUp()
+	{
+		var sphere = Sphere(1f, new Vector3(0f, 2.5f, 0f));
+		var cylinder = new NCharaColliSystem_Struct.SCylinder { S = new CSegment3(Vector3.zero, new Vector3(0f, 2f, 0f)), r = 1f };
+		Assert.True(new CCharaColliManager().IntersectionSphereCylinder(sphere.mCircumscribe, cylinder, sphere.mResponce, null));
+		Assert.Equal(1.5f, sphere.mResponce.responce.y, 3);
+	}
 }
