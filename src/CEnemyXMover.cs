@@ -199,8 +199,6 @@ class CEnemyXMover : CObjectBase, ICollisionObject
 				
 				Vector3 vec = sphere1.C - sphere0.C;
 				float len = PjGlobal.Vec3Len(vec);
-				PjGlobal.Vec3Scale(out vec, vec, 1f / len);
-				PjGlobal.Vec3Scale(out vec, vec, sphere0.r + sphere1.r - len);
 
 				// Coincident centres give no push direction and are skipped.
 				if (len == 0) {

@@ -233,4 +233,30 @@ public class StageRuleTests : Stage
 		Assert.Equal(best, Number(Result + "ScoreH_"));
 		Assert.Equal(best, GlobalDataManage.GetScore(0));
 	}
+
+	// ---- A stage's parts, called directly ----
+
+	/// <summary>A crow pushed by the kiwi's body moves away by the depth of the overlap: the
+	/// horizontal crow along x, the vertical one along y (a body 0.5 away overlaps by 0.2).</summary>
+	[Fact]
+	public void EnemiesArePushedByTheOverlapDepth()
+	{
+		Play(0);
+		SObjectParam p = new SObjectParam();
+		p.Init();
+		p.position = new Vector3(10, 8, 0);
+		CEnemyXMover crowX = new CEnemyXMover(CKiwiGame.GetMap(0).GetObjectRootTask(), p);
+		p.position = new Vector3(20, 8, 0);
+		CEnemyYMover crowY = new CEnemyYMover(CKiwiGame.GetMap(0).GetObjectRootTask(), p);
+		foreach (Vector3 at in new[] { new Vector3(9.5f, 8, 0), new Vector3(20, 7.5f, 0) })
+		{
+			CHARACOLLI_ID body = NCharaColliSystem.EntryCharacterCollision(PjGlobal.CCM_SHAPE_SPHERE(at.x, at.y, 0, 0.5f, 1f), TASK_ID.Null, CHARACOLLI_CATEGORY.HIT_PLAYER_ATTACK);
+			NCharaColliUtil.SetValid_Search(0, body, true);
+		}
+		crowX.Exec(); crowX.CollisionString(); crowX.CollisionMap();
+		crowY.Exec(); crowY.CollisionString(); crowY.CollisionMap();
+		// A step is the thrust's half plus 0.625 of the push (half at once, a quarter as speed).
+		Assert.Equal(10f + 0.00025f + 0.125f, crowX.GetPosition().x, 4);
+		Assert.Equal(8f + 0.00025f + 0.125f, crowY.GetPosition().y, 4);
+	}
 }
