@@ -290,7 +290,7 @@ class CBlockManage : CTask
 	{
 		if (mModelArray != null)
 		{
-			for (uint i = 0; i < mEntryNum; i++)
+			for (uint i = 0; i < mEntryAllNum; i++)
 			{
 				SModelData data = (SModelData)mModelArray[i];
 				data.mModel.SetDrawSwitch(sw);

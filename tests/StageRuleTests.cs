@@ -259,4 +259,17 @@ public class StageRuleTests : Stage
 		Assert.Equal(10f + 0.00025f + 0.125f, crowX.GetPosition().x, 4);
 		Assert.Equal(8f + 0.00025f + 0.125f, crowY.GetPosition().y, 4);
 	}
+
+	/// <summary>The blocks' draw switch, set after a new block entry and before the next rebuild,
+	/// reaches the block models that stand.</summary>
+	[Fact]
+	public void TheBlocksDrawSwitchBeforeARebuild()
+	{
+		Play(0);
+		Assert.True(CBlockManage.Entry(0, CMap.CHIP_BLOCK, 5, 10));
+		CBlockManage.SetDrawSwitch(false);
+		Assert.False(CBlockManage.GetDrawSwitch());
+		foreach (GameObject o in Engine.Objects())
+			if (o.name == "gPref_Block(Clone)") Assert.False(o.GetComponentInChildren<Renderer>().enabled);
+	}
 }
