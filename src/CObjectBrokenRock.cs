@@ -169,7 +169,7 @@ class CObjectBrokenRock : CObjectChipBase, IActModeInterface
                     // The model and collision are dropped at once so the rock vanishes and stops
                     // blocking, while the task lives on until the timer ends.
                     mModel.ReleaseModel();
-                    NCharaColliSystem.ReleaseCharacterCollision(mCharaColliID);
+                    NCharaColliSystem.ReleaseCharacterCollision(ref mCharaColliID);
 
                     CSoundManage.Play((UInt32)CSoundManage.eSound_NormalEtc.cue_SE_BALLBREAK, 30);
 
