@@ -83,6 +83,7 @@ class CObjectModelEx : Gpu, System.IDisposable
 			// Wraps normalized time into one loop, then converts to frames: 0.5 of a 2 s clip at
 			// 30 fps gives frame 30.
 			AnimationState AS_cur = mpAnm[mCurrentMtnName];
+			if (AS_cur == null) return 0;
 			float curFrm = AS_cur.normalizedTime;
 			if (curFrm >= 1f) curFrm -= Mathf.Floor(curFrm);
         	curFrm *= AS_cur.length * AS_cur.clip.frameRate;
