@@ -227,9 +227,9 @@ class CTaskIDManager : PjGlobal
 		if( mTaskManageNum > 1 ){
 			return	ReflexReleaseTaskID( release_id, 0, mTaskManageNum - 1 );
 		}else
-		if( mTaskManageNum == 1 )
+		if( (mTaskManageNum == 1) && (mpTaskIDWork[ 0 ].ID == release_id) )
 		{			//最後の1つだったら
-			// With one entry the ID is not compared; that entry is cleared whatever ID is passed.
+			// With one entry, that entry is cleared when it holds the ID passed.
 			mpTaskIDWork[ 0 ].ID	= uint.MaxValue;
 			mpTaskIDWork[ 0 ].ptr	= null;
 			mTaskManageNum --;

@@ -272,4 +272,18 @@ public class StageRuleTests : Stage
 		foreach (GameObject o in Engine.Objects())
 			if (o.name == "gPref_Block(Clone)") Assert.False(o.GetComponentInChildren<Renderer>().enabled);
 	}
+
+	/// <summary>Releasing an ID that is not the only registered task's fails and keeps that task.</summary>
+	[Fact]
+	public void ReleasingAnotherTaskIDKeepsTheOnlyTask()
+	{
+		CTaskIDManager.FinalizeEx();
+		Assert.True(CTaskIDManager.Initialize(4));
+		CTask task = new CTask(null);
+		TASK_ID id = task.SetTaskID();
+		Assert.False(CTaskIDManager.GetInstance().ReleaseTaskID(id + 1));
+		Assert.Same(task, CTaskIDManager.GetInstance().GetTaskID(id));
+		Assert.True(CTaskIDManager.GetInstance().ReleaseTaskID(id));
+		CTaskIDManager.FinalizeEx();
+	}
 }
