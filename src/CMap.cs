@@ -500,11 +500,10 @@ internal class CMap : PjGlobal, IDisposable
 		// blocks are not registered with CBlockManage.
 		if( standPosSet == true )
 		{
-			mMap[stand_y+1][stand_x] = CHIP_BLOCK;
-			mMap[stand_y][stand_x+1] = CHIP_BLOCK;
-			// A stand in column 0 makes stand_x-1 wrap as a uint, and then the index goes out of
-			// range.
-			mMap[stand_y][stand_x-1] = CHIP_BLOCK;
+			// A wall that would fall outside the grid (a stand at its edge) is left out.
+			if( stand_y+1 < MAP_Y )	mMap[stand_y+1][stand_x] = CHIP_BLOCK;
+			if( stand_x+1 < MAP_X )	mMap[stand_y][stand_x+1] = CHIP_BLOCK;
+			if( stand_x > 0 )		mMap[stand_y][stand_x-1] = CHIP_BLOCK;
 		}
 	}
 

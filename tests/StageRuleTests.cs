@@ -286,4 +286,18 @@ public class StageRuleTests : Stage
 		Assert.True(CTaskIDManager.GetInstance().ReleaseTaskID(id));
 		CTaskIDManager.FinalizeEx();
 	}
+
+	/// <summary>A stage with the goal stand in its first column loads and plays to its goal.</summary>
+	[Fact]
+	public void AGoalStandInTheFirstColumnLoads()
+	{
+		string file = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "MapSet", "map048.bytes");
+		System.IO.File.WriteAllBytes(file, new byte[] { 3, 0, 255, 54, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0, 0, 2, 0, 0 });
+		try
+		{
+			Play(48);
+			Assert.True(WaitFor(() => CKiwiGame.CheckPlayerGoalAll(), 300), "the kiwi reaches the goal");
+		}
+		finally { System.IO.File.Delete(file); }
+	}
 }
