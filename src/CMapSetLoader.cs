@@ -122,7 +122,7 @@ class CMapSetLoader
         }
         else
         {
-            path = "map0" + map_id.ToString();
+            path = (map_id < 100 ? "map0" : "map") + map_id.ToString();
         }
 
         path = "MapSet/" + path;

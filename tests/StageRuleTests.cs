@@ -300,4 +300,19 @@ public class StageRuleTests : Stage
 		}
 		finally { System.IO.File.Delete(file); }
 	}
+
+	/// <summary>A map set numbered 100 or more is read from its three-digit file (map100).</summary>
+	[Fact]
+	public void AMapSetFrom100OnLoads()
+	{
+		string file = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "MapSet", "map100.bytes");
+		System.IO.File.WriteAllBytes(file, new byte[] { 3, 0, 255, 1, 0, 0, 2, 0, 0 });
+		try
+		{
+			CMapSetLoader.Initialize();
+			Assert.True(CMapSetLoader.Load(100));
+			Assert.Equal(9, CMapSetLoader.GetDataBuff().Length);
+		}
+		finally { System.IO.File.Delete(file); CMapSetLoader.FinalizeEx(); }
+	}
 }
