@@ -501,7 +501,7 @@ internal class CMap : PjGlobal, IDisposable
 		if( standPosSet == true )
 		{
 			// A wall that would fall outside the grid (a stand at its edge) is left out.
-			if( stand_y+1 < MAP_Y )	mMap[stand_y+1][stand_x] = CHIP_BLOCK;
+			if( stand_y > 0 )		mMap[stand_y-1][stand_x] = CHIP_BLOCK;
 			if( stand_x+1 < MAP_X )	mMap[stand_y][stand_x+1] = CHIP_BLOCK;
 			if( stand_x > 0 )		mMap[stand_y][stand_x-1] = CHIP_BLOCK;
 		}
