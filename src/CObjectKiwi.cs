@@ -980,7 +980,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 
 	    // The height correction only builds while the drawn position stays above zero, so the fall
 	    // stops adding once the model has sunk to that level.
-	    if( 0 < mPosition.y - mDeadAnimHeightCorrect )
+	    if( 0 < mPosition.y + mDeadAnimHeightCorrect )
 	    {
 	    	mDeadAnimHeightCorrect += mVelocity.y;
 		}
