@@ -85,7 +85,7 @@ class CObjectItemBlock : CObjectChipBase
                 mCount = PROJECT_SEC_COUNT(SEC); // 4 * 60 / 60.0f で約 0.26秒間(keyの2倍)
 
                 mFlag = true;
-                NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, true);
+                NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, false);
 
                 CMap map = CKiwiGame.GetMap(mPlayerID);
                 if (map != null)
