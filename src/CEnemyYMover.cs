@@ -124,8 +124,6 @@ class CEnemyYMover : CObjectBase, ICollisionObject
 			
 		}
 		
-		mRotation.y += (mRotTarget - mRotation.y) * ROT_SPEED;
-		
 		
 		Vector3 charaPos = Vector3.zero;
 		// It faces player 0 horizontally whatever its movement direction.
