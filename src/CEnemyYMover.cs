@@ -124,8 +124,6 @@ class CEnemyYMover : CObjectBase, ICollisionObject
 			
 		}
 		
-		mRotation.y += (mRotTarget - mRotation.y) * ROT_SPEED;
-		
 		
 		Vector3 charaPos = Vector3.zero;
 		// It faces player 0 horizontally whatever its movement direction.
@@ -224,8 +222,6 @@ class CEnemyYMover : CObjectBase, ICollisionObject
 				
 				Vector3 vec = sphere1.C - sphere0.C;
 				float len = PjGlobal.Vec3Len(vec);
-				PjGlobal.Vec3Scale(out vec, vec, 1f / len);
-				PjGlobal.Vec3Scale(out vec, vec, sphere0.r + sphere1.r - len);
 
 				// Coincident centres give no push direction and are skipped.
 				if (len == 0) {

@@ -346,4 +346,86 @@ public class StageRuleTests : Stage
 		Assert.True(new CCharaColliManager().IntersectionSphereCylinder(sphere.mCircumscribe, cylinder, sphere.mResponce, null));
 		Assert.Equal(1.5f, sphere.mResponce.responce.y, 3);
 	}
+
+	// ---- A stage's parts, called directly ----
+
+	/// <summary>A crow pushed by the kiwi's body moves away by the depth of the overlap: the
+	/// horizontal crow along x, the vertical one along y (a body 0.5 away overlaps by 0.2).</summary>
+	[Fact]
+	public void EnemiesArePushedByTheOverlapDepth()
+	{
+		Play(0);
+		SObjectParam p = new SObjectParam();
+		p.Init();
+		p.position = new Vector3(10, 8, 0);
+		CEnemyXMover crowX = new CEnemyXMover(CKiwiGame.GetMap(0).GetObjectRootTask(), p);
+		p.position = new Vector3(20, 8, 0);
+		CEnemyYMover crowY = new CEnemyYMover(CKiwiGame.GetMap(0).GetObjectRootTask(), p);
+		foreach (Vector3 at in new[] { new Vector3(9.5f, 8, 0), new Vector3(20, 7.5f, 0) })
+		{
+			CHARACOLLI_ID body = NCharaColliSystem.EntryCharacterCollision(PjGlobal.CCM_SHAPE_SPHERE(at.x, at.y, 0, 0.5f, 1f), TASK_ID.Null, CHARACOLLI_CATEGORY.HIT_PLAYER_ATTACK);
+			NCharaColliUtil.SetValid_Search(0, body, true);
+		}
+		crowX.Exec(); crowX.CollisionString(); crowX.CollisionMap();
+		crowY.Exec(); crowY.CollisionString(); crowY.CollisionMap();
+		// A step is the thrust's half plus 0.625 of the push (half at once, a quarter as speed).
+		Assert.Equal(10f + 0.00025f + 0.125f, crowX.GetPosition().x, 4);
+		Assert.Equal(8f + 0.00025f + 0.125f, crowY.GetPosition().y, 4);
+	}
+
+	/// <summary>The blocks' draw switch, set after a new block entry and before the next rebuild,
+	/// reaches the block models that stand.</summary>
+	[Fact]
+	public void TheBlocksDrawSwitchBeforeARebuild()
+	{
+		Play(0);
+		Assert.True(CBlockManage.Entry(0, CMap.CHIP_BLOCK, 5, 10));
+		CBlockManage.SetDrawSwitch(false);
+		Assert.False(CBlockManage.GetDrawSwitch());
+		foreach (GameObject o in Engine.Objects())
+			if (o.name == "gPref_Block(Clone)") Assert.False(o.GetComponentInChildren<Renderer>().enabled);
+	}
+
+	/// <summary>Releasing an ID that is not the only registered task's fails and keeps that task.</summary>
+	[Fact]
+	public void ReleasingAnotherTaskIDKeepsTheOnlyTask()
+	{
+		CTaskIDManager.FinalizeEx();
+		Assert.True(CTaskIDManager.Initialize(4));
+		CTask task = new CTask(null);
+		TASK_ID id = task.SetTaskID();
+		Assert.False(CTaskIDManager.GetInstance().ReleaseTaskID(id + 1));
+		Assert.Same(task, CTaskIDManager.GetInstance().GetTaskID(id));
+		Assert.True(CTaskIDManager.GetInstance().ReleaseTaskID(id));
+		CTaskIDManager.FinalizeEx();
+	}
+
+	/// <summary>A stage with the goal stand in its first column loads and plays to its goal.</summary>
+	[Fact]
+	public void AGoalStandInTheFirstColumnLoads()
+	{
+		string file = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "MapSet", "map048.bytes");
+		System.IO.File.WriteAllBytes(file, new byte[] { 3, 0, 255, 54, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0, 0, 2, 0, 0 });
+		try
+		{
+			Play(48);
+			Assert.True(WaitFor(() => CKiwiGame.CheckPlayerGoalAll(), 300), "the kiwi reaches the goal");
+		}
+		finally { System.IO.File.Delete(file); }
+	}
+
+	/// <summary>A map set numbered 100 or more is read from its three-digit file (map100).</summary>
+	[Fact]
+	public void AMapSetFrom100OnLoads()
+	{
+		string file = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "MapSet", "map100.bytes");
+		System.IO.File.WriteAllBytes(file, new byte[] { 3, 0, 255, 1, 0, 0, 2, 0, 0 });
+		try
+		{
+			CMapSetLoader.Initialize();
+			Assert.True(CMapSetLoader.Load(100));
+			Assert.Equal(9, CMapSetLoader.GetDataBuff().Length);
+		}
+		finally { System.IO.File.Delete(file); CMapSetLoader.FinalizeEx(); }
+	}
 }
