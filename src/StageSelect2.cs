@@ -853,9 +853,7 @@ public class StageSelect2 : MonoBehaviour {
 
 					if (mTrialMode) {
 						// Trial stages are taken in list order: the j-th button gets list entry j.
-						if (j+1 < TrialManage.GetTrialStageMax()) {
-							disp_stage_idx = TrialManage.GetTrialStageNo(j+1);
-						}
+						disp_stage_idx = TrialManage.GetTrialStageNo(j+1);
 					} else {
 						disp_stage_idx++;
 					}
