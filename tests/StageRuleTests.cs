@@ -47,7 +47,7 @@ public class StageRuleTests : Stage
 		Assert.InRange(X, 13.5f, 14.1f);
 		Assert.True(WaitFor(() => Kiwi.GetScore() == 3600u || Dead, 200), "the 1UP on the way back");
 		Assert.Equal(3600u, Kiwi.GetScore());
-		Assert.True(Kiwi.CheckStatus(11));
+		Assert.True(Kiwi.CheckStatus(PjGlobal.eKiwiStat_Get1UP));
 	}
 
 	/// <summary>The key is taken (HUD key mark) and opens the key block with its hedge, which
@@ -61,7 +61,7 @@ public class StageRuleTests : Stage
 		Assert.Equal(CMap.CHIP_KEY_HEDGE, (int)map.GetMapChipType(10, 4));
 		Assert.DoesNotContain("Sprite_Key", Hud("Sprite_Key"));
 		RunTo(7.2f);
-		Assert.True(Kiwi.CheckStatus(10));
+		Assert.True(Kiwi.CheckStatus(PjGlobal.eKiwiStat_GetKey));
 		Assert.Contains("Sprite_Key", Hud("Sprite_Key"));
 		RunTo(11f);
 		for (int y = 2; y <= 4; y++) Assert.Equal(CMap.CHIP_NONE, (int)map.GetMapChipType(10, y));
@@ -76,7 +76,7 @@ public class StageRuleTests : Stage
 	{
 		Play(10);
 		RunTo(5.5f);
-		Assert.True(Kiwi.CheckStatus(3), "invincible");
+		Assert.True(Kiwi.CheckStatus(PjGlobal.eKiwiStat_UnDead), "invincible");
 		RunTo(9.5f);
 		Assert.Equal(200u, Kiwi.GetScore());		// the crow in the low passage
 		DrawIvy(12.3f, 1.6f, 16.7f, 1.6f);
@@ -84,7 +84,7 @@ public class StageRuleTests : Stage
 		Assert.Equal(700u, Kiwi.GetScore());
 		Assert.True(WaitFor(() => Kiwi.GetScore() >= 900u, 300), "the flying crow meets the kiwi and is beaten");
 		Assert.False(Dead);
-		Assert.True(Kiwi.CheckStatus(10), "the key");
+		Assert.True(Kiwi.CheckStatus(PjGlobal.eKiwiStat_GetKey), "the key");
 		Assert.True(WaitFor(() => CKiwiGame.CheckPlayerGoalAll(), 300), "the floor opens onto the goal blocks");
 		CMap map = CKiwiGame.GetMap(0);
 		Assert.Equal(CMap.CHIP_NONE, (int)map.GetMapChipType(28, 1));
@@ -108,9 +108,9 @@ public class StageRuleTests : Stage
 		Assert.True(WaitFor(() => Y < 1.5f, 300), "into the pit");
 		Frames(200);
 		Assert.False(Dead);
-		Assert.True(Kiwi.CheckStatus(3));
+		Assert.True(Kiwi.CheckStatus(PjGlobal.eKiwiStat_UnDead));
 		Assert.True(WaitFor(() => Dead, 600), "the spikes once the star is gone");
-		Assert.False(Kiwi.CheckStatus(3));
+		Assert.False(Kiwi.CheckStatus(PjGlobal.eKiwiStat_UnDead));
 	}
 
 	// ---- Hazards: each causes a miss ----
@@ -222,8 +222,8 @@ public class StageRuleTests : Stage
 		Assert.True(WaitFor(() => Shown(Menu + "/Button_Retry"), 1800));
 		int best = GlobalDataManage.GetScore(0);
 		Click("kiwi_menuReplayBtn");
-		Assert.True(WaitFor(() => Kiwi != null && X < 3 && Kiwi.CheckStatus(0), 120), "Retry");
-		Assert.True(WaitFor(() => !Kiwi.CheckStatus(0), 600));
+		Assert.True(WaitFor(() => Kiwi != null && X < 3 && Kiwi.CheckStatus(PjGlobal.eKiwiStat_Pause), 120), "Retry");
+		Assert.True(WaitFor(() => !Kiwi.CheckStatus(PjGlobal.eKiwiStat_Pause), 600));
 		RunTo(8.5f);
 		DrawIvy(10.3f, 1.6f, 14.7f, 1.6f);
 		Assert.True(WaitFor(() => CKiwiGame.CheckPlayerGoalAll(), 600));

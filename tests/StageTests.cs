@@ -26,13 +26,13 @@ public abstract class Stage : Game
 			MainGameInfo.mSelectStageFlag = true;
 		}
 		Program.Run("load", "KiwiMainGame");
-		Assert.True(WaitFor(() => TutorialShown || (Kiwi != null && !Kiwi.CheckStatus(0)), 2000));
+		Assert.True(WaitFor(() => TutorialShown || (Kiwi != null && !Kiwi.CheckStatus(PjGlobal.eKiwiStat_Pause)), 2000));
 		if (TutorialShown)
 		{
 			Tap(500, 300);
 			Assert.False(TutorialShown);
 		}
-		Assert.True(WaitFor(() => !Kiwi.CheckStatus(0), 600), "the kiwi starts running after Ready/Start");
+		Assert.True(WaitFor(() => !Kiwi.CheckStatus(PjGlobal.eKiwiStat_Pause), 600), "the kiwi starts running after Ready/Start");
 	}
 
 	internal static bool TutorialShown { get { return GameMenu.gpInst != null && GameMenu.gpInst.m_NodeTutorial.activeInHierarchy; } }
@@ -212,7 +212,7 @@ public class StageTests : Stage
 		Click("kiwi_menuReplayBtn");
 		Assert.True(WaitFor(() => Kiwi != null && Kiwi.GetLife() == 1 && X < 3, 120), "Retry reloads the stage");
 		Assert.False(WaitFor(() => TutorialShown, 400), "no tutorial on a retry");
-		Assert.True(WaitFor(() => !Kiwi.CheckStatus(0), 400));
+		Assert.True(WaitFor(() => !Kiwi.CheckStatus(PjGlobal.eKiwiStat_Pause), 400));
 
 		// Select from the game-over menu leads to the stage select.
 		Assert.True(WaitFor(() => Shown(Menu + "/Button_Retry"), 1200));
@@ -344,10 +344,10 @@ public class StageTests : Stage
 
 		Click("Button_Pause");
 		Click("kiwi_menuReplayBtn");
-		Assert.True(WaitFor(() => Kiwi != null && X < 3 && Kiwi.CheckStatus(0), 120), "Retry reloads the stage");
+		Assert.True(WaitFor(() => Kiwi != null && X < 3 && Kiwi.CheckStatus(PjGlobal.eKiwiStat_Pause), 120), "Retry reloads the stage");
 		Assert.Equal(1f, Time.timeScale);
 
-		Assert.True(WaitFor(() => !Kiwi.CheckStatus(0), 600));
+		Assert.True(WaitFor(() => !Kiwi.CheckStatus(PjGlobal.eKiwiStat_Pause), 600));
 		Click("Button_Pause");
 		Click("kiwi_menuStageBtn");
 		Assert.True(WaitFor(() => Application.loadedLevelName == "KiwiStageSelect2", 120));
