@@ -51,7 +51,7 @@ public static class Scenes
 		}
 		if (num.StartsWith("KiwiPage") && int.TryParse(num.Substring(8), out page) && page >= 1 && page <= 10)
 		{
-			// Chapter 1 opens with a two-page prologue (its captions are 00 and 01, PageScene.cs:104-112).
+			// Chapter 1 opens with a two-page prologue (its captions are 00 and 01).
 			int pages = page == 1 ? 2 : 1;
 			Engine.AddToScene<PageScene>(p =>
 			{
@@ -83,7 +83,7 @@ public static class Scenes
 		Digits(m.m_NodeItem, "Sprite_cnt_", 2);
 		Digits(m.m_NodeChallengeEnemy, "Sprite_num_", 3);
 		Digits(m.m_NodeChallengePlayer, "Sprite_num_", 3);
-		// The key mark beside the item count, found through m_NodeItem's parent (GameMenu.cs:194).
+		// The key mark beside the item count, found through m_NodeItem's parent.
 		Engine.AddChild<UISprite>(m.m_NodeItem.transform.parent, "Sprite_Key");
 	}
 

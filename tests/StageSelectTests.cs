@@ -72,7 +72,7 @@ public class StageSelectTests : Game
 		Program.Run("load", scene);
 	}
 
-	// Stage results as the goal saves them (CSequenceGame.cs:684-753).
+	// Stage results as the goal saves them (CSequenceGame).
 	static void Cleared(int stage, int score, int time_msec)
 	{
 		GlobalDataManage.UpdateScore(stage, score);
@@ -81,7 +81,7 @@ public class StageSelectTests : Game
 		GlobalDataManage.SaveStage(stage);
 	}
 
-	// Job: stage select in trial.
+	// Stage select in trial.
 	[Fact]
 	public void TrialSelectShowsFiveStagesOfWhichOnlyStageZeroIsOpen()
 	{
@@ -200,7 +200,7 @@ public class StageSelectTests : Game
 		Assert.Equal(50, MainGameInfo.mSelectStageNo);
 	}
 
-	// Job: chapter story pages.
+	// Chapter story pages.
 	[Fact]
 	public void StoryPageButtonTurnsThePageThenStartsTheStage()
 	{
@@ -216,7 +216,7 @@ public class StageSelectTests : Game
 		Until("KiwiMainGame");
 	}
 
-	// Job: the book.
+	// The book.
 	[Fact]
 	public void BookFromTheMenuTurnsThePagesTheSaveAllowsAndBackReturns()
 	{
@@ -259,7 +259,7 @@ public class StageSelectTests : Game
 		Assert.DoesNotContain("Button_Right", s);
 	}
 
-	// Job: end of the trial.
+	// End of the trial.
 	[Fact]
 	public void PrmGuideAsksForTheFullGameUnpaidAndBackReturnsToTheMenu()
 	{

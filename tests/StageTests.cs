@@ -140,7 +140,7 @@ public abstract class Stage : Game
 	protected const string Menu = "m_TopPanel/m_PrefPauseMenu(Clone)";
 }
 
-/// <summary>The jobs of a stage, each played as a player plays it.</summary>
+/// <summary>The parts of a stage, each played as a player plays it.</summary>
 public class StageTests : Stage
 {
 	/// <summary>Stage 0 played to the goal: the ivy bridge over the spike pit, the result menu,
@@ -227,7 +227,7 @@ public class StageTests : Stage
 	{
 		Play(6);
 		Assert.InRange((int)CKiwiGame.GetRestTimeSec(), 298, 300);
-		// The stage clock counts two of its seconds for each second of play (CKiwiGame.cs:967).
+		// The stage clock counts two of its seconds for each second of play.
 		Frames(60 * 60);
 		Assert.False(Dead);
 		Assert.InRange((int)CKiwiGame.GetRestTimeSec(), 178, 181);
