@@ -149,7 +149,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture;
-		System.Collections.Generic.Dictionary<string, float> mFloats = new System.Collections.Generic.Dictionary<string, float>();
+		Dictionary<string, float> mFloats = new Dictionary<string, float>();
 		public void SetFloat(string prop, float v) { mFloats[prop] = v; }
 		public Material() { }
 		public Material(Material src) { if (src != null) { name = src.name; mainTexture = src.mainTexture; } }
