@@ -43,13 +43,13 @@ public static class Scenes
 				return true;
 		}
 		int page;
-		string num = name.EndsWith("JP") ? name.Substring(0, name.Length - 2) : name;
-		if (num.StartsWith("KiwiBookPage") && int.TryParse(num.Substring(12), out page) && page <= 13)
+		string pageName = name.EndsWith("JP") ? name.Substring(0, name.Length - 2) : name;
+		if (pageName.StartsWith("KiwiBookPage") && int.TryParse(pageName.Substring(12), out page) && page <= 13)
 		{
-			Engine.AddToScene<BookPage>(p => { p.mPageIdx = page; p.mPageTexture = new Texture2D { name = num }; });
+			Engine.AddToScene<BookPage>(p => { p.mPageIdx = page; p.mPageTexture = new Texture2D { name = pageName }; });
 			return true;
 		}
-		if (num.StartsWith("KiwiPage") && int.TryParse(num.Substring(8), out page) && page >= 1 && page <= 10)
+		if (pageName.StartsWith("KiwiPage") && int.TryParse(pageName.Substring(8), out page) && page >= 1 && page <= 10)
 		{
 			// Chapter 1 opens with a two-page prologue (its captions are 00 and 01).
 			int pages = page == 1 ? 2 : 1;
