@@ -156,7 +156,7 @@ public class StageSelectTests : Game
 		ToFullSelect("MainGame");
 		Assert.Contains("StageName_A (0.0, 0.0, 0.0) sprite=kiwi_stageName01", Show("m_CenterPanel"));
 		Assert.DoesNotContain("m_Button_Left", Show("StageSelect2"));
-		for (int i = 0; i < 9; i++)
+		for (int i = 0; i < PjGlobal.CHAPTER_MAX - 1; i++)
 		{
 			Click("m_Button_Right");
 			Frames(50);
@@ -174,7 +174,7 @@ public class StageSelectTests : Game
 		GoogleIAB.SetOwnedForTest("kiwi_fullgame");
 		Start();
 		Frames(2);
-		for (int stage = 0; stage < 5; stage++)
+		for (int stage = 0; stage < PjGlobal.CHAPTER_STAGE_MAX; stage++)
 		{
 			GlobalDataManage.UpdateScore(stage, 100);
 			GlobalDataManage.UpdateOpenStageMax(stage + 1);
@@ -249,7 +249,7 @@ public class StageSelectTests : Game
 	{
 		Start();
 		Frames(2);
-		for (int stage = 0; stage < 50; stage++) GlobalDataManage.UpdateScore(stage, 100);
+		for (int stage = 0; stage < PjGlobal.NORMAL_STAGE_MAX; stage++) GlobalDataManage.UpdateScore(stage, 100);
 		GlobalDataManage.SaveAll();
 		ToBook();
 		for (int i = 0; i < 14; i++) Turn("Button_Right");

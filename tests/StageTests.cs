@@ -248,7 +248,7 @@ public class StageTests : Stage
 		DrawIvy(10.3f, 1.6f, 14.7f, 1.6f);
 		CObjectString ivy = Array.Find(Ivies, s => (s.GetFlag() & CObjectString.FLAG_CREATE_END) != 0);
 		Assert.NotNull(ivy);
-		Vector3 a = ivy.GetJoint(0).GetPosition(), b = ivy.GetJoint(11).GetPosition();
+		Vector3 a = ivy.GetJoint(0).GetPosition(), b = ivy.GetJoint(CObjectString.JOINT_NUM - 1).GetPosition();
 		Assert.InRange(a.x, 10.1f, 10.5f);
 		Assert.InRange(a.y, 1.4f, 1.8f);
 		Assert.InRange(b.x, 13.8f, 14.9f);
@@ -365,7 +365,7 @@ public class FullGameStageTests : Stage
 		GoogleIAB.SetOwnedForTest("kiwi_fullgame");
 		Start();
 		Frames(3);
-		for (int stage = 0; stage < 49; stage++) GlobalDataManage.UpdateScore(stage, 100);
+		for (int stage = 0; stage < PjGlobal.STAGE_NORMAL_LAST; stage++) GlobalDataManage.UpdateScore(stage, 100);
 		GlobalDataManage.SaveAll();
 		Play(49);
 		Assert.Equal(49, CGameManage.GetStageNo());
