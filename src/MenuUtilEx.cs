@@ -63,8 +63,8 @@ public class MenuUtilEx
 		return hh * NUM_WIDTH_RATE * dig_num;
 	}
 	//数値をﾋﾞｯﾄﾏｯﾌﾟ配列にｺﾝﾊﾞｰﾄ.
-	// turn_flg: true で上の桁まで0で埋める(zero_flag).
-	public static byte[] ConvertNum(int num, int dig_max, bool turn_flg)
+	// zero_flag: true で上の桁まで0で埋める.
+	public static byte[] ConvertNum(int num, int dig_max, bool zero_flag)
 	{
 		if(dig_max <= 0){
 			dig_max = 1;
@@ -89,7 +89,7 @@ public class MenuUtilEx
 				// the buffer is cut to the digits actually used.
 				if(tmp_num < 10){
 					num_buf[i] = (byte)tmp_num;
-					if(turn_flg){
+					if(zero_flag){
 						for(int j=i+1; j<num_buf.Length; j++){
 							num_buf[j] = 0;
 						}

@@ -164,9 +164,9 @@ public class StageButton
 	public void Init(int chap_chap, int chap_stg, int score, int time_milli_sec, bool item_comp, int medal_type, bool challenge_flg)
 	{
 		mOpen = true;
-		byte[] array = MenuUtilEx.ConvertNum(chap_chap, 2, turn_flg: true);
-		// Chapters below 10 blank the tens sprite so a single digit shows; turn_flg appears to
-		// return the digits in reverse order, so array[1] is the tens place.
+		byte[] array = MenuUtilEx.ConvertNum(chap_chap, 2, zero_flag: true);
+		// Chapters below 10 blank the tens sprite so a single digit shows; the digits come lowest
+		// first, so array[1] is the tens place.
 		if (chap_chap < 10)
 		{
 			SetNumber(eSprite.Chap_0, -1);
@@ -177,10 +177,10 @@ public class StageButton
 			SetNumber(eSprite.Chap_0, array[1]);
 			SetNumber(eSprite.Chap_1, array[0]);
 		}
-		array = MenuUtilEx.ConvertNum(chap_stg, 1, turn_flg: false);
+		array = MenuUtilEx.ConvertNum(chap_stg, 1, zero_flag: false);
 		SetNumber(eSprite.Chap_2, array[0]);
 		ChangeActive(eSprite.Chap_minus, flg: true);
-		array = MenuUtilEx.ConvertNum(score, 5, turn_flg: false);
+		array = MenuUtilEx.ConvertNum(score, 5, zero_flag: false);
 		for (int i = 0; i < array.Length; i++)
 		{
 			// Score digits fill the sprites from Score_4 down toward Score_0; digits not returned
@@ -579,7 +579,7 @@ public class StageTotalScore
 		gameObject.transform.localPosition = new Vector3((float)Screen.width * 0.5f - x, -y + (float)Screen.height, 0f);
 		gameObject.transform.localScale = new Vector3(point_x, point_x, point_x);
 		int num2 = 7;
-		byte[] array = MenuUtilEx.ConvertNum(num, num2, turn_flg: false);
+		byte[] array = MenuUtilEx.ConvertNum(num, num2, zero_flag: false);
 		UISprite[] array2 = new UISprite[num2];
 		for (int i = 0; i < array2.Length; i++)
 		{
