@@ -47,7 +47,7 @@ public class StageButton
 		Max
 	}
 
-	private static string[] OBJECT_SPRITE_NAME_BUF = new string[20]
+	private static string[] OBJECT_SPRITE_NAME_BUF = new string[(int)eSprite.Max]
 	{
 		"Background",
 		"chap_0",
@@ -73,7 +73,7 @@ public class StageButton
 
 	private static string SPRITE_NAME_BG_Lock = "kiwi_stageBtnLock";
 
-	private static string[] SPRITE_NAME_Medal = new string[4]
+	private static string[] SPRITE_NAME_Medal = new string[(int)eMedal.Max]
 	{
 		"kiwi_stageBtnNon",
 		"kiwi_stageBtnBronze",
@@ -87,25 +87,25 @@ public class StageButton
 		mOpen = false;
 		mButtonTop = (GameObject)UnityEngine.Object.Instantiate(p_pref_btn);
 		mButtonTop.transform.parent = p_parent;
-		mpSpriteBuf = new UISprite[20];
-		Transform transform = mButtonTop.transform;
-		transform.localPosition = Vector3.zero;
-		transform.localScale = Vector3.one;
-		Transform transform2 = transform.Find("Button");
-		mButtonButton = transform2.gameObject;
-		if (transform2 == null)
+		mpSpriteBuf = new UISprite[(int)eSprite.Max];
+		Transform top_tra = mButtonTop.transform;
+		top_tra.localPosition = Vector3.zero;
+		top_tra.localScale = Vector3.one;
+		Transform btn_tra = top_tra.Find("Button");
+		mButtonButton = btn_tra.gameObject;
+		if (btn_tra == null)
 		{
 			return;
 		}
 		// Looked up by the names in OBJECT_SPRITE_NAME_BUF, whose order must match eSprite; a
 		// missing child leaves a null slot.
-		for (int i = 0; i < 20; i++)
+		for (int i = 0; i < (int)eSprite.Max; i++)
 		{
 			string name = OBJECT_SPRITE_NAME_BUF[i];
-			Transform transform3 = transform2.Find(name);
-			if (transform3 != null)
+			Transform spr_tra = btn_tra.Find(name);
+			if (spr_tra != null)
 			{
-				mpSpriteBuf[i] = transform3.gameObject.GetComponent<UISprite>();
+				mpSpriteBuf[i] = spr_tra.gameObject.GetComponent<UISprite>();
 			}
 			else
 			{
@@ -155,7 +155,7 @@ public class StageButton
 		ChangeSprite(eSprite.Background, SPRITE_NAME_BG_Lock);
 		// Starts at 1 so Background stays visible and only the lock art shows; every sprite must
 		// have been found in the prefab or this throws.
-		for (int i = 1; i < 20; i++)
+		for (int i = 1; i < (int)eSprite.Max; i++)
 		{
 			mpSpriteBuf[i].gameObject.SetActive(value: false);
 		}
@@ -164,40 +164,40 @@ public class StageButton
 	public void Init(int chap_chap, int chap_stg, int score, int time_milli_sec, bool item_comp, int medal_type, bool challenge_flg)
 	{
 		mOpen = true;
-		byte[] array = MenuUtilEx.ConvertNum(chap_chap, 2, zero_flag: true);
+		byte[] digits = MenuUtilEx.ConvertNum(chap_chap, 2, zero_flag: true);
 		// Chapters below 10 blank the tens sprite so a single digit shows; the digits come lowest
-		// first, so array[1] is the tens place.
+		// first, so digits[1] is the tens place.
 		if (chap_chap < 10)
 		{
 			SetNumber(eSprite.Chap_0, -1);
-			SetNumber(eSprite.Chap_1, array[0]);
+			SetNumber(eSprite.Chap_1, digits[0]);
 		}
 		else
 		{
-			SetNumber(eSprite.Chap_0, array[1]);
-			SetNumber(eSprite.Chap_1, array[0]);
+			SetNumber(eSprite.Chap_0, digits[1]);
+			SetNumber(eSprite.Chap_1, digits[0]);
 		}
-		array = MenuUtilEx.ConvertNum(chap_stg, 1, zero_flag: false);
-		SetNumber(eSprite.Chap_2, array[0]);
+		digits = MenuUtilEx.ConvertNum(chap_stg, 1, zero_flag: false);
+		SetNumber(eSprite.Chap_2, digits[0]);
 		ChangeActive(eSprite.Chap_minus, flg: true);
-		array = MenuUtilEx.ConvertNum(score, 5, zero_flag: false);
-		for (int i = 0; i < array.Length; i++)
+		digits = MenuUtilEx.ConvertNum(score, 5, zero_flag: false);
+		for (int i = 0; i < digits.Length; i++)
 		{
 			// Score digits fill the sprites from Score_4 down toward Score_0; digits not returned
 			// are blanked with -1.
-			SetNumber((eSprite)(10 - i), array[i]);
+			SetNumber(eSprite.Score_4 - i, digits[i]);
 		}
-		for (int j = array.Length; j < 5; j++)
+		for (int j = digits.Length; j < 5; j++)
 		{
-			SetNumber((eSprite)(10 - j), -1);
+			SetNumber(eSprite.Score_4 - j, -1);
 		}
-		mpSpriteBuf[5].gameObject.SetActive(item_comp);
+		mpSpriteBuf[(int)eSprite.ItemComp].gameObject.SetActive(item_comp);
 		if (item_comp)
 		{
-			int[] array2 = MenuUtilEx.ConvertTime(time_milli_sec);
-			for (int k = 0; k < array2.Length; k++)
+			int[] time_digits = MenuUtilEx.ConvertTime(time_milli_sec);
+			for (int k = 0; k < time_digits.Length; k++)
 			{
-				SetNumber((eSprite)(11 + k), array2[k]);
+				SetNumber(eSprite.Time_0 + k, time_digits[k]);
 			}
 			ChangeActive(eSprite.Time_Sep_0, flg: true);
 			ChangeActive(eSprite.Time_Sep_1, flg: true);
@@ -206,14 +206,14 @@ public class StageButton
 		{
 			for (int l = 0; l < 6; l++)
 			{
-				ChangeActive((eSprite)(11 + l), flg: false);
+				ChangeActive(eSprite.Time_0 + l, flg: false);
 			}
 			ChangeActive(eSprite.Time_Sep_0, flg: false);
 			ChangeActive(eSprite.Time_Sep_1, flg: false);
 		}
-		mpSpriteBuf[19].gameObject.SetActive(challenge_flg);
+		mpSpriteBuf[(int)eSprite.Challenge].gameObject.SetActive(challenge_flg);
 		// Any medal value outside the four background sprites falls back to the plain background.
-		if (medal_type < 0 || medal_type >= 4)
+		if (medal_type < 0 || medal_type >= (int)eMedal.Max)
 		{
 			medal_type = 0;
 		}
@@ -222,15 +222,15 @@ public class StageButton
 
 	private void ChangeSprite(eSprite idx, string name)
 	{
-		UISprite uISprite = mpSpriteBuf[(int)idx];
+		UISprite spr = mpSpriteBuf[(int)idx];
 		if (string.IsNullOrEmpty(name))
 		{
-			uISprite.gameObject.SetActive(value: false);
+			spr.gameObject.SetActive(value: false);
 			return;
 		}
-		uISprite.gameObject.SetActive(value: true);
-		uISprite.spriteName = name;
-		uISprite.MakePixelPerfect();
+		spr.gameObject.SetActive(value: true);
+		spr.spriteName = name;
+		spr.MakePixelPerfect();
 	}
 
 	private void ChangeActive(eSprite idx, bool flg)
@@ -291,7 +291,7 @@ public class ChapterButton
 	/// </summary>
 	public void Exec(bool flg)
 	{
-		float num = 0.05f;
+		float step = 0.05f;
 		switch (mMode)
 		{
 		case eMode.On:
@@ -307,7 +307,7 @@ public class ChapterButton
 				mMode = eMode.FadeIn;
 				break;
 			}
-			mAlpha -= num;
+			mAlpha -= step;
 			// Deactivation happens only after alpha reaches zero so the fade is seen to
 			// completion.
 			if (mAlpha <= 0f)
@@ -324,7 +324,7 @@ public class ChapterButton
 				mMode = eMode.FadeOut;
 				break;
 			}
-			mAlpha += num;
+			mAlpha += step;
 			// FadeIn stays in that mode after reaching full alpha, clamped at 1, until hidden
 			// again.
 			if (mAlpha >= 1f)
@@ -387,8 +387,8 @@ public class StageSelectBG
 		// Each background owns layer 9 + idx so its camera culls only its own model; cameras for
 		// different chapters never draw each other's backgrounds.
 		mLayer = 9 + idx;
-		GameObject gameObject = new GameObject("bg camera " + idx);
-		mCamera = gameObject.AddComponent<Camera>();
+		GameObject cam_obj = new GameObject("bg camera " + idx);
+		mCamera = cam_obj.AddComponent<Camera>();
 		mCamera.CopyFrom(main_camera);
 		mCamera.cullingMask = 1 << mLayer;
 		mCamera.clearFlags = CameraClearFlags.Skybox;
@@ -413,20 +413,20 @@ public class StageSelectBG
 			{
 				return;
 			}
-			Transform transform = KiwiResourceMap.Get(chap_idx);
-			if (transform != null)
+			Transform pref = KiwiResourceMap.Get(chap_idx);
+			if (pref != null)
 			{
-				Transform transform2 = (Transform)UnityEngine.Object.Instantiate(transform);
-				if (transform2 != null)
+				Transform mdl_tra = (Transform)UnityEngine.Object.Instantiate(pref);
+				if (mdl_tra != null)
 				{
 					// The instantiated hierarchy keeps its prefab layers, so every child is moved
 					// onto this camera's layer or it would be culled.
-					Transform[] componentsInChildren = transform2.GetComponentsInChildren<Transform>();
-					foreach (Transform transform3 in componentsInChildren)
+					Transform[] children = mdl_tra.GetComponentsInChildren<Transform>();
+					foreach (Transform child in children)
 					{
-						transform3.gameObject.layer = mLayer;
+						child.gameObject.layer = mLayer;
 					}
-					mpMdl = transform2.gameObject;
+					mpMdl = mdl_tra.gameObject;
 					mpMdl.transform.localPosition = new Vector3(0f, 0f, 250f);
 					mpMdl.transform.localScale = Vector3.one;
 					mpMdl.layer = mLayer;
@@ -480,48 +480,48 @@ public class StageSelectBG
 			// difference from the clipped rect center is scaled to near-plane units so the frustum
 			// shifts with it. Example: Screen.width 800, px 200 gives rect x 200, width 600,
 			// center 500, slid center 600, so the offset is -100 * 800 / 600 in pixels before
-			// scaling by num3 / 800.
-			float num = Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
-			float num2 = nearClipPlane * num * 2f;
-			float num3 = num2 * cam.aspect;
-			float num4 = (0f - num3) * 0.5f;
-			float num5 = num3 * 0.5f;
-			float num6 = num2 * 0.5f;
-			float num7 = (0f - num2) * 0.5f;
-			float num8 = pixelRect.x + pixelRect.width * 0.5f;
-			float num9 = px + (float)Screen.width * 0.5f;
-			float num10 = (0f - (num9 - num8)) * (float)Screen.width / pixelRect.width;
-			num10 *= num3 / (float)Screen.width;
-			num4 += num10;
-			num5 += num10;
+			// scaling by near_w / 800.
+			float tan_half = Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float near_h = nearClipPlane * tan_half * 2f;
+			float near_w = near_h * cam.aspect;
+			float left = (0f - near_w) * 0.5f;
+			float right = near_w * 0.5f;
+			float top = near_h * 0.5f;
+			float bottom = (0f - near_h) * 0.5f;
+			float rect_cx = pixelRect.x + pixelRect.width * 0.5f;
+			float slid_cx = px + (float)Screen.width * 0.5f;
+			float shift = (0f - (slid_cx - rect_cx)) * (float)Screen.width / pixelRect.width;
+			shift *= near_w / (float)Screen.width;
+			left += shift;
+			right += shift;
 			// Standard off-center perspective matrix built from the shifted left/right and
 			// unchanged top/bottom, so the visible part of the background does not squash into the
 			// narrower viewport.
-			float m = 2f * nearClipPlane / (num5 - num4);
-			float m2 = 2f * nearClipPlane / (num6 - num7);
-			float m3 = (num5 + num4) / (num5 - num4);
-			float m4 = (num6 + num7) / (num6 - num7);
-			float m5 = (0f - (farClipPlane + nearClipPlane)) / (farClipPlane - nearClipPlane);
-			float m6 = -2f * farClipPlane * nearClipPlane / (farClipPlane - nearClipPlane);
-			float m7 = -1f;
-			Matrix4x4 identity = Matrix4x4.identity;
-			identity[0, 0] = m;
-			identity[0, 1] = 0f;
-			identity[0, 2] = m3;
-			identity[0, 3] = 0f;
-			identity[1, 0] = 0f;
-			identity[1, 1] = m2;
-			identity[1, 2] = m4;
-			identity[1, 3] = 0f;
-			identity[2, 0] = 0f;
-			identity[2, 1] = 0f;
-			identity[2, 2] = m5;
-			identity[2, 3] = m6;
-			identity[3, 0] = 0f;
-			identity[3, 1] = 0f;
-			identity[3, 2] = m7;
-			identity[3, 3] = 0f;
-			cam.projectionMatrix = identity;
+			float m00 = 2f * nearClipPlane / (right - left);
+			float m11 = 2f * nearClipPlane / (top - bottom);
+			float m02 = (right + left) / (right - left);
+			float m12 = (top + bottom) / (top - bottom);
+			float m22 = (0f - (farClipPlane + nearClipPlane)) / (farClipPlane - nearClipPlane);
+			float m23 = -2f * farClipPlane * nearClipPlane / (farClipPlane - nearClipPlane);
+			float m32 = -1f;
+			Matrix4x4 proj = Matrix4x4.identity;
+			proj[0, 0] = m00;
+			proj[0, 1] = 0f;
+			proj[0, 2] = m02;
+			proj[0, 3] = 0f;
+			proj[1, 0] = 0f;
+			proj[1, 1] = m11;
+			proj[1, 2] = m12;
+			proj[1, 3] = 0f;
+			proj[2, 0] = 0f;
+			proj[2, 1] = 0f;
+			proj[2, 2] = m22;
+			proj[2, 3] = m23;
+			proj[3, 0] = 0f;
+			proj[3, 1] = 0f;
+			proj[3, 2] = m32;
+			proj[3, 3] = 0f;
+			cam.projectionMatrix = proj;
 		}
 	}
 }
@@ -560,51 +560,51 @@ public class StageTotalScore
 		{
 			return null;
 		}
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(p_pref);
-		if (gameObject == null)
+		GameObject obj = (GameObject)UnityEngine.Object.Instantiate(p_pref);
+		if (obj == null)
 		{
 			return null;
 		}
-		gameObject.transform.parent = p_panel.transform;
-		StageSelect2.CalcScale(out var point_x, out var _, out var _);
+		obj.transform.parent = p_panel.transform;
+		StageSelect2.CalcScale(out var ss, out var _, out var _);
 		// Offsets from the top-right corner are scaled by the same factor as the panel so
 		// placement matches at any resolution.
-		float x = 114f * point_x;
-		float y = 64f * point_x;
+		float x = 114f * ss;
+		float y = 64f * ss;
 		if (!GlobalDataManage.IsFullGame())
 		{
-			Vector3 localScale = gameObject.transform.Find("Background").localScale;
-			y = 120f + localScale.y * 0.5f * point_x;
+			Vector3 bg_scale = obj.transform.Find("Background").localScale;
+			y = 120f + bg_scale.y * 0.5f * ss;
 		}
-		gameObject.transform.localPosition = new Vector3((float)Screen.width * 0.5f - x, -y + (float)Screen.height, 0f);
-		gameObject.transform.localScale = new Vector3(point_x, point_x, point_x);
-		int num2 = 7;
-		byte[] array = MenuUtilEx.ConvertNum(num, num2, zero_flag: false);
-		UISprite[] array2 = new UISprite[num2];
-		for (int i = 0; i < array2.Length; i++)
+		obj.transform.localPosition = new Vector3((float)Screen.width * 0.5f - x, -y + (float)Screen.height, 0f);
+		obj.transform.localScale = new Vector3(ss, ss, ss);
+		int dig_num = 7;
+		byte[] digits = MenuUtilEx.ConvertNum(num, dig_num, zero_flag: false);
+		UISprite[] digit_sprs = new UISprite[dig_num];
+		for (int i = 0; i < digit_sprs.Length; i++)
 		{
 			// score_6 holds the first digit, descending to score_0, mirroring the stage button
 			// digit order.
-			array2[i] = gameObject.transform.Find("score_" + (num2 - i - 1)).GetComponent<UISprite>();
+			digit_sprs[i] = obj.transform.Find("score_" + (dig_num - i - 1)).GetComponent<UISprite>();
 		}
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < digits.Length; i++)
 		{
-			StageSelectUtil.SetNumber(array2[i], array[i]);
+			StageSelectUtil.SetNumber(digit_sprs[i], digits[i]);
 		}
-		for (int i = array.Length; i < num2; i++)
+		for (int i = digits.Length; i < dig_num; i++)
 		{
-			StageSelectUtil.SetNumber(array2[i], -1);
+			StageSelectUtil.SetNumber(digit_sprs[i], -1);
 		}
-		int[] array3 = MenuUtilEx.ConvertTime(pOutTotalTime);
-		for (int j = 0; j < array3.Length; j++)
+		int[] time_digits = MenuUtilEx.ConvertTime(pOutTotalTime);
+		for (int j = 0; j < time_digits.Length; j++)
 		{
-			UISprite component = gameObject.transform.Find("time_" + j).GetComponent<UISprite>();
-			StageSelectUtil.SetNumber(component, array3[j]);
+			UISprite spr = obj.transform.Find("time_" + j).GetComponent<UISprite>();
+			StageSelectUtil.SetNumber(spr, time_digits[j]);
 		}
-		UISprite component2 = gameObject.transform.Find("Background").GetComponent<UISprite>();
-		string[] array4 = new string[4] { "kiwi_stageTotalNon", "kiwi_stageTotalBronz", "kiwi_stageTotalSilver", "kiwi_stageTotalGold" };
+		UISprite bg_spr = obj.transform.Find("Background").GetComponent<UISprite>();
+		string[] bg_names = new string[4] { "kiwi_stageTotalNon", "kiwi_stageTotalBronz", "kiwi_stageTotalSilver", "kiwi_stageTotalGold" };
 		// The rank value indexes this array directly, so it must be within 0 to 3.
-		component2.spriteName = array4[(int)eRank];
-		return gameObject;
+		bg_spr.spriteName = bg_names[(int)eRank];
+		return obj;
 	}
 }
