@@ -114,7 +114,7 @@ class CSoundManage : PjGlobal
 
         // Effect 30 gets one persistent source that is reused, so repeated rock breaks restart the
         // same playback instead of stacking new ones.
-        if (se_id == 30) {
+        if (se_id == SND_PC_BREAKROCK) {
             if(g_BreakRock == null)
             {
                 g_BreakRock = new GameObject("KiwiAudioSource_BreakRock");
@@ -143,7 +143,7 @@ class CSoundManage : PjGlobal
     {
         // Category 2 is checked against the music setting; every other category is checked against
         // the effect setting.
-        if (cat_id == 2)
+        if (cat_id == E_SOUND_CATEGORY_BGM)
         {
             if (CheckEnableBGM() == false)
             {

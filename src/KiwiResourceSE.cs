@@ -73,8 +73,8 @@ public class KiwiResourceSE : MonoBehaviour {
 
 		// 45 slots cover the highest ID used, 44; IDs with no clip assigned below (0, 6, 7, 9, 18,
 		// 19, 21) stay null.
-		g_SndBuf = new AudioClip[45];
-		for( int i = 0; i < 45; i++ ) {
+		g_SndBuf = new AudioClip[PjGlobal.SND_MAX];
+		for( int i = 0; i < PjGlobal.SND_MAX; i++ ) {
 			g_SndBuf[i] = null;
 		}
 		// Slot numbers are the sound IDs callers pass to GetAudioClip, not field order: for

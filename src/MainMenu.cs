@@ -157,7 +157,7 @@ public class MainMenu : MonoBehaviour
 					mMain.MoveIn( true );
 					mMoreBtn.MoveOut();
 					mMode = eMode.Main;
-					CSoundManage.Play( 13 );
+					CSoundManage.Play( PjGlobal.SND_JNG_GAME_START );
 				}
 			}
 			break;

@@ -93,21 +93,21 @@ public class PauseMenu : IDisposable
 			{
 				GameMenu.DeletePauseMenu();
 				mOpenFlag = false;
-				CSoundManage.Play(24);
+				CSoundManage.Play(CSND.SE_TouchCancel);
 			}
 			else if(GameMenu.CheckButton(GameMenu.eBtn.Pause_Retry))
 			{
 				//選択フラグ立てる.
 				mSelectFlag = true;
 				mResult = eResult.Restart;
-				CSoundManage.Play(25);
+				CSoundManage.Play(CSND.SE_Touch);
 			}
 			else if(GameMenu.CheckButton(GameMenu.eBtn.Pause_Select))
 			{
 				//選択フラグ立てる.
 				mSelectFlag = true;
 				mResult = eResult.StageSelect;
-				CSoundManage.Play(25);
+				CSoundManage.Play(CSND.SE_Touch);
 			}
 		}
 

@@ -260,7 +260,7 @@ public class ResultMenu : System.IDisposable
 					mAnimMedalBuf[mCnt01].Init(mSprMedalBuf[mCnt01].transform);
 					mCnt01++;
 					mCnt00 = PjGlobal.PROJECT_SEC_COUNT(MEDAL_WAIT_SEC);
-					CSoundManage.Play(28);
+					CSoundManage.Play(PjGlobal.SND_SYS_SCORE_COUNT);
 				}
 				else
 				{
@@ -335,7 +335,7 @@ public class ResultMenu : System.IDisposable
 			//サウンド
 			if (mSoundCnt == 0)
 			{
-				CSoundManage.Play(28);
+				CSoundManage.Play(PjGlobal.SND_SYS_SCORE_COUNT);
 			}
 			mSoundCnt++;
 			if (mSoundCnt > 3)
