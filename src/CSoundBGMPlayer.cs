@@ -4,10 +4,10 @@ using UnityEngine;
 class CSoundBGMPlayer : CTask
 {
 	/// <summary>
-	/// 0xffffffff marks "no task registered"; Initialize, GetInstance and FinalizeEx all test for
+	/// TID_NONE marks "no task registered"; Initialize, GetInstance and FinalizeEx all test for
 	/// it.
 	/// </summary>
-	static TASK_ID sTaskID = (TASK_ID)0xffffffff;
+	static TASK_ID sTaskID = TID_NONE;
 	
 	/// <summary>
 	/// One entry per chapter of five stages; ReqStart indexes it with (stage % 50) / 5, so it needs
@@ -29,7 +29,7 @@ class CSoundBGMPlayer : CTask
 	public static bool Initialize()
 	{
 		// Only one player is created; a second Initialize returns true without making another.
-		if ((uint)sTaskID == 0xffffffff)
+		if ((uint)sTaskID == TID_NONE)
 		{
 			CSoundBGMPlayer pTask = new CSoundBGMPlayer();
 			
@@ -38,7 +38,7 @@ class CSoundBGMPlayer : CTask
 				sTaskID = pTask.SetTaskID();
 			}
 		}
-		return ((uint)sTaskID != 0xffffffff);
+		return ((uint)sTaskID != TID_NONE);
 	}
 	public static void FinalizeEx(){
 		CSoundBGMPlayer pTask = GetInstance ();
@@ -48,10 +48,10 @@ class CSoundBGMPlayer : CTask
 		}
 		
 		// Cleared even when no live task was found, so a later Initialize can register afresh.
-		sTaskID = (TASK_ID)0xffffffff;
+		sTaskID = TID_NONE;
 	}
 	public static CSoundBGMPlayer GetInstance(){
-		if ((uint)sTaskID == 0xffffffff){
+		if ((uint)sTaskID == TID_NONE){
 			return null;
 		}
 		
@@ -112,7 +112,7 @@ class CSoundBGMPlayer : CTask
 		mSoundIDDst = -1;
 		
 		mpGObj = new GameObject("BGMPlayer");
-		if((bool)mpGObj)
+		if(mpGObj)
 		{
 			mpHandle = mpGObj.AddComponent<AudioSource>();
 		}
@@ -159,7 +159,7 @@ class CSoundBGMPlayer : CTask
 			mSoundIDDst = soundID;
 			
 			if(mSoundIDSrc==-1){
-				CSoundManage.Play((int)CSoundManage.eDevice.eDev_BGM, (int)soundID, mpHandle, true);
+				CSoundManage.Play((int)CSoundManage.eDevice.eDev_BGM, soundID, mpHandle, true);
 				
 				mSoundIDSrc = soundID;
 			}else{
@@ -171,7 +171,7 @@ class CSoundBGMPlayer : CTask
 					return;
 				}
 				
-					CSoundManage.Play((int)CSoundManage.eDevice.eDev_BGM, (int)soundID, mpHandle, true);
+					CSoundManage.Play((int)CSoundManage.eDevice.eDev_BGM, soundID, mpHandle, true);
 					mSoundIDSrc = soundID;
 			}
 		}
@@ -184,20 +184,20 @@ class CSoundBGMPlayer : CTask
 			mSoundIDDst = soundID;
 			
 			if(mSoundIDSrc==-1){
-				CSoundManage.Play((int)CSoundManage.eDevice.eDev_BGM, (int)soundID, mpHandle, loop);
+				CSoundManage.Play((int)CSoundManage.eDevice.eDev_BGM, soundID, mpHandle, loop);
 				
 				mSoundIDSrc = soundID;
 			}else{
 				// Unlike ReqChange, the same track is played again here, which is what makes this
 				// a restart.
 				if(mSoundIDDst == mSoundIDSrc){
-					CSoundManage.Play((int)CSoundManage.eDevice.eDev_BGM, (int)soundID, mpHandle, loop);
+					CSoundManage.Play((int)CSoundManage.eDevice.eDev_BGM, soundID, mpHandle, loop);
 					mSoundIDSrc = soundID;
 					
 					return;
 				}
 				
-					CSoundManage.Play((int)CSoundManage.eDevice.eDev_BGM, (int)soundID, mpHandle, loop);
+					CSoundManage.Play((int)CSoundManage.eDevice.eDev_BGM, soundID, mpHandle, loop);
 					mSoundIDSrc = soundID;
 			}
 		}
