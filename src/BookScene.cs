@@ -397,7 +397,7 @@ public class BookScene : MonoBehaviour
                 tex = tex_text;
                 // Text is normalised to 960 texels wide. Example: a 480-wide text texture gets nx
                 // 2, so it is drawn at 960*ratio.
-                float nx = 960.0f / (float)tex.width;
+                float nx = 960.0f / tex.width;
                 scale = new Vector3(tex.width*ratio*nx, tex.height*ratio*nx, 1);
                 Material mat3 = new Material(ui_text.material);
                 mat3.mainTexture = tex;

@@ -177,7 +177,7 @@ public class Fader : MonoBehaviour
         {
             // During a fade, each step is at least one target frame, so a 1 s fade at 60 fps ends
             // within 60 frames even if smoothDeltaTime is small.
-            float limit = 1.0f / (float)Application.targetFrameRate;
+            float limit = 1.0f / Application.targetFrameRate;
             if (time_delta < limit)
             {
                 time_delta = limit;

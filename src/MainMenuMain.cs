@@ -179,7 +179,7 @@ public class MainMenuMain
 			if( obj != null )
 			{
 				tra = obj.transform;
-				mTransBuf[(int)over_idx] = tra;
+				mTransBuf[over_idx] = tra;
 				
 				// transform はオブジェクト作成時に実行しないとエラーになる
 				tra.parent = _panel.transform;
@@ -221,17 +221,17 @@ public class MainMenuMain
 				move_dwon.x = move_up.x = move_x * bg_scl.x * space_size;
 				// Parked buttons are placed at column 10, which puts them to the side of the row
 				// instead of in it.
-				if( visible[(int)over_idx-(int)eTrans.BtnStart] )
+				if( visible[over_idx-(int)eTrans.BtnStart] )
 				{
 					move_dwon.x = move_up.x = 10.0f * bg_scl.x * space_size;
 				}
 
 				// 管理用ツイーンセット
-				mTweenBuf[(int)over_idx] = new MainMenuTween( move_dwon, move_up, tra );
+				mTweenBuf[over_idx] = new MainMenuTween( move_dwon, move_up, tra );
 			}
 
 			// The column advances only for buttons in the row, so parked buttons leave no gaps.
-			if( !visible[(int)over_idx-(int)eTrans.BtnStart] )
+			if( !visible[over_idx-(int)eTrans.BtnStart] )
 			{
 				move_x += 1.0f;
 			}
