@@ -203,8 +203,8 @@ public class BookScene : MonoBehaviour
         mPageTextureImg = m_NGUITextureImg.GetComponent<UITexture>();
         mPageTextureText = m_NGUITextureText.GetComponent<UITexture>();
 
-        float scale_x, offset_x, height;
-        MainMenu.CalcScale(out scale_x, out offset_x, out height);
+        float scale_x, scale_w, scale_h;
+        MainMenu.CalcScale(out scale_x, out scale_w, out scale_h);
 
         // Only children whose names start with "Anchor" are scaled, so all buttons grow with the
         // screen width.
@@ -219,14 +219,14 @@ public class BookScene : MonoBehaviour
         }
 
         // ボタンハンドラ設定
-        Transform obj_test = null;
+        Transform panel_tra = null;
 
-        obj_test = m_TopPanel.transform;
-        MainMenuUtil.AddOnClick(obj_test.Find("Anchor_Back").Find("Button_Back").gameObject, this.gameObject, "OnClick_Back");
-        MainMenuUtil.AddOnClick(obj_test.Find("Anchor_Left").Find("Button_Left").gameObject, this.gameObject, "OnClick_Left");
-        MainMenuUtil.AddOnClick(obj_test.Find("Anchor_Right").Find("Button_Right").gameObject, this.gameObject, "OnClick_Right");
+        panel_tra = m_TopPanel.transform;
+        MainMenuUtil.AddOnClick(panel_tra.Find("Anchor_Back").Find("Button_Back").gameObject, this.gameObject, "OnClick_Back");
+        MainMenuUtil.AddOnClick(panel_tra.Find("Anchor_Left").Find("Button_Left").gameObject, this.gameObject, "OnClick_Left");
+        MainMenuUtil.AddOnClick(panel_tra.Find("Anchor_Right").Find("Button_Right").gameObject, this.gameObject, "OnClick_Right");
 
-        mBuyBtn = obj_test.Find("Anchor_Shop").Find("Button_Buy").gameObject;
+        mBuyBtn = panel_tra.Find("Anchor_Shop").Find("Button_Buy").gameObject;
         MainMenuUtil.AddOnClick(mBuyBtn, this.gameObject, "OnClick_Buy");
         // Outside the full game the buy button is moved to the left edge, 180 units in from it.
         if( GlobalDataManage.IsFullGame() == false ) {

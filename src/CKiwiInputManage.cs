@@ -115,16 +115,16 @@ class CKiwiInputManage : PjGlobal
 				if (!mStatus[i].mIsSensorLost) {
 					mStatus[i].mPosition.x = Input.mousePosition.x;
 					mStatus[i].mPosition.y = Input.mousePosition.y;
-					Camera m_camera = CRenderManage.GetCamera();
-					Vector3 m_Position;
-					m_Position.x = mStatus[i].mPosition.x;
-					m_Position.y = mStatus[i].mPosition.y;
+					Camera camera = CRenderManage.GetCamera();
+					Vector3 pos;
+					pos.x = mStatus[i].mPosition.x;
+					pos.y = mStatus[i].mPosition.y;
 					// The world point is placed 0.51 units short of the world Z origin, in front
 					// of a camera on the Z axis. It is only updated while a button is held.
-					m_Position.z = Mathf.Abs(m_camera.transform.position.z);
-					m_Position.z -= 0.51f;
-					m_Position = m_camera.ScreenToWorldPoint(m_Position);
-					mStatus[i].mWorldPos = m_Position;
+					pos.z = Mathf.Abs(camera.transform.position.z);
+					pos.z -= 0.51f;
+					pos = camera.ScreenToWorldPoint(pos);
+					mStatus[i].mWorldPos = pos;
 				}
 				
 

@@ -37,8 +37,8 @@ public	class MainMenuSetting
 
 		// The row pitch is 1.5 times the first button's scaled height. Buttons slide in from the
 		// right, half a screen plus one width off.
-		float width = tmp_scl.y * hs;
-		float height = width * 1.5f;
+		float btn_h = tmp_scl.y * hs;
+		float height = btn_h * 1.5f;
 
 		move_right = Vector3.zero;
 		move_right.y = height*0.5f + Screen.height*0.05f;

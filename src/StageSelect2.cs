@@ -264,8 +264,8 @@ public class StageSelect2 : MonoBehaviour {
 		//------------
 		// チャプター
 		mChapterBtnBuf = new ChapterButton[2];
-		mChapterBtnBuf[0] = new ChapterButton(m_Button_Left, (mChapterIdx > 0));
-		mChapterBtnBuf[1] = new ChapterButton(m_Button_Right, (mChapterIdx < mChapterOpenMax));
+		mChapterBtnBuf[CHAPTER_BUTTON_ID_Left] = new ChapterButton(m_Button_Left, (mChapterIdx > 0));
+		mChapterBtnBuf[CHAPTER_BUTTON_ID_Right] = new ChapterButton(m_Button_Right, (mChapterIdx < mChapterOpenMax));
 
 
 		//------------
@@ -826,12 +826,12 @@ public class StageSelect2 : MonoBehaviour {
 					// rest are skipped.
 					if ((ofs2 >= edge_x_l) && (ofs2 <= edge_x_r) && (button_idx < STAGE_BUTTON_MAX)) {
 						//見ている位置からオブジェクト表示をオフ→オンにする
-						bool chk01 = true;
+						bool need_update = true;
 						// If a button already shows this stage it moves to the current slot, so
 						// its state is kept and not rebuilt.
 						for (int k=button_idx; k<STAGE_BUTTON_MAX; k++) {
 							if (mButtonBuf[k].mStageIdx == disp_stage_idx) {
-								chk01 = false;
+								need_update = false;
 								if (k != button_idx) {
 									//状態入れ替え
 									StageButton tmp_button = mButtonBuf[k];
@@ -841,7 +841,7 @@ public class StageSelect2 : MonoBehaviour {
 								}
 							}
 						}
-						if (chk01) {
+						if (need_update) {
 							mButtonBuf[button_idx].Update(disp_stage_idx);
 						}
 						mButtonBuf[button_idx].SetPosition(ofs2, new_y_btm);
