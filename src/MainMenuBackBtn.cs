@@ -28,21 +28,21 @@ public	class MainMenuBackBtn
 		Transform tra_bg = mBtnObj.transform.Find("Background");
 		scl = tra_bg.localScale;
 		
-		Vector3 move_up,move_dwon;
+		Vector3 move_up,move_down;
 		move_up = new Vector3();
 		// Shown at the left screen edge near the top; hidden one button width further left.
 		move_up.x = -(Screen.width*0.5f);
 		move_up.y = Screen.height*0.49f - scl.y*v*0.5f;
 		move_up.z = 0.0f;
-		move_dwon = move_up;
-		move_dwon.x -= scl.x*v;
+		move_down = move_up;
+		move_down.x -= scl.x*v;
 		
-		mTween = new MainMenuTween( move_dwon, move_up );
+		mTween = new MainMenuTween( move_down, move_up );
 		mTween.SetMoveSpeedSec(0.5f);
 		
 		// The tween has no transform attached, so Exec copies its position onto the button by
 		// hand.
-		mBtnObj.transform.localPosition = move_dwon;
+		mBtnObj.transform.localPosition = move_down;
 	}
 	
 	public void AddOnClick( GameObject p_owner, string func_name )

@@ -106,14 +106,14 @@ public class MainMenuMain
 		tra.localScale = scl;
 		mFotterSize = scl;
 
-		Vector3 move_dwon, move_up;
+		Vector3 move_down, move_up;
 		float height = scl.y + 32.0f;
 
 		move_up = new Vector3( 0, Screen.height*-0.56f, 0 );
-		move_dwon = move_up;
-		move_dwon.y -= height;
+		move_down = move_up;
+		move_down.y -= height;
 		tra.localPosition = move_up;
-		mTweenBuf[(int)eTrans.Fotter] = new MainMenuTween( move_dwon, move_up, tra );
+		mTweenBuf[(int)eTrans.Fotter] = new MainMenuTween( move_down, move_up, tra );
 
 		// メニュー生成
 		string[] bg_sprite = new string[]{
@@ -161,7 +161,7 @@ public class MainMenuMain
 		}
 
 		move_up.y = Screen.height * -0.56f + scl.y * 0.55f;
-		move_dwon.y = move_up.y - height;
+		move_down.y = move_up.y - height;
 
 		// Starting column so the row is centred on x = 0. For example, 4 buttons start at -1.5 and
 		// step by 1 to -0.5, 0.5 and 1.5.
@@ -218,16 +218,16 @@ public class MainMenuMain
 					spr.spriteName = bg_sprite[i];
 				}
 
-				move_dwon.x = move_up.x = move_x * bg_scl.x * space_size;
+				move_down.x = move_up.x = move_x * bg_scl.x * space_size;
 				// Parked buttons are placed at column 10, which puts them to the side of the row
 				// instead of in it.
 				if( visible[over_idx-(int)eTrans.BtnStart] )
 				{
-					move_dwon.x = move_up.x = 10.0f * bg_scl.x * space_size;
+					move_down.x = move_up.x = 10.0f * bg_scl.x * space_size;
 				}
 
 				// 管理用ツイーンセット
-				mTweenBuf[over_idx] = new MainMenuTween( move_dwon, move_up, tra );
+				mTweenBuf[over_idx] = new MainMenuTween( move_down, move_up, tra );
 			}
 
 			// The column advances only for buttons in the row, so parked buttons leave no gaps.
@@ -244,7 +244,7 @@ public class MainMenuMain
 		MainMenu.CalcScale( out v, out h, out hs );
 		
 		Vector3 scl = new Vector3(v,v,v);
-		Vector3 move_up, move_dwon;
+		Vector3 move_up, move_down;
 
 		// In the full game the Normal and Extra buttons are stacked vertically and slide down from
 		// above the screen. Otherwise the Trial and Full buttons are shown side by side.
@@ -259,16 +259,16 @@ public class MainMenuMain
 			bg_height = bg_size.y * hs;
 			padding = bg_height * 1.05f;
 			height = body_top + bg_height + padding;
-			move_dwon = Vector3.zero;
-			move_dwon.y = body_fotter + padding * 1.0f;
-			move_up = move_dwon;
+			move_down = Vector3.zero;
+			move_down.y = body_fotter + padding * 1.0f;
+			move_up = move_down;
 			move_up.y += height;
 			
 			int[] idx_tbl = new int[]{(int)eTrans.NormalBtn,(int)eTrans.ExtraBtn};
 			// The whole stack is raised by half a padding, and after that the gap between the two
 			// buttons grows to 1.25 padding.
 			move_up.y -= padding * 0.5f;
-			move_dwon.y -= padding * 0.5f;
+			move_down.y -= padding * 0.5f;
 			padding *= 1.25f;
 			for( int j = 0; j < idx_tbl.Length; ++j )
 			{
@@ -277,11 +277,11 @@ public class MainMenuMain
 				mTransBuf[i].localScale = scl;
 
 				// ツイーンセット
-				mTweenBuf[i] = new MainMenuTween( move_up, move_dwon, mTransBuf[i] );
+				mTweenBuf[i] = new MainMenuTween( move_up, move_down, mTransBuf[i] );
 				
 				// 次に移動する上側を計算しとく
 				move_up.y -= padding;
-				move_dwon.y -= padding;
+				move_down.y -= padding;
 			}
 
 			// This activates Normal through Trial, and the two lines after it then hide Full and
@@ -316,11 +316,11 @@ public class MainMenuMain
 			int idx = (int)eTrans.TrialBtn;
 
 			// 表示位置
-			move_dwon = Vector3.zero;
-			move_dwon.y = body_fotter;
+			move_down = Vector3.zero;
+			move_down.y = body_fotter;
 			
 			// 退避位置
-			move_up = move_dwon;
+			move_up = move_down;
 			// The hidden position is half a screen above, plus 1.25 button heights, so the button
 			// starts fully off-screen.
 			move_up.y += Screen.height * 0.5f + bg_trial_size.y * hs * 1.25f;
@@ -328,20 +328,20 @@ public class MainMenuMain
 			mTransBuf[idx].localScale = scl;
 			
 			// ツイーン作成
-			mTweenBuf[idx] = new MainMenuTween( move_up, move_dwon, mTransBuf[idx] );
+			mTweenBuf[idx] = new MainMenuTween( move_up, move_down, mTransBuf[idx] );
 			
 			// フル
 			idx = (int)eTrans.FullBtn;
 
 			// Full sits to the right of Trial: half of both widths plus a 20-unit gap, scaled by
 			// v.
-			move_dwon.x = (bg_trial_size.x + 20.0f + bg_full_size.x) *0.5f * v;
-			move_up.x = move_dwon.x;
+			move_down.x = (bg_trial_size.x + 20.0f + bg_full_size.x) *0.5f * v;
+			move_up.x = move_down.x;
 			
 			mTransBuf[idx].localScale = scl;
 			
 			// ツイーン作成
-			mTweenBuf[idx] = new MainMenuTween( move_up, move_dwon, mTransBuf[idx] );
+			mTweenBuf[idx] = new MainMenuTween( move_up, move_down, mTransBuf[idx] );
 		}
 
 		UpdateExtraButton();

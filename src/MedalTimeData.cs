@@ -152,7 +152,7 @@ class MedalTimeData
 	};
 
 	//指定ｽﾃｰｼﾞｻﾑﾈｲﾙでのﾗﾝｸ取得.
-	private static eRank CaclRankCore(int idx, int time_millisec)
+	private static eRank CalcRankCore(int idx, int time_millisec)
 	{
 		// A time exactly equal to a threshold still earns that rank, since only strictly greater
 		// times fall through.
@@ -172,7 +172,7 @@ class MedalTimeData
 
 		// Each entry holds three thresholds, so stage 2 reads indices 6, 7 and 8.
 		int idx = stg_idx * 3;
-		return CaclRankCore(idx, time_millisec);
+		return CalcRankCore(idx, time_millisec);
 	}
 
 	//ﾉｰﾏﾙｿﾌﾄｽﾃｰｼﾞﾗﾝｸ取得.
@@ -181,7 +181,7 @@ class MedalTimeData
 		// First entry after the hundred stage entries (100*3 = 300); this is the first of the two
 		// extra-size rows.
 		int idx = 300;//20*5*3
-		return CaclRankCore(idx, time_millisec);
+		return CalcRankCore(idx, time_millisec);
 	}
 
 	//ｴｷｽﾄﾗｿﾌﾄｽﾃｰｼﾞﾗﾝｸ取得.
@@ -190,7 +190,7 @@ class MedalTimeData
 		int idx = 300;//20*5*3
 		// Second row after the stage entries, at index 303.
 		idx += 3;
-		return CaclRankCore(idx, time_millisec);
+		return CalcRankCore(idx, time_millisec);
 	}
 
 	//ﾄﾗｲｱﾙｿﾌﾄｽﾃｰｼﾞﾗﾝｸ取得.
@@ -199,7 +199,7 @@ class MedalTimeData
 		int idx = 300;//20*5*3
 		// Third row after the stage entries, at index 306, which is the last entry in the table.
 		idx += 6;	//Extra*2
-		return CaclRankCore(idx, time_millisec);
+		return CalcRankCore(idx, time_millisec);
 	}
 
 };

@@ -44,7 +44,7 @@ public class MenuUtilEx
 			src.y+= NUM_SIZE;
 		}else 
 		if(no == 12){
-			src.x = NUM_HYPEN_X;
+			src.x = NUM_HYPHEN_X;
 			src.y+= NUM_SIZE;
 		}
 		
@@ -137,7 +137,7 @@ public class MenuUtilEx
 	{
 		DrawNumbersCore(new byte [] { 11 }, px, py, letter_size, pos, false);
 	}
-	public static void DrawNumbers_Hypen(float px, float py, float letter_size, ePosID pos)
+	public static void DrawNumbers_Hyphen(float px, float py, float letter_size, ePosID pos)
 	{
 		DrawNumbersCore(new byte [] { 12 }, px, py, letter_size, pos, false);
 	}
@@ -279,7 +279,7 @@ public class MenuUtilEx
 	/// Pixel x positions of the colon and hyphen cells on the row below the normal digits.
 	/// </summary>
 	private const float NUM_COLON_X = (640.0f / TEX_WIDTH);//コロン.
-	private const float NUM_HYPEN_X = (576.0f / TEX_WIDTH);//ハイフン.
+	private const float NUM_HYPHEN_X = (576.0f / TEX_WIDTH);//ハイフン.
 
 	//矩形値.
 	private const float RECT_SRC_X = (128.0f / TEX_WIDTH);
