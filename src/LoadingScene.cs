@@ -33,8 +33,8 @@ public class LoadingScene : MonoBehaviour
         mAlpha = 1.0f;
         mCnt = 0.0f;
 
-        float   scl_x, scl_y, scl_z;
-        MainMenu.CalcScale(out scl_x, out scl_y, out scl_z);
+        float   scl_x, scl_w, scl_h;
+        MainMenu.CalcScale(out scl_x, out scl_w, out scl_h);
         // Only the x factor is used for both axes, so the panel keeps its aspect ratio.
         scl_x *= 1.5f;
         m_Panel.transform.localScale = new Vector3(scl_x, scl_x, 1.0f);
