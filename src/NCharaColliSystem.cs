@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gpu = PjGlobal;
 
 struct SEntryColliInfo
 {
@@ -26,8 +25,8 @@ struct SEntryColliInfo
 					float weight)
 	{
 		SEntryColliInfo entryInfo = new SEntryColliInfo(NCharaColliSystem_Define.EShapeType.e_CC_SHAPETYPE_SPHERE);
-		Gpu.Vec3Set(out entryInfo.p1, xx, yy, zz);
-		Gpu.Vec3Clear(out entryInfo.p2);
+		PjGlobal.Vec3Set(out entryInfo.p1, xx, yy, zz);
+		PjGlobal.Vec3Clear(out entryInfo.p2);
 		entryInfo.r = rad;
 		entryInfo.w = weight;
 		return entryInfo;
@@ -42,8 +41,8 @@ struct SEntryColliInfo
 					float weight)
 	{
 		SEntryColliInfo entryInfo = new SEntryColliInfo(NCharaColliSystem_Define.EShapeType.e_CC_SHAPETYPE_COLUMN);
-		Gpu.Vec3Set(out entryInfo.p1, xx, yy - hh * 0.5f, zz);
-		Gpu.Vec3Set(out entryInfo.p2, xx, yy + hh * 0.5f, zz);
+		PjGlobal.Vec3Set(out entryInfo.p1, xx, yy - hh * 0.5f, zz);
+		PjGlobal.Vec3Set(out entryInfo.p2, xx, yy + hh * 0.5f, zz);
 		entryInfo.r = rad;
 		entryInfo.w = weight;
 		return entryInfo;
@@ -172,7 +171,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 				return pColli.GetCharaColliID();
 		}
 
-		Gpu.PSTM_SAFE_DELETE(pColli);
+		PjGlobal.PSTM_SAFE_DELETE(pColli);
 		return (CHARACOLLI_ID)0xffffffff;
 	}
 
@@ -184,7 +183,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		SCharaColliTreeBase pColli = GetCharaColliPtr(c_id);
 		if (pColli != null)
 		{
-			Gpu.PSTM_SAFE_DELETE(pColli);
+			PjGlobal.PSTM_SAFE_DELETE(pColli);
 		}
 	}
 
@@ -319,11 +318,11 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		// Status bit 4 records whether the position is on the ground.
 		if (ground)
 		{
-			Gpu.PSTM_SET_BIT(ref pSingle.mStatus, 4u);
+			PjGlobal.PSTM_SET_BIT(ref pSingle.mStatus, 4u);
 		}
 		else
 		{
-			Gpu.PSTM_CLEAR_BIT(ref pSingle.mStatus, 4u);
+			PjGlobal.PSTM_CLEAR_BIT(ref pSingle.mStatus, 4u);
 		}
 
 		pSingle.SetCenter(position);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gpu = PjGlobal;
 
 /// <summary>
 /// Shape structs and the per-character collision records built from them, one shape per record.
@@ -69,7 +68,7 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 			// sqrt(1+1) ≈ 1.41.
 			float lh = (mCylinder.S.P1.y - mCylinder.S.P0.y) * 0.5f;
 			sphere.C = (mCylinder.S.P0 + mCylinder.S.P1) * 0.5f;
-			sphere.r = Gpu.FltSqrt(lh * lh + (mCylinder.r * mCylinder.r));
+			sphere.r = PjGlobal.FltSqrt(lh * lh + (mCylinder.r * mCylinder.r));
 		}
 
 		public void SetCenter(Vector3 center)
@@ -124,14 +123,14 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 			// Only the radius of the circumscribing sphere changes here; its centre is left as it
 			// was.
 			float lh = (mCylinder.S.P1.y - mCylinder.S.P0.y) * 0.5f;
-			sphere.r = Gpu.FltSqrt(lh * lh + (mCylinder.r * mCylinder.r));
+			sphere.r = PjGlobal.FltSqrt(lh * lh + (mCylinder.r * mCylinder.r));
 		}
 
 		public void GetCylinderInfo(out CCylinder info)
 		{
 			info.r = mCylinder.r;
 			// Absolute value so a segment with P1 below P0 still reports a positive height.
-			info.h = Gpu.PSTM_ABS(mCylinder.S.P1.y - mCylinder.S.P0.y);
+			info.h = PjGlobal.PSTM_ABS(mCylinder.S.P1.y - mCylinder.S.P0.y);
 		}
 
 		public SCylinder mCylinder;
@@ -148,7 +147,7 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 	/// <summary>
 	/// Common data: circumscribing sphere, position at the last CalcOldPos, and status bits.
 	/// </summary>
-	public class SCharaColliBase : Gpu, System.IDisposable
+	public class SCharaColliBase : PjGlobal, System.IDisposable
 	{
 		public SCharaColliBase()
 		{
@@ -284,20 +283,20 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 		public void AddCategory(CHARACOLLI_CATEGORY category)
 		{
 			uint flg = (uint)mCategory;
-			Gpu.PSTM_SET_BIT(ref flg, (uint)category);
+			PjGlobal.PSTM_SET_BIT(ref flg, (uint)category);
 			mCategory = (CHARACOLLI_CATEGORY)flg;
 		}
 
 		public void SubCategory(CHARACOLLI_CATEGORY category)
 		{
 			uint flg = (uint)mCategory;
-			Gpu.PSTM_CLEAR_BIT(ref flg, (uint)category);
+			PjGlobal.PSTM_CLEAR_BIT(ref flg, (uint)category);
 			mCategory = (CHARACOLLI_CATEGORY)flg;
 		}
 
 		public bool CheckCategory(CHARACOLLI_CATEGORY category)
 		{
-			return Gpu.PSTM_TEST_BIT((uint)mCategory, (uint)category);
+			return PjGlobal.PSTM_TEST_BIT((uint)mCategory, (uint)category);
 		}
 
 		public CHARACOLLI_ID mColliId;

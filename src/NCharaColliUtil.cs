@@ -1,10 +1,9 @@
 using UnityEngine;
-using Gpu = PjGlobal;
 
 /// <summary>
 /// Helpers to switch a record's membership in a tree on or off.
 /// </summary>
-class NCharaColliUtil : Gpu
+class NCharaColliUtil : PjGlobal
 {
 	public static void SetValid(CHARACOLLI_ID c_id, NCharaColliSystem_Define.ETreeType entry_type, bool valid_flag)
 	{
