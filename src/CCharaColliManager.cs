@@ -121,7 +121,7 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 			return false;
 		}
 		
-		if( (int)entry_type >= 5 )
+		if( entry_type >= CC_TREETYPE_MAX )
 		{
 			return false;
 		}
@@ -157,7 +157,7 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 	{
 		// Only linked nodes, with prev set, are unlinked. Clearing prev is what lets
 		// EntryColliTree add the node again.
-		if( pColli && (int)release_type < 5 && pColli.prev[(int)release_type] )
+		if( pColli && release_type < CC_TREETYPE_MAX && pColli.prev[(int)release_type] )
 		{
 			pColli.prev[(int)release_type].next[(int)release_type] = pColli.next[(int)release_type];
 			
@@ -175,11 +175,11 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 	public void ClearResponce()
 	{	
 		// Only list 0 is walked, and every node in it must be an SCharaColliSingle for the cast.
-		NCharaColliSystem_Struct.SCharaColliTreeBase pColli = mCollisionTree.next[0];
+		NCharaColliSystem_Struct.SCharaColliTreeBase pColli = mCollisionTree.next[CC_TREETYPE_PUSHED];
 		while( pColli )
 		{
 			((NCharaColliSystem_Struct.SCharaColliSingle)pColli).mResponce.res_num = 0;
-			pColli = pColli.next[0];
+			pColli = pColli.next[CC_TREETYPE_PUSHED];
 		}
 	}
 
@@ -191,16 +191,16 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 		// Each pair is visited once, because the inner loop only walks entries after pColli. An
 		// outer push level of 5 or more skips the inner loop, and an inner level of 0 is never
 		// pushed. CalcOldPos still runs for every entry, skipped ones included.
-		NCharaColliSystem_Struct.SCharaColliTreeBase pColli = mCollisionTree.next[0];
+		NCharaColliSystem_Struct.SCharaColliTreeBase pColli = mCollisionTree.next[CC_TREETYPE_PUSHED];
 		NCharaColliSystem_Struct.SCharaColliTreeBase pColliNext = null;
 		while( pColli )
 		{
-			if( (int)pColli.mPushLevel < 5 )
+			if( pColli.mPushLevel < CC_PUSHLEVEL_LOWEST )
 			{
-				pColliNext = pColli.next[0];
+				pColliNext = pColli.next[CC_TREETYPE_PUSHED];
 				while( pColliNext )
 				{
-					if( (pColliNext.mPushLevel > 0) &&
+					if( (pColliNext.mPushLevel > CC_PUSHLEVEL_FIXED) &&
 							PjGlobal.PSTM_TEST_BIT(pColli.mContact,pColliNext.mContact) &&
 							PjGlobal.IntersectionCSphere(pColli.mCircumscribe,pColliNext.mCircumscribe) )
 					{
@@ -220,13 +220,13 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 						}
 					}
 					
-					pColliNext = pColliNext.next[0];
+					pColliNext = pColliNext.next[CC_TREETYPE_PUSHED];
 				}
 			}
 			
 			pColli.CalcOldPos();
 			
-			pColli = pColli.next[0];
+			pColli = pColli.next[CC_TREETYPE_PUSHED];
 		}
 	}
 	
@@ -242,7 +242,7 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 			return false;
 		}
 		
-		if( (int)checkTree >= 5 )
+		if( checkTree >= CC_TREETYPE_MAX )
 		{
 			return false;
 		}
@@ -705,7 +705,7 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 		// Status bit 4 turns a downward push into a horizontal push of the same length. If the
 		// push has no horizontal part, the parent's move vector is used instead, and +x if that is
 		// also flat. So (0,-2,0) with no movement becomes (2,0,0).
-		if( PjGlobal.PSTM_TEST_BIT(pResponce.parent.mStatus, 4u) )
+		if( PjGlobal.PSTM_TEST_BIT(pResponce.parent.mStatus, CC_STATUS_GROUND) )
 		{
 			if( responceVec.y < 0.0f )
 			{

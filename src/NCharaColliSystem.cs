@@ -135,13 +135,13 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		// 0xffffffff is the failed ID, returned when the system is not set up or the shape fails.
 		if (mpCharaColliIDManager == null)
 		{
-			return (CHARACOLLI_ID)0xffffffff;
+			return CHARACOLLI_ID.CHARACOLLI_ID_NULL;
 		}
 
 		SCharaColliSingle pColli = new SCharaColliSingle();
 		if (pColli == null)
 		{
-			return (CHARACOLLI_ID)0xffffffff;
+			return CHARACOLLI_ID.CHARACOLLI_ID_NULL;
 		}
 
 		pColli.SetTaskID(t_id);
@@ -172,7 +172,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		}
 
 		PjGlobal.PSTM_SAFE_DELETE(pColli);
-		return (CHARACOLLI_ID)0xffffffff;
+		return CHARACOLLI_ID.CHARACOLLI_ID_NULL;
 	}
 
 	/*======================================================*/
@@ -191,7 +191,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 	{
 		ReleaseCharacterCollision(c_id);
 		// The caller's ID is reset so it cannot be released twice.
-		c_id = (CHARACOLLI_ID)0xffffffff;
+		c_id = CHARACOLLI_ID.CHARACOLLI_ID_NULL;
 	}
 
 	/*======================================================*/
@@ -271,7 +271,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		SCharaColliTreeBase pColli = GetCharaColliPtr(c_id);
 		if (!pColli)
 		{
-			return (CHARACOLLI_CATEGORY)0;
+			return CC_CATEGORY_NONE;
 		}
 
 		return pColli.mCategory;
@@ -318,11 +318,11 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		// Status bit 4 records whether the position is on the ground.
 		if (ground)
 		{
-			PjGlobal.PSTM_SET_BIT(ref pSingle.mStatus, 4u);
+			PjGlobal.PSTM_SET_BIT(ref pSingle.mStatus, CC_STATUS_GROUND);
 		}
 		else
 		{
-			PjGlobal.PSTM_CLEAR_BIT(ref pSingle.mStatus, 4u);
+			PjGlobal.PSTM_CLEAR_BIT(ref pSingle.mStatus, CC_STATUS_GROUND);
 		}
 
 		pSingle.SetCenter(position);
@@ -350,7 +350,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 	{
 		if (mpCharaColliIDManager == null)
 		{
-			return (CHARACOLLI_ID)0xffffffff;
+			return CHARACOLLI_ID.CHARACOLLI_ID_NULL;
 		}
 
 		return mpCharaColliIDManager.EntryCharaColliID(pColli);
@@ -378,7 +378,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		SCharaColliTreeBase pColli = GetCharaColliPtr(c_id);
 		if (!pColli)
 		{
-			return (TASK_ID)0xffffffff;
+			return TASK_ID.TASK_ID_NONE;
 		}
 
 		return pColli.GetTaskID();

@@ -218,14 +218,14 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 		public SCharaColliTreeBase()
 		{
 			mContact = 1;
-			mCategory = (CHARACOLLI_CATEGORY)0;
-			mTaskId = (TASK_ID)0xffffffff;
+			mCategory = CC_CATEGORY_NONE;
+			mTaskId = TASK_ID.TASK_ID_NONE;
 			mPushLevel = EPushLevel.cv_CC_PUSHLEVEL_MIDDLE;
 			// The ID is taken at construction; it is 0xffffffff if the ID manager is not yet
 			// created.
 			mColliId = NCharaColliSystem.EntryCharaColliID(this);
 
-			for (uint ii = 0; ii < 5; ii++)
+			for (uint ii = 0; ii < CC_TREETYPE_MAX; ii++)
 			{
 				prev[ii] = null;
 				next[ii] = null;
@@ -241,7 +241,7 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 		/// </summary>
 		public override void Dispose()
 		{
-			for (uint ii = 0; ii < 5; ii++)
+			for (uint ii = 0; ii < CC_TREETYPE_MAX; ii++)
 			{
 				if (prev[ii] != null)
 				{
@@ -257,7 +257,7 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 			}
 
 			NCharaColliSystem.ReleaseCharaColliID(mColliId);
-			mColliId = (CHARACOLLI_ID)0xffffffff;
+			mColliId = CHARACOLLI_ID.CHARACOLLI_ID_NULL;
 
 			base.Dispose();
 		}
@@ -305,8 +305,8 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 		public EPushLevel mPushLevel;
 		public uint mContact;
 
-		public SCharaColliTreeBase[] prev = new SCharaColliTreeBase[5];
-		public SCharaColliTreeBase[] next = new SCharaColliTreeBase[5];
+		public SCharaColliTreeBase[] prev = new SCharaColliTreeBase[CC_TREETYPE_MAX];
+		public SCharaColliTreeBase[] next = new SCharaColliTreeBase[CC_TREETYPE_MAX];
 	}
 
 	/// <summary>
