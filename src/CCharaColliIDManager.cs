@@ -117,27 +117,27 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 		{
 			return CHARACOLLI_ID.CHARACOLLI_ID_NULL;
 		}
-		CHARACOLLI_ID result = (CHARACOLLI_ID)mGenerateID;
+		CHARACOLLI_ID result = mGenerateID;
 		// Fast paths: an ID above the last entry appends, one below the first prepends; only an ID
 		// between them needs the search.
 		if (mEntryNum == 0)
 		{
 			mpEntryWork[mEntryNum].colli_ptr = pColli;
-			mpEntryWork[mEntryNum].colli_id = (CHARACOLLI_ID)mGenerateID;
+			mpEntryWork[mEntryNum].colli_id = mGenerateID;
 		}
 		else
 		{
 			uint num = mEntryNum - 1;
-			if ((uint)mpEntryWork[num].colli_id < mGenerateID)
+			if (mpEntryWork[num].colli_id < mGenerateID)
 			{
 				mpEntryWork[mEntryNum].colli_ptr = pColli;
-				mpEntryWork[mEntryNum].colli_id = (CHARACOLLI_ID)mGenerateID;
+				mpEntryWork[mEntryNum].colli_id = mGenerateID;
 			}
-			else if ((uint)mpEntryWork[0].colli_id > mGenerateID)
+			else if (mpEntryWork[0].colli_id > mGenerateID)
 			{
 				memmove_a(1u, 0u, mEntryNum);
 				mpEntryWork[0].colli_ptr = pColli;
-				mpEntryWork[0].colli_id = (CHARACOLLI_ID)mGenerateID;
+				mpEntryWork[0].colli_id = mGenerateID;
 			}
 			else
 			{
@@ -181,28 +181,28 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 	/// </summary>
 	private CHARACOLLI_ID EntryCharaColliIDReflex(NCharaColliSystem_Struct.SCharaColliTreeBase pColli, uint start_no, uint end_no)
 	{
-		if ((uint)mpEntryWork[start_no].colli_id == mGenerateID || (uint)mpEntryWork[end_no].colli_id == mGenerateID)
+		if (mpEntryWork[start_no].colli_id == mGenerateID || mpEntryWork[end_no].colli_id == mGenerateID)
 		{
 			mGenerateID++;
 			if (mGenerateID >= uint.MaxValue)
 			{
 				mGenerateID = 0u;
-				if ((uint)mpEntryWork[0].colli_id > mGenerateID)
+				if (mpEntryWork[0].colli_id > mGenerateID)
 				{
 					memmove_a(1u, 0u, mEntryNum);
 					mpEntryWork[0].colli_ptr = pColli;
-					mpEntryWork[0].colli_id = (CHARACOLLI_ID)mGenerateID;
-					return (CHARACOLLI_ID)mGenerateID;
+					mpEntryWork[0].colli_id = mGenerateID;
+					return mGenerateID;
 				}
 				// After wrapping to 0 with 0 still taken, the search over the whole table resumes
 				// from the start.
 				return EntryCharaColliIDReflex(pColli, 0u, mEntryNum - 1);
 			}
-			if ((uint)mpEntryWork[mEntryNum - 1].colli_id < mGenerateID)
+			if (mpEntryWork[mEntryNum - 1].colli_id < mGenerateID)
 			{
 				mpEntryWork[mEntryNum].colli_ptr = pColli;
-				mpEntryWork[mEntryNum].colli_id = (CHARACOLLI_ID)mGenerateID;
-				return (CHARACOLLI_ID)mGenerateID;
+				mpEntryWork[mEntryNum].colli_id = mGenerateID;
+				return mGenerateID;
 			}
 			return EntryCharaColliIDReflex(pColli, start_no, mEntryNum - 1);
 		}
@@ -213,10 +213,10 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 		{
 			memmove_a(end_no + 1, end_no, mEntryNum - end_no);
 			mpEntryWork[end_no].colli_ptr = pColli;
-			mpEntryWork[end_no].colli_id = (CHARACOLLI_ID)mGenerateID;
-			return (CHARACOLLI_ID)mGenerateID;
+			mpEntryWork[end_no].colli_id = mGenerateID;
+			return mGenerateID;
 		}
-		if ((uint)mpEntryWork[num].colli_id < mGenerateID)
+		if (mpEntryWork[num].colli_id < mGenerateID)
 		{
 			return EntryCharaColliIDReflex(pColli, num, end_no);
 		}
@@ -229,24 +229,24 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 	/// </summary>
 	private bool ReleaseCharaColliIDReflex(CHARACOLLI_ID c_id, uint start_no, uint end_no)
 	{
-		if ((uint)mpEntryWork[start_no].colli_id == (uint)c_id)
+		if (mpEntryWork[start_no].colli_id == c_id)
 		{
 			memmove_a(start_no, start_no + 1, mEntryNum - start_no - 1);
 			mpEntryWork[mEntryNum - 1].Init();
 			return true;
 		}
-		if ((uint)mpEntryWork[end_no].colli_id == (uint)c_id)
+		if (mpEntryWork[end_no].colli_id == c_id)
 		{
 			memmove_a(end_no, end_no + 1, mEntryNum - end_no - 1);
 			mpEntryWork[mEntryNum - 1].Init();
 			return true;
 		}
-		if ((uint)mpEntryWork[start_no].colli_id < (uint)c_id && (uint)mpEntryWork[end_no].colli_id > (uint)c_id)
+		if (mpEntryWork[start_no].colli_id < c_id && mpEntryWork[end_no].colli_id > c_id)
 		{
 			uint num = (start_no + end_no) / 2;
 			if (start_no < num)
 			{
-				if ((uint)mpEntryWork[num].colli_id < (uint)c_id)
+				if (mpEntryWork[num].colli_id < c_id)
 				{
 					return ReleaseCharaColliIDReflex(c_id, num, end_no);
 				}
@@ -261,20 +261,20 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 	/// </summary>
 	private NCharaColliSystem_Struct.SCharaColliTreeBase GetCharaColliPtrReflex(CHARACOLLI_ID c_id, uint start_no, uint end_no)
 	{
-		if ((uint)mpEntryWork[start_no].colli_id == (uint)c_id)
+		if (mpEntryWork[start_no].colli_id == c_id)
 		{
 			return mpEntryWork[start_no].colli_ptr;
 		}
-		if ((uint)mpEntryWork[end_no].colli_id == (uint)c_id)
+		if (mpEntryWork[end_no].colli_id == c_id)
 		{
 			return mpEntryWork[end_no].colli_ptr;
 		}
-		if ((uint)mpEntryWork[start_no].colli_id < (uint)c_id && (uint)mpEntryWork[end_no].colli_id > (uint)c_id)
+		if (mpEntryWork[start_no].colli_id < c_id && mpEntryWork[end_no].colli_id > c_id)
 		{
 			uint num = (start_no + end_no) / 2;
 			if (start_no < num)
 			{
-				if ((uint)mpEntryWork[num].colli_id < (uint)c_id)
+				if (mpEntryWork[num].colli_id < c_id)
 				{
 					return GetCharaColliPtrReflex(c_id, num, end_no);
 				}

@@ -128,7 +128,7 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 		
 		// A non-null prev means the node is already in this list. Re-entry returns success without
 		// relinking.
-		if( pColli.prev[(int)entry_type] != null )
+		if( pColli.prev[entry_type] != null )
 		{
 			/* リストに繋がっているので */
 			return true;
@@ -136,17 +136,17 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 
 		// New nodes go right after the head node mCollisionTree, which is never itself a
 		// character.
-		if( mCollisionTree.next[(int)entry_type] != null )
+		if( mCollisionTree.next[entry_type] != null )
 		{
-			pColli.next[(int)entry_type] = mCollisionTree.next[(int)entry_type];
-			pColli.prev[(int)entry_type] = mCollisionTree;
-			mCollisionTree.next[(int)entry_type].prev[(int)entry_type] = pColli;
-			mCollisionTree.next[(int)entry_type] = pColli;
+			pColli.next[entry_type] = mCollisionTree.next[entry_type];
+			pColli.prev[entry_type] = mCollisionTree;
+			mCollisionTree.next[entry_type].prev[entry_type] = pColli;
+			mCollisionTree.next[entry_type] = pColli;
 		}
 		else
 		{
-			mCollisionTree.next[(int)entry_type] = pColli;
-			pColli.prev[(int)entry_type] = mCollisionTree;
+			mCollisionTree.next[entry_type] = pColli;
+			pColli.prev[entry_type] = mCollisionTree;
 		}
 		
 		return true;
@@ -157,17 +157,17 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 	{
 		// Only linked nodes, with prev set, are unlinked. Clearing prev is what lets
 		// EntryColliTree add the node again.
-		if( pColli && release_type < CC_TREETYPE_MAX && pColli.prev[(int)release_type] )
+		if( pColli && release_type < CC_TREETYPE_MAX && pColli.prev[release_type] )
 		{
-			pColli.prev[(int)release_type].next[(int)release_type] = pColli.next[(int)release_type];
+			pColli.prev[release_type].next[release_type] = pColli.next[release_type];
 			
-			if( pColli.next[(int)release_type] )
+			if( pColli.next[release_type] )
 			{
-				pColli.next[(int)release_type].prev[(int)release_type] = pColli.prev[(int)release_type];
-				pColli.next[(int)release_type] = null;
+				pColli.next[release_type].prev[release_type] = pColli.prev[release_type];
+				pColli.next[release_type] = null;
 			}
 			
-			pColli.prev[(int)release_type] = null;
+			pColli.prev[release_type] = null;
 		}
 	}
 //////////////////////////////////////////////////////
@@ -250,15 +250,15 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 		// Hits are reset per query, so GetHitNum and GetHitInfo describe only the latest CheckHit.
 		ClearCheckHitWork();
 		
-		NCharaColliSystem_Struct.SCharaColliTreeBase pColli = mCollisionTree.next[(int)checkTree];
+		NCharaColliSystem_Struct.SCharaColliTreeBase pColli = mCollisionTree.next[checkTree];
 		
 		bool isHit = false;
 		while( pColli )
 		{
 			// The query object itself is skipped by ID. Category and contact bits plus the cheap
 			// circumscribed-sphere test filter candidates before the shape test.
-			if( ((uint)pColli.GetCharaColliID() != (uint)checkColliID) &&
-					PjGlobal.PSTM_TEST_BIT((uint)pColli.GetCategory(),checkCategory) &&
+			if( (pColli.GetCharaColliID() != checkColliID) &&
+					PjGlobal.PSTM_TEST_BIT(pColli.GetCategory(),checkCategory) &&
 					PjGlobal.PSTM_TEST_BIT(pCheckColli.mContact,pColli.mContact) &&
 					PjGlobal.IntersectionCSphere(pCheckColli.mCircumscribe,pColli.mCircumscribe) )
 			{
@@ -269,7 +269,7 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 				}
 			}
 			
-			pColli = pColli.next[(int)checkTree];
+			pColli = pColli.next[checkTree];
 		}
 		
 		return isHit;
@@ -358,7 +358,7 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 			pColliSrc.GetCenter(out colli_center);
 			
 			// Single shapes have no sub-number, so both index fields carry CC_GROUPCOLLI_NO_ONE.
-			SetHitInfo( pColliSrc.mColliId, (int)CCharaColliManager.CC_GROUPCOLLI_NO_ONE, colli_center, (int)CCharaColliManager.CC_GROUPCOLLI_NO_ONE );
+			SetHitInfo( pColliSrc.mColliId, CCharaColliManager.CC_GROUPCOLLI_NO_ONE, colli_center, CCharaColliManager.CC_GROUPCOLLI_NO_ONE );
 			
 			return true;
 		}
@@ -735,10 +735,10 @@ class CCharaColliManager : NCharaColliSystem_Struct, System.IDisposable
 		// sign the larger magnitude wins, on opposite signs they add. So x 0.3 then 0.5 gives 0.5,
 		// and 0.3 then -0.2 gives 0.1. res_num must be reset by ClearResponce for this to start
 		// fresh.
-		if( (uint)pResponce.res_num == 0 )
+		if( pResponce.res_num == 0 )
 		{
 			pResponce.responce = responceVec;
-			pResponce.res_num = (uint)1;
+			pResponce.res_num = 1;
 		}
 		else
 		{

@@ -132,9 +132,6 @@ class NCharaColliSystem_Define:PjGlobal
 		//変数 => 種別.
 		public static implicit operator ETreeType( int vv ){ return ( new ETreeType( vv ) ); }
 
-		//種別 => 変数(uint).
-		public static explicit operator uint( ETreeType vv ){ return (uint)vv.id; }
-
 		public const int	CC_TREE_INFO	= CC_TREETYPE_PUSHED;	// 押し出し判定の木.
 		public const int	CC_TREE_0		= CC_TREETYPE_SEARCH_0;	// 最初の情報探索の木.
 	}

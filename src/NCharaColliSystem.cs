@@ -229,7 +229,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		}
 
 		// A record counts as joined to a tree when it has a previous link there.
-		if (pTree.prev[(uint)entry_type] == null)
+		if (pTree.prev[entry_type] == null)
 		{
 			return false;
 		}
@@ -249,7 +249,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		}
 		// While in the info tree the record is taken out and put back, so the manager sees the new
 		// push level on re-entry.
-		if (pColli.prev[(uint)NCharaColliSystem_Define.ETreeType.CC_TREE_INFO])
+		if (pColli.prev[NCharaColliSystem_Define.ETreeType.CC_TREE_INFO])
 		{
 			mpCharaColliManager.ReleaseColliTree(pColli, NCharaColliSystem_Define.ETreeType.CC_TREE_INFO);
 			pColli.mPushLevel = level;

@@ -282,21 +282,21 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 		/// </summary>
 		public void AddCategory(CHARACOLLI_CATEGORY category)
 		{
-			uint flg = (uint)mCategory;
-			PjGlobal.PSTM_SET_BIT(ref flg, (uint)category);
-			mCategory = (CHARACOLLI_CATEGORY)flg;
+			uint flg = mCategory;
+			PjGlobal.PSTM_SET_BIT(ref flg, category);
+			mCategory = flg;
 		}
 
 		public void SubCategory(CHARACOLLI_CATEGORY category)
 		{
-			uint flg = (uint)mCategory;
-			PjGlobal.PSTM_CLEAR_BIT(ref flg, (uint)category);
-			mCategory = (CHARACOLLI_CATEGORY)flg;
+			uint flg = mCategory;
+			PjGlobal.PSTM_CLEAR_BIT(ref flg, category);
+			mCategory = flg;
 		}
 
 		public bool CheckCategory(CHARACOLLI_CATEGORY category)
 		{
-			return PjGlobal.PSTM_TEST_BIT((uint)mCategory, (uint)category);
+			return PjGlobal.PSTM_TEST_BIT(mCategory, category);
 		}
 
 		public CHARACOLLI_ID mColliId;
@@ -471,7 +471,7 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 
 			if (mResponce.res_num > 1)
 			{
-				responce = mResponce.responce / (float)mResponce.res_num;
+				responce = mResponce.responce / mResponce.res_num;
 			}
 			else
 			{

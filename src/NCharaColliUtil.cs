@@ -25,6 +25,6 @@ class NCharaColliUtil : PjGlobal
 	public static NCharaColliSystem_Define.ETreeType GetSearchTreeType(uint search_id)
 	{
 		// Search id n maps to the tree n places after CC_TREE_0.
-		return (NCharaColliSystem_Define.ETreeType)((int)NCharaColliSystem_Define.ETreeType.CC_TREE_0 + (int)search_id);
+		return NCharaColliSystem_Define.ETreeType.CC_TREE_0 + (int)search_id;
 	}
 }

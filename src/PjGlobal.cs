@@ -237,7 +237,7 @@ class PjGlobal
 	public const int GROUP_BGM		= 1;//ＢＧＭグループ.
 	public const int GROUP_SYSTEM	= 2;//システムグループ.
 	public const int GROUP_PLAYER	= 3;//プレイヤーグループ.
-	public const int SND_MAX = (int)SND_PC_DEAD_HIT+1;//サウンド数.BANK.
+	public const int SND_MAX = SND_PC_DEAD_HIT+1;//サウンド数.BANK.
 
 
 	public static void NW4R_NULL_ASSERT( object pp ){}
@@ -351,7 +351,7 @@ class PjGlobal
 		return( Mathf.Floor( vv ) );
 	}
 	// べき乗.x の y乗(x^y)
-	public static float FltPow( float x, float y ) { return( (float)( Mathf.Pow( x, y ) ) ); }
+	public static float FltPow( float x, float y ) { return( Mathf.Pow( x, y ) ); }
 	//非数か判定.
 	public static bool isnan( float vv )
 	{
@@ -415,7 +415,7 @@ class PjGlobal
 			Quaternion	qqx = Quaternion.Euler( ang_x, ang_y, 0.0f );
 			rot = ( qq * qqx );
 		}
-		mtx = (Matrix4x4)Matrix4x4.TRS( Vector3.zero, rot, Vector3.one );
+		mtx = Matrix4x4.TRS( Vector3.zero, rot, Vector3.one );
 	}
 
 	//指定座標にして回転指定.
