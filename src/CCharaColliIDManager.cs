@@ -30,7 +30,7 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 			{
 				dst_idx += count;
 				src_idx += count;
-				for (uint num = 0u; num < count; num++)
+				for (uint ii = 0u; ii < count; ii++)
 				{
 					dst_idx--;
 					src_idx--;
@@ -39,7 +39,7 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 			}
 			else
 			{
-				for (uint num2 = 0u; num2 < count; num2++)
+				for (uint ii = 0u; ii < count; ii++)
 				{
 					mpEntryWork[dst_idx] = mpEntryWork[src_idx];
 					dst_idx++;
@@ -93,9 +93,9 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 	{
 		if (0u < mEntryNum)
 		{
-			for (uint num = 0u; num < mEntryNum; num++)
+			for (uint ii = 0u; ii < mEntryNum; ii++)
 			{
-				PSTM_SAFE_DELETE(mpEntryWork[num].colli_ptr);
+				PSTM_SAFE_DELETE(mpEntryWork[ii].colli_ptr);
 			}
 		}
 		mpEntryWork = null;
@@ -127,8 +127,8 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 		}
 		else
 		{
-			uint num = mEntryNum - 1;
-			if (mpEntryWork[num].colli_id < mGenerateID)
+			uint last_no = mEntryNum - 1;
+			if (mpEntryWork[last_no].colli_id < mGenerateID)
 			{
 				mpEntryWork[mEntryNum].colli_ptr = pColli;
 				mpEntryWork[mEntryNum].colli_id = mGenerateID;
@@ -141,7 +141,7 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 			}
 			else
 			{
-				result = EntryCharaColliIDReflex(pColli, 0u, num);
+				result = EntryCharaColliIDReflex(pColli, 0u, last_no);
 			}
 		}
 		mEntryNum++;
@@ -206,21 +206,21 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 			}
 			return EntryCharaColliIDReflex(pColli, start_no, mEntryNum - 1);
 		}
-		uint num = (start_no + end_no) / 2;
+		uint mid_no = (start_no + end_no) / 2;
 		// Range narrowed to two neighbours, so the new ID belongs between them: entries from
 		// end_no shift right by one. E.g. IDs {3,7}, new 5: 7 moves to slot 2, 5 goes to slot 1.
-		if (start_no == num)
+		if (start_no == mid_no)
 		{
 			memmove_a(end_no + 1, end_no, mEntryNum - end_no);
 			mpEntryWork[end_no].colli_ptr = pColli;
 			mpEntryWork[end_no].colli_id = mGenerateID;
 			return mGenerateID;
 		}
-		if (mpEntryWork[num].colli_id < mGenerateID)
+		if (mpEntryWork[mid_no].colli_id < mGenerateID)
 		{
-			return EntryCharaColliIDReflex(pColli, num, end_no);
+			return EntryCharaColliIDReflex(pColli, mid_no, end_no);
 		}
-		return EntryCharaColliIDReflex(pColli, start_no, num);
+		return EntryCharaColliIDReflex(pColli, start_no, mid_no);
 	}
 
 	/// <summary>
@@ -243,14 +243,14 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 		}
 		if (mpEntryWork[start_no].colli_id < c_id && mpEntryWork[end_no].colli_id > c_id)
 		{
-			uint num = (start_no + end_no) / 2;
-			if (start_no < num)
+			uint mid_no = (start_no + end_no) / 2;
+			if (start_no < mid_no)
 			{
-				if (mpEntryWork[num].colli_id < c_id)
+				if (mpEntryWork[mid_no].colli_id < c_id)
 				{
-					return ReleaseCharaColliIDReflex(c_id, num, end_no);
+					return ReleaseCharaColliIDReflex(c_id, mid_no, end_no);
 				}
-				return ReleaseCharaColliIDReflex(c_id, start_no, num);
+				return ReleaseCharaColliIDReflex(c_id, start_no, mid_no);
 			}
 		}
 		return false;
@@ -271,14 +271,14 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 		}
 		if (mpEntryWork[start_no].colli_id < c_id && mpEntryWork[end_no].colli_id > c_id)
 		{
-			uint num = (start_no + end_no) / 2;
-			if (start_no < num)
+			uint mid_no = (start_no + end_no) / 2;
+			if (start_no < mid_no)
 			{
-				if (mpEntryWork[num].colli_id < c_id)
+				if (mpEntryWork[mid_no].colli_id < c_id)
 				{
-					return GetCharaColliPtrReflex(c_id, num, end_no);
+					return GetCharaColliPtrReflex(c_id, mid_no, end_no);
 				}
-				return GetCharaColliPtrReflex(c_id, start_no, num);
+				return GetCharaColliPtrReflex(c_id, start_no, mid_no);
 			}
 		}
 		return null;

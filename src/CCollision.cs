@@ -42,11 +42,11 @@ class CCollision : PjGlobal
 		// 交点、計算
 		// va1 and va2 are the cross products of b with a1 and a2, in proportion to their distances
 		// from line b, so the crossing lies this share of the way from a1 to a2.
-		float dist = va1 / (va1 - va2);
+		float rate = va1 / (va1 - va2);
 		
 		// 交点
-		pOut.x = a1.x + (a2.x - a1.x) * dist;
-		pOut.y = a1.y + (a2.y - a1.y) * dist;
+		pOut.x = a1.x + (a2.x - a1.x) * rate;
+		pOut.y = a1.y + (a2.y - a1.y) * rate;
 		
 		return true;
 	}
@@ -71,11 +71,11 @@ class CCollision : PjGlobal
 		}
 		
 		// 交点、計算
-		float dist = va1 / (va1 - va2);
+		float rate = va1 / (va1 - va2);
 		
 		// 交点
-		pOut.x = a1.x + (a2.x - a1.x) * dist;
-		pOut.y = a1.y + (a2.y - a1.y) * dist;
+		pOut.x = a1.x + (a2.x - a1.x) * rate;
+		pOut.y = a1.y + (a2.y - a1.y) * rate;
 		return true;
 	}
 
@@ -85,7 +85,7 @@ class CCollision : PjGlobal
 	/// </summary>
 	public static bool ConvexPolygon_Point(uint num, Vector2[] poly, Vector2 p)
 	{
-		float[] clss = new float[num];
+		float[] cross = new float[num];
 		for (uint i = 0; i < num; i++)
 		{
 			// The modulo wraps the last vertex back to the first.
@@ -94,14 +94,14 @@ class CCollision : PjGlobal
 			Vector2 b = Vector2.zero;
 			PjGlobal.Vec2Set(out a, poly[j].x - poly[i].x, poly[j].y - poly[i].y);
 			PjGlobal.Vec2Set(out b, p.x - poly[i].x, p.y - poly[i].y);
-			clss[i] = a.x * b.y - a.y * b.x;
+			cross[i] = a.x * b.y - a.y * b.x;
 		}
 
 		bool inside = true;
 		for (uint i = 0; i < num; i++)
 		{
 			uint j = (i + 1) % num;
-			if (clss[i] * clss[j] < 0)
+			if (cross[i] * cross[j] < 0)
 			{
 				inside = false;
 				break;
