@@ -196,10 +196,7 @@ class NCharaColliSystem_Define:PjGlobal
 		cv_CC_PUSHLEVEL_LOWEST,			// 最低.
 	};
 	public const EPushLevel CC_PUSHLEVEL_FIXED	= EPushLevel.cv_CC_PUSHLEVEL_FIXED;
-	/// <summary>
-	/// Named HEAVE, but it maps to the HEAVY level.
-	/// </summary>
-	public const EPushLevel CC_PUSHLEVEL_HEAVE	= EPushLevel.cv_CC_PUSHLEVEL_HEAVY;
+	public const EPushLevel CC_PUSHLEVEL_HEAVY	= EPushLevel.cv_CC_PUSHLEVEL_HEAVY;
 	public const EPushLevel CC_PUSHLEVEL_PLAYER	= EPushLevel.cv_CC_PUSHLEVEL_PLAYER;
 	public const EPushLevel CC_PUSHLEVEL_MIDDLE	= EPushLevel.cv_CC_PUSHLEVEL_MIDDLE;
 	public const EPushLevel CC_PUSHLEVEL_LIGHT	= EPushLevel.cv_CC_PUSHLEVEL_LIGHT;

@@ -252,7 +252,7 @@ public class StageRuleTests : Stage
 		var manager = new CCharaColliManager();
 		var heavy = Sphere(1f, Vector3.zero);
 		var light = Sphere(1f, new Vector3(1f, 0f, 0f));
-		heavy.mPushLevel = NCharaColliSystem_Define.CC_PUSHLEVEL_HEAVE;
+		heavy.mPushLevel = NCharaColliSystem_Define.CC_PUSHLEVEL_HEAVY;
 		light.mPushLevel = NCharaColliSystem_Define.CC_PUSHLEVEL_LIGHT;
 		manager.EntryColliTree(heavy, NCharaColliSystem_Define.ETreeType.CC_TREE_INFO);	// later in the list
 		manager.EntryColliTree(light, NCharaColliSystem_Define.ETreeType.CC_TREE_INFO);
