@@ -30,7 +30,7 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 			{
 				dst_idx += count;
 				src_idx += count;
-				for (uint num = 0u; num < count; num++)
+				for (uint ii = 0u; ii < count; ii++)
 				{
 					dst_idx--;
 					src_idx--;
@@ -39,7 +39,7 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 			}
 			else
 			{
-				for (uint num2 = 0u; num2 < count; num2++)
+				for (uint ii = 0u; ii < count; ii++)
 				{
 					mpEntryWork[dst_idx] = mpEntryWork[src_idx];
 					dst_idx++;
@@ -93,9 +93,9 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 	{
 		if (0u < mEntryNum)
 		{
-			for (uint num = 0u; num < mEntryNum; num++)
+			for (uint ii = 0u; ii < mEntryNum; ii++)
 			{
-				PSTM_SAFE_DELETE(mpEntryWork[num].colli_ptr);
+				PSTM_SAFE_DELETE(mpEntryWork[ii].colli_ptr);
 			}
 		}
 		mpEntryWork = null;
@@ -117,31 +117,31 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 		{
 			return CHARACOLLI_ID.CHARACOLLI_ID_NULL;
 		}
-		CHARACOLLI_ID result = (CHARACOLLI_ID)mGenerateID;
+		CHARACOLLI_ID result = mGenerateID;
 		// Fast paths: an ID above the last entry appends, one below the first prepends; only an ID
 		// between them needs the search.
 		if (mEntryNum == 0)
 		{
 			mpEntryWork[mEntryNum].colli_ptr = pColli;
-			mpEntryWork[mEntryNum].colli_id = (CHARACOLLI_ID)mGenerateID;
+			mpEntryWork[mEntryNum].colli_id = mGenerateID;
 		}
 		else
 		{
-			uint num = mEntryNum - 1;
-			if ((uint)mpEntryWork[num].colli_id < mGenerateID)
+			uint last_no = mEntryNum - 1;
+			if (mpEntryWork[last_no].colli_id < mGenerateID)
 			{
 				mpEntryWork[mEntryNum].colli_ptr = pColli;
-				mpEntryWork[mEntryNum].colli_id = (CHARACOLLI_ID)mGenerateID;
+				mpEntryWork[mEntryNum].colli_id = mGenerateID;
 			}
-			else if ((uint)mpEntryWork[0].colli_id > mGenerateID)
+			else if (mpEntryWork[0].colli_id > mGenerateID)
 			{
 				memmove_a(1u, 0u, mEntryNum);
 				mpEntryWork[0].colli_ptr = pColli;
-				mpEntryWork[0].colli_id = (CHARACOLLI_ID)mGenerateID;
+				mpEntryWork[0].colli_id = mGenerateID;
 			}
 			else
 			{
-				result = EntryCharaColliIDReflex(pColli, 0u, num);
+				result = EntryCharaColliIDReflex(pColli, 0u, last_no);
 			}
 		}
 		mEntryNum++;
@@ -181,46 +181,46 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 	/// </summary>
 	private CHARACOLLI_ID EntryCharaColliIDReflex(NCharaColliSystem_Struct.SCharaColliTreeBase pColli, uint start_no, uint end_no)
 	{
-		if ((uint)mpEntryWork[start_no].colli_id == mGenerateID || (uint)mpEntryWork[end_no].colli_id == mGenerateID)
+		if (mpEntryWork[start_no].colli_id == mGenerateID || mpEntryWork[end_no].colli_id == mGenerateID)
 		{
 			mGenerateID++;
 			if (mGenerateID >= uint.MaxValue)
 			{
 				mGenerateID = 0u;
-				if ((uint)mpEntryWork[0].colli_id > mGenerateID)
+				if (mpEntryWork[0].colli_id > mGenerateID)
 				{
 					memmove_a(1u, 0u, mEntryNum);
 					mpEntryWork[0].colli_ptr = pColli;
-					mpEntryWork[0].colli_id = (CHARACOLLI_ID)mGenerateID;
-					return (CHARACOLLI_ID)mGenerateID;
+					mpEntryWork[0].colli_id = mGenerateID;
+					return mGenerateID;
 				}
 				// After wrapping to 0 with 0 still taken, the search over the whole table resumes
 				// from the start.
 				return EntryCharaColliIDReflex(pColli, 0u, mEntryNum - 1);
 			}
-			if ((uint)mpEntryWork[mEntryNum - 1].colli_id < mGenerateID)
+			if (mpEntryWork[mEntryNum - 1].colli_id < mGenerateID)
 			{
 				mpEntryWork[mEntryNum].colli_ptr = pColli;
-				mpEntryWork[mEntryNum].colli_id = (CHARACOLLI_ID)mGenerateID;
-				return (CHARACOLLI_ID)mGenerateID;
+				mpEntryWork[mEntryNum].colli_id = mGenerateID;
+				return mGenerateID;
 			}
 			return EntryCharaColliIDReflex(pColli, start_no, mEntryNum - 1);
 		}
-		uint num = (start_no + end_no) / 2;
+		uint mid_no = (start_no + end_no) / 2;
 		// Range narrowed to two neighbours, so the new ID belongs between them: entries from
 		// end_no shift right by one. E.g. IDs {3,7}, new 5: 7 moves to slot 2, 5 goes to slot 1.
-		if (start_no == num)
+		if (start_no == mid_no)
 		{
 			memmove_a(end_no + 1, end_no, mEntryNum - end_no);
 			mpEntryWork[end_no].colli_ptr = pColli;
-			mpEntryWork[end_no].colli_id = (CHARACOLLI_ID)mGenerateID;
-			return (CHARACOLLI_ID)mGenerateID;
+			mpEntryWork[end_no].colli_id = mGenerateID;
+			return mGenerateID;
 		}
-		if ((uint)mpEntryWork[num].colli_id < mGenerateID)
+		if (mpEntryWork[mid_no].colli_id < mGenerateID)
 		{
-			return EntryCharaColliIDReflex(pColli, num, end_no);
+			return EntryCharaColliIDReflex(pColli, mid_no, end_no);
 		}
-		return EntryCharaColliIDReflex(pColli, start_no, num);
+		return EntryCharaColliIDReflex(pColli, start_no, mid_no);
 	}
 
 	/// <summary>
@@ -229,28 +229,28 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 	/// </summary>
 	private bool ReleaseCharaColliIDReflex(CHARACOLLI_ID c_id, uint start_no, uint end_no)
 	{
-		if ((uint)mpEntryWork[start_no].colli_id == (uint)c_id)
+		if (mpEntryWork[start_no].colli_id == c_id)
 		{
 			memmove_a(start_no, start_no + 1, mEntryNum - start_no - 1);
 			mpEntryWork[mEntryNum - 1].Init();
 			return true;
 		}
-		if ((uint)mpEntryWork[end_no].colli_id == (uint)c_id)
+		if (mpEntryWork[end_no].colli_id == c_id)
 		{
 			memmove_a(end_no, end_no + 1, mEntryNum - end_no - 1);
 			mpEntryWork[mEntryNum - 1].Init();
 			return true;
 		}
-		if ((uint)mpEntryWork[start_no].colli_id < (uint)c_id && (uint)mpEntryWork[end_no].colli_id > (uint)c_id)
+		if (mpEntryWork[start_no].colli_id < c_id && mpEntryWork[end_no].colli_id > c_id)
 		{
-			uint num = (start_no + end_no) / 2;
-			if (start_no < num)
+			uint mid_no = (start_no + end_no) / 2;
+			if (start_no < mid_no)
 			{
-				if ((uint)mpEntryWork[num].colli_id < (uint)c_id)
+				if (mpEntryWork[mid_no].colli_id < c_id)
 				{
-					return ReleaseCharaColliIDReflex(c_id, num, end_no);
+					return ReleaseCharaColliIDReflex(c_id, mid_no, end_no);
 				}
-				return ReleaseCharaColliIDReflex(c_id, start_no, num);
+				return ReleaseCharaColliIDReflex(c_id, start_no, mid_no);
 			}
 		}
 		return false;
@@ -261,24 +261,24 @@ internal class CCharaColliIDManager : PjGlobal, IDisposable
 	/// </summary>
 	private NCharaColliSystem_Struct.SCharaColliTreeBase GetCharaColliPtrReflex(CHARACOLLI_ID c_id, uint start_no, uint end_no)
 	{
-		if ((uint)mpEntryWork[start_no].colli_id == (uint)c_id)
+		if (mpEntryWork[start_no].colli_id == c_id)
 		{
 			return mpEntryWork[start_no].colli_ptr;
 		}
-		if ((uint)mpEntryWork[end_no].colli_id == (uint)c_id)
+		if (mpEntryWork[end_no].colli_id == c_id)
 		{
 			return mpEntryWork[end_no].colli_ptr;
 		}
-		if ((uint)mpEntryWork[start_no].colli_id < (uint)c_id && (uint)mpEntryWork[end_no].colli_id > (uint)c_id)
+		if (mpEntryWork[start_no].colli_id < c_id && mpEntryWork[end_no].colli_id > c_id)
 		{
-			uint num = (start_no + end_no) / 2;
-			if (start_no < num)
+			uint mid_no = (start_no + end_no) / 2;
+			if (start_no < mid_no)
 			{
-				if ((uint)mpEntryWork[num].colli_id < (uint)c_id)
+				if (mpEntryWork[mid_no].colli_id < c_id)
 				{
-					return GetCharaColliPtrReflex(c_id, num, end_no);
+					return GetCharaColliPtrReflex(c_id, mid_no, end_no);
 				}
-				return GetCharaColliPtrReflex(c_id, start_no, num);
+				return GetCharaColliPtrReflex(c_id, start_no, mid_no);
 			}
 		}
 		return null;

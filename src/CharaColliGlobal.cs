@@ -132,9 +132,6 @@ class NCharaColliSystem_Define:PjGlobal
 		//変数 => 種別.
 		public static implicit operator ETreeType( int vv ){ return ( new ETreeType( vv ) ); }
 
-		//種別 => 変数(uint).
-		public static explicit operator uint( ETreeType vv ){ return (uint)vv.id; }
-
 		public const int	CC_TREE_INFO	= CC_TREETYPE_PUSHED;	// 押し出し判定の木.
 		public const int	CC_TREE_0		= CC_TREETYPE_SEARCH_0;	// 最初の情報探索の木.
 	}
@@ -199,10 +196,7 @@ class NCharaColliSystem_Define:PjGlobal
 		cv_CC_PUSHLEVEL_LOWEST,			// 最低.
 	};
 	public const EPushLevel CC_PUSHLEVEL_FIXED	= EPushLevel.cv_CC_PUSHLEVEL_FIXED;
-	/// <summary>
-	/// Named HEAVE, but it maps to the HEAVY level.
-	/// </summary>
-	public const EPushLevel CC_PUSHLEVEL_HEAVE	= EPushLevel.cv_CC_PUSHLEVEL_HEAVY;
+	public const EPushLevel CC_PUSHLEVEL_HEAVY	= EPushLevel.cv_CC_PUSHLEVEL_HEAVY;
 	public const EPushLevel CC_PUSHLEVEL_PLAYER	= EPushLevel.cv_CC_PUSHLEVEL_PLAYER;
 	public const EPushLevel CC_PUSHLEVEL_MIDDLE	= EPushLevel.cv_CC_PUSHLEVEL_MIDDLE;
 	public const EPushLevel CC_PUSHLEVEL_LIGHT	= EPushLevel.cv_CC_PUSHLEVEL_LIGHT;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gpu = PjGlobal;
 
 struct SEntryColliInfo
 {
@@ -26,8 +25,8 @@ struct SEntryColliInfo
 					float weight)
 	{
 		SEntryColliInfo entryInfo = new SEntryColliInfo(NCharaColliSystem_Define.EShapeType.e_CC_SHAPETYPE_SPHERE);
-		Gpu.Vec3Set(out entryInfo.p1, xx, yy, zz);
-		Gpu.Vec3Clear(out entryInfo.p2);
+		PjGlobal.Vec3Set(out entryInfo.p1, xx, yy, zz);
+		PjGlobal.Vec3Clear(out entryInfo.p2);
 		entryInfo.r = rad;
 		entryInfo.w = weight;
 		return entryInfo;
@@ -42,8 +41,8 @@ struct SEntryColliInfo
 					float weight)
 	{
 		SEntryColliInfo entryInfo = new SEntryColliInfo(NCharaColliSystem_Define.EShapeType.e_CC_SHAPETYPE_COLUMN);
-		Gpu.Vec3Set(out entryInfo.p1, xx, yy - hh * 0.5f, zz);
-		Gpu.Vec3Set(out entryInfo.p2, xx, yy + hh * 0.5f, zz);
+		PjGlobal.Vec3Set(out entryInfo.p1, xx, yy - hh * 0.5f, zz);
+		PjGlobal.Vec3Set(out entryInfo.p2, xx, yy + hh * 0.5f, zz);
 		entryInfo.r = rad;
 		entryInfo.w = weight;
 		return entryInfo;
@@ -136,13 +135,13 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		// 0xffffffff is the failed ID, returned when the system is not set up or the shape fails.
 		if (mpCharaColliIDManager == null)
 		{
-			return (CHARACOLLI_ID)0xffffffff;
+			return CHARACOLLI_ID.CHARACOLLI_ID_NULL;
 		}
 
 		SCharaColliSingle pColli = new SCharaColliSingle();
 		if (pColli == null)
 		{
-			return (CHARACOLLI_ID)0xffffffff;
+			return CHARACOLLI_ID.CHARACOLLI_ID_NULL;
 		}
 
 		pColli.SetTaskID(t_id);
@@ -172,8 +171,8 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 				return pColli.GetCharaColliID();
 		}
 
-		Gpu.PSTM_SAFE_DELETE(pColli);
-		return (CHARACOLLI_ID)0xffffffff;
+		PjGlobal.PSTM_SAFE_DELETE(pColli);
+		return CHARACOLLI_ID.CHARACOLLI_ID_NULL;
 	}
 
 	/*======================================================*/
@@ -184,7 +183,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		SCharaColliTreeBase pColli = GetCharaColliPtr(c_id);
 		if (pColli != null)
 		{
-			Gpu.PSTM_SAFE_DELETE(pColli);
+			PjGlobal.PSTM_SAFE_DELETE(pColli);
 		}
 	}
 
@@ -192,7 +191,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 	{
 		ReleaseCharacterCollision(c_id);
 		// The caller's ID is reset so it cannot be released twice.
-		c_id = (CHARACOLLI_ID)0xffffffff;
+		c_id = CHARACOLLI_ID.CHARACOLLI_ID_NULL;
 	}
 
 	/*======================================================*/
@@ -230,7 +229,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		}
 
 		// A record counts as joined to a tree when it has a previous link there.
-		if (pTree.prev[(uint)entry_type] == null)
+		if (pTree.prev[entry_type] == null)
 		{
 			return false;
 		}
@@ -250,7 +249,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		}
 		// While in the info tree the record is taken out and put back, so the manager sees the new
 		// push level on re-entry.
-		if (pColli.prev[(uint)NCharaColliSystem_Define.ETreeType.CC_TREE_INFO])
+		if (pColli.prev[NCharaColliSystem_Define.ETreeType.CC_TREE_INFO])
 		{
 			mpCharaColliManager.ReleaseColliTree(pColli, NCharaColliSystem_Define.ETreeType.CC_TREE_INFO);
 			pColli.mPushLevel = level;
@@ -272,7 +271,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		SCharaColliTreeBase pColli = GetCharaColliPtr(c_id);
 		if (!pColli)
 		{
-			return (CHARACOLLI_CATEGORY)0;
+			return CC_CATEGORY_NONE;
 		}
 
 		return pColli.mCategory;
@@ -319,11 +318,11 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		// Status bit 4 records whether the position is on the ground.
 		if (ground)
 		{
-			Gpu.PSTM_SET_BIT(ref pSingle.mStatus, 4u);
+			PjGlobal.PSTM_SET_BIT(ref pSingle.mStatus, CC_STATUS_GROUND);
 		}
 		else
 		{
-			Gpu.PSTM_CLEAR_BIT(ref pSingle.mStatus, 4u);
+			PjGlobal.PSTM_CLEAR_BIT(ref pSingle.mStatus, CC_STATUS_GROUND);
 		}
 
 		pSingle.SetCenter(position);
@@ -351,7 +350,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 	{
 		if (mpCharaColliIDManager == null)
 		{
-			return (CHARACOLLI_ID)0xffffffff;
+			return CHARACOLLI_ID.CHARACOLLI_ID_NULL;
 		}
 
 		return mpCharaColliIDManager.EntryCharaColliID(pColli);
@@ -379,7 +378,7 @@ class NCharaColliSystem : NCharaColliSystem_Struct
 		SCharaColliTreeBase pColli = GetCharaColliPtr(c_id);
 		if (!pColli)
 		{
-			return (TASK_ID)0xffffffff;
+			return TASK_ID.TASK_ID_NONE;
 		}
 
 		return pColli.GetTaskID();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gpu = PjGlobal;
 
 /// <summary>
 /// Shape structs and the per-character collision records built from them, one shape per record.
@@ -69,7 +68,7 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 			// sqrt(1+1) ≈ 1.41.
 			float lh = (mCylinder.S.P1.y - mCylinder.S.P0.y) * 0.5f;
 			sphere.C = (mCylinder.S.P0 + mCylinder.S.P1) * 0.5f;
-			sphere.r = Gpu.FltSqrt(lh * lh + (mCylinder.r * mCylinder.r));
+			sphere.r = PjGlobal.FltSqrt(lh * lh + (mCylinder.r * mCylinder.r));
 		}
 
 		public void SetCenter(Vector3 center)
@@ -124,14 +123,14 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 			// Only the radius of the circumscribing sphere changes here; its centre is left as it
 			// was.
 			float lh = (mCylinder.S.P1.y - mCylinder.S.P0.y) * 0.5f;
-			sphere.r = Gpu.FltSqrt(lh * lh + (mCylinder.r * mCylinder.r));
+			sphere.r = PjGlobal.FltSqrt(lh * lh + (mCylinder.r * mCylinder.r));
 		}
 
 		public void GetCylinderInfo(out CCylinder info)
 		{
 			info.r = mCylinder.r;
 			// Absolute value so a segment with P1 below P0 still reports a positive height.
-			info.h = Gpu.PSTM_ABS(mCylinder.S.P1.y - mCylinder.S.P0.y);
+			info.h = PjGlobal.PSTM_ABS(mCylinder.S.P1.y - mCylinder.S.P0.y);
 		}
 
 		public SCylinder mCylinder;
@@ -148,7 +147,7 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 	/// <summary>
 	/// Common data: circumscribing sphere, position at the last CalcOldPos, and status bits.
 	/// </summary>
-	public class SCharaColliBase : Gpu, System.IDisposable
+	public class SCharaColliBase : PjGlobal, System.IDisposable
 	{
 		public SCharaColliBase()
 		{
@@ -219,14 +218,14 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 		public SCharaColliTreeBase()
 		{
 			mContact = 1;
-			mCategory = (CHARACOLLI_CATEGORY)0;
-			mTaskId = (TASK_ID)0xffffffff;
+			mCategory = CC_CATEGORY_NONE;
+			mTaskId = TASK_ID.TASK_ID_NONE;
 			mPushLevel = EPushLevel.cv_CC_PUSHLEVEL_MIDDLE;
 			// The ID is taken at construction; it is 0xffffffff if the ID manager is not yet
 			// created.
 			mColliId = NCharaColliSystem.EntryCharaColliID(this);
 
-			for (uint ii = 0; ii < 5; ii++)
+			for (uint ii = 0; ii < CC_TREETYPE_MAX; ii++)
 			{
 				prev[ii] = null;
 				next[ii] = null;
@@ -242,7 +241,7 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 		/// </summary>
 		public override void Dispose()
 		{
-			for (uint ii = 0; ii < 5; ii++)
+			for (uint ii = 0; ii < CC_TREETYPE_MAX; ii++)
 			{
 				if (prev[ii] != null)
 				{
@@ -258,7 +257,7 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 			}
 
 			NCharaColliSystem.ReleaseCharaColliID(mColliId);
-			mColliId = (CHARACOLLI_ID)0xffffffff;
+			mColliId = CHARACOLLI_ID.CHARACOLLI_ID_NULL;
 
 			base.Dispose();
 		}
@@ -283,21 +282,21 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 		/// </summary>
 		public void AddCategory(CHARACOLLI_CATEGORY category)
 		{
-			uint flg = (uint)mCategory;
-			Gpu.PSTM_SET_BIT(ref flg, (uint)category);
-			mCategory = (CHARACOLLI_CATEGORY)flg;
+			uint flg = mCategory;
+			PjGlobal.PSTM_SET_BIT(ref flg, category);
+			mCategory = flg;
 		}
 
 		public void SubCategory(CHARACOLLI_CATEGORY category)
 		{
-			uint flg = (uint)mCategory;
-			Gpu.PSTM_CLEAR_BIT(ref flg, (uint)category);
-			mCategory = (CHARACOLLI_CATEGORY)flg;
+			uint flg = mCategory;
+			PjGlobal.PSTM_CLEAR_BIT(ref flg, category);
+			mCategory = flg;
 		}
 
 		public bool CheckCategory(CHARACOLLI_CATEGORY category)
 		{
-			return Gpu.PSTM_TEST_BIT((uint)mCategory, (uint)category);
+			return PjGlobal.PSTM_TEST_BIT(mCategory, category);
 		}
 
 		public CHARACOLLI_ID mColliId;
@@ -306,8 +305,8 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 		public EPushLevel mPushLevel;
 		public uint mContact;
 
-		public SCharaColliTreeBase[] prev = new SCharaColliTreeBase[5];
-		public SCharaColliTreeBase[] next = new SCharaColliTreeBase[5];
+		public SCharaColliTreeBase[] prev = new SCharaColliTreeBase[CC_TREETYPE_MAX];
+		public SCharaColliTreeBase[] next = new SCharaColliTreeBase[CC_TREETYPE_MAX];
 	}
 
 	/// <summary>
@@ -472,7 +471,7 @@ class NCharaColliSystem_Struct : NCharaColliSystem_Define
 
 			if (mResponce.res_num > 1)
 			{
-				responce = mResponce.responce / (float)mResponce.res_num;
+				responce = mResponce.responce / mResponce.res_num;
 			}
 			else
 			{

@@ -1,10 +1,9 @@
 using UnityEngine;
-using Gpu = PjGlobal;
 
 /// <summary>
 /// Helpers to switch a record's membership in a tree on or off.
 /// </summary>
-class NCharaColliUtil : Gpu
+class NCharaColliUtil : PjGlobal
 {
 	public static void SetValid(CHARACOLLI_ID c_id, NCharaColliSystem_Define.ETreeType entry_type, bool valid_flag)
 	{
@@ -26,6 +25,6 @@ class NCharaColliUtil : Gpu
 	public static NCharaColliSystem_Define.ETreeType GetSearchTreeType(uint search_id)
 	{
 		// Search id n maps to the tree n places after CC_TREE_0.
-		return (NCharaColliSystem_Define.ETreeType)((int)NCharaColliSystem_Define.ETreeType.CC_TREE_0 + (int)search_id);
+		return NCharaColliSystem_Define.ETreeType.CC_TREE_0 + (int)search_id;
 	}
 }
