@@ -118,7 +118,7 @@ class CBlockManage : CTask
 	private SColData[][] mDataArray = new SColData[256][];
 
 	private uint mPlayerID;
-	public static TASK_ID	sTaskID = (TASK_ID)(+4294967295U);
+	public static TASK_ID	sTaskID = TASK_ID.TASK_ID_NONE;
 	private static bool		gDrawSwitch = true;
 	
 	public CBlockManage(
@@ -162,7 +162,7 @@ class CBlockManage : CTask
 		}
 
 		// A live task ID means an instance already exists, so a second one is refused.
-		if ((uint)sTaskID != +4294967295U)
+		if ((uint)sTaskID != TASK_ID.TASK_ID_NONE)
 		{
 			return false;
 		}
@@ -184,7 +184,7 @@ class CBlockManage : CTask
 			ins.Kill();
 		}
 
-		sTaskID = (TASK_ID)(+4294967295U);
+		sTaskID = TASK_ID.TASK_ID_NONE;
 	}
 	
 	public static bool Entry(uint player_id, int chip_type, uint x, uint y)
@@ -332,7 +332,7 @@ class CBlockManage : CTask
 		// 모델의 배제.
 		ReleaseModel();
 		
-		sTaskID = (TASK_ID)(+4294967295U);
+		sTaskID = TASK_ID.TASK_ID_NONE;
 
 		base.Dispose();
 	}

@@ -24,7 +24,7 @@ class CKiwiGame : CTask
 	/// <summary>
 	/// All-ones ID marks "no task"; Delete and the constructor reset and set it.
 	/// </summary>
-	public static TASK_ID sTaskID = (TASK_ID)(0xffffffff);
+	public static TASK_ID sTaskID = TASK_ID.TASK_ID_NONE;
 
 	// public method
 	// ---------------------------------------------------------
@@ -58,7 +58,7 @@ class CKiwiGame : CTask
 			pclObject.Kill();
 			pclObject = null;
 		}
-		sTaskID = (TASK_ID)(0xffffffff);
+		sTaskID = TASK_ID.TASK_ID_NONE;
 	}
 	/// <summary>
 	/// タスク有無チェック
@@ -1062,7 +1062,7 @@ class CKiwiGame : CTask
 			pBgModel.ReleaseModel();
 			pBgModel.Kill();
 		}
-		mBgModelTaskID = (TASK_ID)(0xffffffff);
+		mBgModelTaskID = TASK_ID.TASK_ID_NONE;
 	}
 	/// <summary>
 	/// ゲーム初期化
@@ -1095,12 +1095,12 @@ class CKiwiGame : CTask
 	/// </summary>
 	public void DeleteUFO()
 	{
-		if (mUfoID != (TASK_ID)(0xffffffff)) {
+		if (mUfoID != TASK_ID.TASK_ID_NONE) {
 			CTask pTask = CTaskSystem.GetTaskPtr( (uint)mUfoID );
 			if (pTask != null) {
 				pTask.Kill();
 				// The ID is cleared only when the task was found, so a dead ID stays stored.
-				mUfoID = (TASK_ID)(0xffffffff);
+				mUfoID = TASK_ID.TASK_ID_NONE;
 			}
 		}
 	}
@@ -1118,8 +1118,8 @@ class CKiwiGame : CTask
 	// ---------------------------------------------------------
 	// private member
 	// ---------------------------------------------------------
-	private TASK_ID	mBgModelTaskID = (TASK_ID)(0xffffffff);
-	private TASK_ID	mUfoID = (TASK_ID)(0xffffffff);
+	private TASK_ID	mBgModelTaskID = TASK_ID.TASK_ID_NONE;
+	private TASK_ID	mUfoID = TASK_ID.TASK_ID_NONE;
 
 	private CMap[]	mpMap = new CMap[GameGlobal.ITEM_PLAYER_MAX];
 	private CObjectKiwi[] mpKiwi = new CObjectKiwi[GameGlobal.ITEM_PLAYER_MAX];
@@ -1164,8 +1164,8 @@ class CKiwiGame : CTask
 	// ---------------------------------------------------------
 	public CKiwiGame( CTask pParent ) : base(pParent)
 	{
-		mBgModelTaskID = (TASK_ID)(0xffffffff);
-		mUfoID = (TASK_ID)0xffffffff;
+		mBgModelTaskID = TASK_ID.TASK_ID_NONE;
+		mUfoID = TASK_ID.TASK_ID_NONE;
 		mStatus = 0;
 		mGoalPlayerNum = 0;
 		mInvincibleNum = 0;

@@ -131,7 +131,7 @@ class CTaskSystem : PjGlobal
 		}
 		
 		// Same "no ID" value CSoundBGMPlayer checks for when no ID manager exists.
-		return (TASK_ID)0xffffffff;
+		return TASK_ID.TASK_ID_NONE;
 	}
 	
 	public static void ReleaseTaskID(TASK_ID release_id)
