@@ -5,7 +5,7 @@ class CBlockManage : CTask
 {
 	class SColData
 	{
-		public byte[] data = new byte[32];
+		public byte[] data = new byte[DATA_COL_ELEMENT_NUM];
 
 		public SColData()
 		{
@@ -115,7 +115,7 @@ class CBlockManage : CTask
 	private uint mEntryAllNum;
 
 	private SModelData[] mModelArray;
-	private SColData[][] mDataArray = new SColData[256][];
+	private SColData[][] mDataArray = new SColData[HEIGHT_MAX][];
 
 	private uint mPlayerID;
 	public static TASK_ID	sTaskID = TASK_ID.TASK_ID_NONE;
@@ -132,10 +132,10 @@ class CBlockManage : CTask
 		mEntryAllNum = 0;
 		mModelArray = null;
 
-		for (int y = 0; y < 256; y++)
+		for (int y = 0; y < HEIGHT_MAX; y++)
 		{
-			mDataArray[y] = new SColData[5];
-			for (int type = 0; type < 5; type++)
+			mDataArray[y] = new SColData[eType_Max];
+			for (int type = 0; type < eType_Max; type++)
 			{	
 				mDataArray[y][type] = new SColData();
 				for (int i = 0; i < DATA_COL_ELEMENT_NUM; i++)
@@ -205,23 +205,23 @@ class CBlockManage : CTask
 		
 		switch (chip_type)
 		{
-		case 3:
+		case CMap.CHIP_BLOCK:
 			type = (uint)eBlockManageType.e_eType_Block;
 			break;
 		
-		case 7:
+		case CMap.CHIP_DAMAGE_LEFT:
 			type = (uint)eBlockManageType.e_eType_DamageLeft;
 			break;
 
-		case 6:
+		case CMap.CHIP_DAMAGE_RIGHT:
 			type = (uint)eBlockManageType.e_eType_DamageRight;
 			break;
 		
-		case 4:
+		case CMap.CHIP_DAMAGE_TOP:
 			type = (uint)eBlockManageType.e_eType_DamageTop;
 			break;
 			
-		case 5:
+		case CMap.CHIP_DAMAGE_BOTTOM:
 			type = (uint)eBlockManageType.e_eType_DamageDown;
 			break;
 		}
