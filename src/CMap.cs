@@ -391,7 +391,7 @@ internal class CMap : PjGlobal, IDisposable
 
 					case CHIP_ITEM_BLOCK:
 						//クラス実体作成
-						Vec3Set( out	p.position	,(j*CHIP_SIZE)	,(i*CHIP_SIZE-0.5f)	,0 );
+						Vec3Set( out	p.position	,(j*CHIP_SIZE)	,(i*CHIP_SIZE-CHIP_HALF)	,0 );
 						new CObjectItemBlock( GetObjectRootTask(),p );
 						break;
 
@@ -411,7 +411,7 @@ internal class CMap : PjGlobal, IDisposable
 						break;
 
 					case CHIP_WATER_DROP:
-						Vec3Set( out	p.position	,j*CHIP_SIZE	,i*CHIP_SIZE+0.5f	,0 );
+						Vec3Set( out	p.position	,j*CHIP_SIZE	,i*CHIP_SIZE+CHIP_HALF	,0 );
 					{
 						CObjectWaterDrop r = new CObjectWaterDrop( GetObjectRootTask(),p );
 						if( r!=null )
@@ -481,7 +481,7 @@ internal class CMap : PjGlobal, IDisposable
 					case CHIP_GOAL_POS:
 						break;
 					case CHIP_GOAL_STAND:
-						Vec3Set( out	p.position	,(j*CHIP_SIZE)	,(i*CHIP_SIZE-0.5f)	,0 );
+						Vec3Set( out	p.position	,(j*CHIP_SIZE)	,(i*CHIP_SIZE-CHIP_HALF)	,0 );
 						new CObjectGoalStand( GetObjectRootTask(),p );
 						Vec3Set( out	mGoalPos, j*CHIP_SIZE	,i*CHIP_SIZE		,0		);
 						standPosSet = true;

@@ -9,10 +9,10 @@ class CMapChipDamage_Top : CMapChipBlock
     {
         // The top face is lowered by DMG_SPACE, so a side hit counts only when the body overlaps
         // the chip's vertical span below that face; otherwise there is no side contact here.
-        if (pos.y - hh >= chipY + 0.5f - DMG_SPACE || pos.y + hh <= chipY - 0.5f)
+        if (pos.y - hh >= chipY + CHIP_HALF - DMG_SPACE || pos.y + hh <= chipY - CHIP_HALF)
         {
             // -1 marks "no contact with this chip" for the caller.
-            chipType = -1;
+            chipType = TYPE_NONE;
             return 0;
         }
 
@@ -22,26 +22,26 @@ class CMapChipDamage_Top : CMapChipBlock
     ///<summary>障害物との当たり判定処理(Y方向)</summary>
     public override int CollisionObjectY(ref Vector3 old, ref Vector3 pos, ref Vector2 vel, float hw, float hh, float chipX, float chipY, ref int chipType)
     {
-        chipType = 0;
+        chipType = TYPE_BLOCK;
         int result = 0;
         // Direction is judged from the previous position, so a body coming from below is always
         // pushed down under the chip.
         if (old.y < (chipY))
         {
             //下から上へ衝突
-            pos.y = chipY - 0.5f - hh;
+            pos.y = chipY - CHIP_HALF - hh;
 
             // -1 means the body was stopped from below and 1 means it landed on top.
             result = -1;
         }
-        else if (old.y > (chipY) && pos.y - hh < chipY + 0.5f - DMG_SPACE && pos.y + hh > chipY - 0.5f)
+        else if (old.y > (chipY) && pos.y - hh < chipY + CHIP_HALF - DMG_SPACE && pos.y + hh > chipY - CHIP_HALF)
         {
             //上から下へ衝突
-            pos.y = chipY + 0.5f + hh - DMG_SPACE;
+            pos.y = chipY + CHIP_HALF + hh - DMG_SPACE;
 
             result = 1;
             // Only a landing on the lowered top face reports chipType 1, the damage contact.
-            chipType = 1;
+            chipType = TYPE_DAMAGE;
         }
 
         //反射
@@ -58,9 +58,9 @@ class CMapChipDamage_Bottom : CMapChipBlock
     {
         // Mirrors the top variant: the bottom face is raised by DMG_SPACE, so side hits only count
         // above it.
-        if (pos.y - hh >= chipY + 0.5f || pos.y + hh <= chipY - 0.5f + DMG_SPACE)
+        if (pos.y - hh >= chipY + CHIP_HALF || pos.y + hh <= chipY - CHIP_HALF + DMG_SPACE)
         {
-            chipType = -1;
+            chipType = TYPE_NONE;
             return 0;
         }
 
@@ -70,27 +70,27 @@ class CMapChipDamage_Bottom : CMapChipBlock
     ///<summary>障害物との当たり判定処理(Y方向)</summary>
     public override int CollisionObjectY(ref Vector3 old, ref Vector3 pos, ref Vector2 vel, float hw, float hh, float chipX, float chipY, ref int chipType)
     {
-        chipType = 0;
+        chipType = TYPE_BLOCK;
         int result = 0;
         if (old.y < (chipY))
         {
             // An approach from below needs a real overlap with the raised bottom face before it is
             // pushed back.
-            if (pos.y - hh < chipY + 0.5f && pos.y + hh > chipY - 0.5f + DMG_SPACE)
+            if (pos.y - hh < chipY + CHIP_HALF && pos.y + hh > chipY - CHIP_HALF + DMG_SPACE)
             {
                 //下から上へ衝突
-                pos.y = chipY - 0.5f - hh + DMG_SPACE;
+                pos.y = chipY - CHIP_HALF - hh + DMG_SPACE;
 
                 result = -1;
 
                 // Only a hit from below on this chip reports damage.
-                chipType = 1;
+                chipType = TYPE_DAMAGE;
             }
         }
         else if (old.y > (chipY))
         {
             //上から下へ衝突
-            pos.y = chipY + 0.5f + hh;
+            pos.y = chipY + CHIP_HALF + hh;
 
             // A landing on top is an ordinary solid contact.
             result = 1;
@@ -112,7 +112,7 @@ class CMapChipBrokenRock : CMapChipBlock
         int result = base.CollisionObjectX(ref old, ref pos, ref vel, hw, hh, chipX, chipY, ref chipType);
         // Set after the base call so it always overrides whatever type the base wrote, whether or
         // not there was a hit.
-        chipType = 3;
+        chipType = TYPE_BROKEN_BLOCK;
 
         return result;
     }
@@ -121,7 +121,7 @@ class CMapChipBrokenRock : CMapChipBlock
     public override int CollisionObjectY(ref Vector3 old, ref Vector3 pos, ref Vector2 vel, float hw, float hh, float chipX, float chipY, ref int chipType)
     {
         int result = base.CollisionObjectY(ref old, ref pos, ref vel, hw, hh, chipX, chipY, ref chipType);
-        chipType = 3;
+        chipType = TYPE_BROKEN_BLOCK;
 
         return result;
     }
@@ -135,7 +135,7 @@ class CMapChipGoal : CMapChipBlock
     {
         // A goal chip never moves the body or its velocity; it only reports the side of approach
         // with type 2.
-        chipType = 2;
+        chipType = TYPE_GOAL;
         int result = 0;
         // When old.x equals chipX exactly the result stays 0.
         if (old.x < chipX)
@@ -152,7 +152,7 @@ class CMapChipGoal : CMapChipBlock
     ///<summary>障害物との当たり判定処理(Y方向)</summary>
     public override int CollisionObjectY(ref Vector3 old, ref Vector3 pos, ref Vector2 vel, float hw, float hh, float chipX, float chipY, ref int chipType)
     {
-        chipType = 2;
+        chipType = TYPE_GOAL;
         int result = 0;
         if (old.y < chipY)
         {
@@ -187,7 +187,7 @@ class CMapChipGoal_AddScore : CMapChipBlock
         // Score is only considered when the body lands on top of the chip.
         if (result > 0)
         {
-            chipType = 2;
+            chipType = TYPE_GOAL;
 
             CObjectKiwi player = CKiwiGame.GetPlayer(0);
             Vector3 player_pos = player.GetPosition();
