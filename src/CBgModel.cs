@@ -87,8 +87,8 @@ class CBgModel : CTask
 		mMdl = new CObjectModelEx();
 		// Stage numbers map to backdrops in groups of five within each block of fifty: stage 57
 		// gives 57 % 50 = 7, then 7 / 5 = 1.
-		int chip_type = mStageID % 50;
-		chip_type /= 5;
+		int chip_type = mStageID % NORMAL_STAGE_MAX;
+		chip_type /= CHAPTER_STAGE_MAX;
 		mMdl.MakeModel(KiwiResourceMap.Get(chip_type));
 		mMdl.SetMatrix(new Vector3(0, 0, 250f), new Vector3(0, 180f, 0), Vector3.one);
 		return true;

@@ -59,7 +59,7 @@ class CGameManage : PjGlobal{
 	
 	public static bool CheckExtraStage(){
 		// Extra stages are IDs 50 to 99 inclusive.
-		return (50 <= sGameInfo.mStageInfo.mID) && (100 > sGameInfo.mStageInfo.mID);
+		return (STAGE_EXTRA_START <= sGameInfo.mStageInfo.mID) && (STAGE_MAX > sGameInfo.mStageInfo.mID);
 	}
 	
 	public static bool CheckStageAllClear(){
@@ -104,11 +104,11 @@ class CGameManage : PjGlobal{
 	
 	
 	public static void ConvertChapterStage(out int chap_idx, out int stg_idx, int stg_no){
-		chap_idx = stg_no / 5;
+		chap_idx = stg_no / CHAPTER_STAGE_MAX;
 		// Modulo 10 folds extra stages onto normal chapters: stage 63 gives chapter 2, stage index
 		// 3.
-		chap_idx = chap_idx % 10;
-		stg_idx = stg_no % 5;
+		chap_idx = chap_idx % CHAPTER_MAX;
+		stg_idx = stg_no % CHAPTER_STAGE_MAX;
 	}
 	
 }

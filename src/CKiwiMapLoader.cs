@@ -21,6 +21,6 @@ class CKiwiMapLoader : PjGlobal
 
         // Five stages share one background and the index wraps at 10, so stage 57 gives (57 / 5) %
         // 10 = 1.
-        return (stage_id / 5) % 10;
+        return (stage_id / CHAPTER_STAGE_MAX) % CHAPTER_MAX;
     }
 }

@@ -728,7 +728,7 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
                             mGoalNextStageFlag = GlobalDataManage.UpdateOpenTrialStage(next_stage_no);
                         }
                     }
-                    else if (stage_no == 49)
+                    else if (stage_no == STAGE_NORMAL_LAST)
                     {
                         if (!GlobalDataManage.CheckEndingFinish())
                         {
@@ -740,7 +740,7 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
                             mGoalNextStageFlag = false;
                         }
                     }
-                    else if (stage_no == 99)
+                    else if (stage_no == STAGE_EXTRA_LAST)
                     {
                         mGoalNextStageFlag = false;
                     }
@@ -796,7 +796,7 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
 
                     // 次のステージがあるか
                     int stage_no = CGameManage.GetStageNo();
-                    if (stage_no == 49)
+                    if (stage_no == STAGE_NORMAL_LAST)
                     {
                         if (GlobalDataManage.CheckNormalStageAllClear() && !GlobalDataManage.CheckEndingFinish())
                         {
@@ -807,7 +807,7 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
                             mGoalNextStageFlag = false;
                         }
                     }
-                    if (stage_no == 99)
+                    if (stage_no == STAGE_EXTRA_LAST)
                     {
                         mGoalNextStageFlag = false;
                     }
@@ -921,7 +921,7 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
                                             GlobalDataManage.SetEndingFinish(true);
                                             GlobalDataManage.SaveAll();
                                         }
-                                        else if (stage_no != 49 && stage_no != 99)
+                                        else if (stage_no != STAGE_NORMAL_LAST && stage_no != STAGE_EXTRA_LAST)
                                         {
                                             if (mGoalNextStageFlag)
                                             {
