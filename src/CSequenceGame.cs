@@ -359,7 +359,7 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
 
             // Matches the goal total: 30 points per remaining second. Example: score 1200 with 40
             // s left shows 2400.
-            Score += 30 * (int)CKiwiGame.GetRestTimeSec();
+            Score += SCORE_BONUS_SEC * (int)CKiwiGame.GetRestTimeSec();
             GameMenu.UpdateChallengeScore(Score, other_score);
         }
     }
@@ -503,8 +503,8 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
 
                     // Input bits 4 and 8 are blocked in the opening; Exit clears both and Play
                     // clears 4 again.
-                    CKiwiInputManage.SetDisableButtonBit( 4u );
-                    CKiwiInputManage.SetDisableButtonBit( 8u );
+                    CKiwiInputManage.SetDisableButtonBit( SKiwiInputStatus.BUTTON_STRING );
+                    CKiwiInputManage.SetDisableButtonBit( SKiwiInputStatus.BUTTON_PULL );
 
                     break;
                 }
@@ -569,7 +569,7 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
                             }
                         case 8:
                             {
-                                CSoundManage.Play(13);
+                                CSoundManage.Play(SND_JNG_GAME_START);
                                 mCnt = 9;
                                 break;
                             }
@@ -579,8 +579,8 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
             case EActModeID.e_eAct_Exit:
                 {
 
-                    CKiwiInputManage.ClearDisableButtonBit(8u);
-                    CKiwiInputManage.ClearDisableButtonBit(4u);
+                    CKiwiInputManage.ClearDisableButtonBit(SKiwiInputStatus.BUTTON_PULL);
+                    CKiwiInputManage.ClearDisableButtonBit(SKiwiInputStatus.BUTTON_STRING);
                     CBlockManage.ClearCullCheckInterval();
                     CKiwiGame.UnPausePlayer();
                     CKiwiGame.Exit_StartSceneEnd();
@@ -599,7 +599,7 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
         {
             case EActModeID.e_eAct_Init:
                 {
-                    CKiwiInputManage.ClearDisableButtonBit(4u);
+                    CKiwiInputManage.ClearDisableButtonBit(SKiwiInputStatus.BUTTON_STRING);
                     mCnt = 0;
                     // The timer starts only here, so the opening consumes no stage time.
                     CKiwiGame.SetTimerEnable(true, true);
@@ -660,9 +660,9 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
                     CKiwiGame.PauseGameResult();
 
                     CKiwiGame.SetTimerEnable(false);
-                    CKiwiInputManage.SetDisableButtonBit( 4u );
+                    CKiwiInputManage.SetDisableButtonBit( SKiwiInputStatus.BUTTON_STRING );
 
-                    CSoundManage.Play(14);
+                    CSoundManage.Play(SND_JNG_GOAL);
 
                     
 
@@ -681,7 +681,7 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
                     }
                     // Total equals stage score plus 30 per remaining second. Example: 5000 with 25
                     // s left gives 5750.
-                    mGoalTotalScore   = mGoalGameScore + (int)CKiwiGame.GetRestTimeSec() * 30;
+                    mGoalTotalScore   = mGoalGameScore + (int)CKiwiGame.GetRestTimeSec() * SCORE_BONUS_SEC;
                     // The old best is read before UpdateScore so the result screen can show it.
                     mGoalOldHighScore = GlobalDataManage.GetScore(stage_no);
                     mGoalUpdateScoreFlag = GlobalDataManage.UpdateScore(stage_no, mGoalTotalScore);
@@ -690,9 +690,9 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
                     int limitTimeSec = (CGameManage.CheckExtraStage() ? KIWI_GAME_DEF_TIME_EX : KIWI_GAME_DEF_TIME);
                     // The limit is in seconds, and rest counts are treated as 60 per second, so
                     // this is frames used.
-                    int limitTimeCount = limitTimeSec * 60;
+                    int limitTimeCount = limitTimeSec * PROJECT_FRAMERATE;
                     int restTimeCount = limitTimeCount - (int)CKiwiGame.GetRestTimeCount();
-                    mGoalTimeMilliSec = restTimeCount * SCORE_REST_LIFE / 60 / 2;
+                    mGoalTimeMilliSec = restTimeCount * SCORE_REST_LIFE / PROJECT_FRAMERATE / 2;
 
                     mGoalItemComplete = CheckItemComplete(ref mGoalItemNum);
                     mGoalUpdateTimeFlag = GlobalDataManage.UpdateTime(stage_no, mGoalItemComplete, mGoalTimeMilliSec);
@@ -993,7 +993,7 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
                     CKiwiGame.SetTimerEnable(false);
                     mCnt = 0;
                     mCnt01 = 0;
-                    CKiwiInputManage.SetDisableButtonBit( 4u );
+                    CKiwiInputManage.SetDisableButtonBit( SKiwiInputStatus.BUTTON_STRING );
 
                     // Game, collision and render all freeze for one second so the death moment
                     // holds.
@@ -1048,7 +1048,7 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
                                 --mCnt01;
                                 if (mInfoMenu.Exec() && mCnt01 <= 0)
                                 {
-                                    CSoundManage.Play(23);
+                                    CSoundManage.Play(SND_JNG_MISS);
                                     mCnt = 2;
                                 }
                                 break;
@@ -1079,7 +1079,7 @@ internal class CSequenceGame : PjGlobal, System.IDisposable, IActModeInterface
             case EActModeID.e_eAct_Init:
                 {
                     CKiwiGame.SetTimerEnable(false);
-                    CKiwiInputManage.SetDisableButtonBit( 4u );
+                    CKiwiInputManage.SetDisableButtonBit( SKiwiInputStatus.BUTTON_STRING );
 
                     mCnt = 0;
                     mGameOverMenu.Open();
