@@ -20,7 +20,7 @@ class CKiwiGame : CTask
 	public const int bStatus_DispPlayerInfo		= 1;		// プレイヤーデバッグ情報を表示する
 	public const int bStatus_PlayerGoal			= 2;		// 全プレイヤーがゴールした
 	// ---------------------------------------------------------
-	public static uint[] gPlayerWinCount = new uint[4];
+	public static uint[] gPlayerWinCount = new uint[GameGlobal.ITEM_PLAYER_MAX];
 	/// <summary>
 	/// All-ones ID marks "no task"; Delete and the constructor reset and set it.
 	/// </summary>
@@ -563,8 +563,8 @@ class CKiwiGame : CTask
 		CKiwiGame.gPlayerWinCount[pc_index] += point;
 		// Win points are capped at 999, for example 995 + 10 gives 999. They are static, so they
 		// outlast Delete and Reset until ClearWinCount.
-		if (CKiwiGame.gPlayerWinCount[pc_index] > 999) {
-			CKiwiGame.gPlayerWinCount[pc_index] = 999;
+		if (CKiwiGame.gPlayerWinCount[pc_index] > PjGlobal.KIWI_GAME_DEF_MULTI_WIN_COUNT_MAX) {
+			CKiwiGame.gPlayerWinCount[pc_index] = PjGlobal.KIWI_GAME_DEF_MULTI_WIN_COUNT_MAX;
 		}
 	}
 	public static void ClearWinCount()
@@ -816,7 +816,7 @@ class CKiwiGame : CTask
 		if (pclObject) {
 			// The count runs at 60 per second, for example 1800 gives 30; this assumes
 			// PROJECT_SEC_COUNT also uses 60.
-			return (pclObject.mTimeCount / 60);
+			return (pclObject.mTimeCount / PjGlobal.PROJECT_FRAMERATE);
 		}
 		return 0;
 	}
@@ -829,7 +829,7 @@ class CKiwiGame : CTask
 		CKiwiGame pclObject = CKiwiGame.GetInstance();
 		if (pclObject) {
 			// Seconds become frames, for example 90 gives 5400; very large values overflow uint.
-			pclObject.mTimeCount = sec * 60;
+			pclObject.mTimeCount = sec * PjGlobal.PROJECT_FRAMERATE;
 		}
 	}
 
@@ -837,7 +837,7 @@ class CKiwiGame : CTask
 	{
 		CKiwiGame pclObject = CKiwiGame.GetInstance();
 		if (pclObject) {
-			pclObject.mTimeCount =  60 * sec;
+			pclObject.mTimeCount =  PjGlobal.PROJECT_FRAMERATE * sec;
 			// Also resets the elapsed count used for goal times, which SetRestTimeSec does not.
 			pclObject.mPastTimeCount = 0;
 		}
