@@ -91,13 +91,13 @@ class CCameraScroll : PjGlobal, ICameraAlgorithm
 		mPlayerPosOld = pl_pos;
 
 		//--- 速度はNGでも（-mps～+mps）に丸め込む.
-		float t = temp.x * 60;
+		float t = temp.x * PjGlobal.PROJECT_FRAMERATE;
 		if (2.0f < PjGlobal.PSTM_ABS(t))
 		{
 			t = 0.0f > t ? -2.0f : 2.0f;
 		}
 		temp.x = t;
-		t = temp.y * 60;
+		t = temp.y * PjGlobal.PROJECT_FRAMERATE;
 		if (2.5f < PjGlobal.PSTM_ABS(t))
 		{
 			t = 0.0f > t ? -2.5f : 2.5f;

@@ -6,7 +6,7 @@ class CCameraStageStart : PjGlobal, ICameraAlgorithm
 	/// <summary>
 	/// 10 units per 15 frames at 60 frames per second gives 40 units per second.
 	/// </summary>
-	private const float CAM_SPEED_MPS = (10.0f / 15.0f) * 60f; // 10ドット / 15フレーム.
+	private const float CAM_SPEED_MPS = (10.0f / 15.0f) * PjGlobal.PROJECT_FRAMERATE_F; // 10ドット / 15フレーム.
 	private const float CAM_DIST = (float)(PjGlobal.SCALE_1 * -10.0f);
 	private const float DEF_FOVY = 54f;
 	private const float CAM_CHASE_LEN = 2f;
@@ -100,7 +100,7 @@ class CCameraStageStart : PjGlobal, ICameraAlgorithm
 				Vector3 player_pos = Vector3.zero;
 				if (CKiwiGame.GetPlayerPos(mPlayerID, ref player_pos))
 				{
-					float move_len = CAM_SPEED_MPS * (1.0f / 60f);
+					float move_len = CAM_SPEED_MPS * (1.0f / PjGlobal.PROJECT_FRAMERATE_F);
 
 					Vector3 vec = player_pos - camera.mTgtPos;
 					// 移動ベクトルの正規化.

@@ -41,7 +41,7 @@ public class MainGame : MonoBehaviour {
 	
 	
 	void Awake(){
-		Application.targetFrameRate = 60;
+		Application.targetFrameRate = PjGlobal.PROJECT_FRAMERATE;
 	}
 	
 	void Start () {
@@ -212,7 +212,7 @@ public class MainGame : MonoBehaviour {
 				if (diftim < 0.018f){
 					mUpdateOverCnt++;
 					if (mUpdateOverCnt > 10){
-						Application.targetFrameRate = 60;
+						Application.targetFrameRate = PjGlobal.PROJECT_FRAMERATE;
 						mUpdateOverMode = false;
 						mUpdateOverCnt = 0;
 						mUpdateOverWaitCnt = 0;
