@@ -271,7 +271,7 @@ class CBlockManage : CTask
 	public static uint GetBlockGroupID( uint x, uint y, int stage_no )
 	{
 		uint type = GetModelIndex((uint)eBlockManageType.e_eType_Block, x, y, stage_no);
-		return (uint)0;
+		return 0;
 	}
 
 	public static void SetDrawSwitch(bool sw)
@@ -292,7 +292,7 @@ class CBlockManage : CTask
 		{
 			for (uint i = 0; i < mEntryAllNum; i++)
 			{
-				SModelData data = (SModelData)mModelArray[i];
+				SModelData data = mModelArray[i];
 				data.mModel.SetDrawSwitch(sw);
 			}
 		}
@@ -430,13 +430,13 @@ class CBlockManage : CTask
 				{
 					// Copies for division div are stored in blocks of mEntryNum, so entry n of
 					// division 1 sits at n + mEntryNum.
-					SModelData model_data = mModelArray[mModelNum + (uint)(div * mEntryNum)];
+					SModelData model_data = mModelArray[mModelNum + div * mEntryNum];
 		
 					CObjectModelEx pModel = model_data.mModel;
 					if (pModel != null)
 					{
 						int res_idx;
-						Vector3 rot_vec = (Vector3)rotate_offset_tbl[type];
+						Vector3 rot_vec = rotate_offset_tbl[type];
 						if (model_idx == (uint)eBlockManageModel.e_eModel_Damage)
 						{
 							res_idx = (int)CCommon.EKiwiRes.eKiwiRes_SheetM;

@@ -8,9 +8,9 @@ class CCameraScroll : PjGlobal, ICameraAlgorithm
 	private const float CAM_CHASE_LENSQ = CAM_CHASE_LEN * CAM_CHASE_LEN;
 
 	private float[] camera_dist_tbl = {
-		(float)(PjGlobal.SCALE_1 * -8.0f),
-		(float)(PjGlobal.SCALE_1 * -10.0f),
-		(float)(PjGlobal.SCALE_1 * -26.0f),
+		PjGlobal.SCALE_1 * -8.0f,
+		PjGlobal.SCALE_1 * -10.0f,
+		PjGlobal.SCALE_1 * -26.0f,
 	};
 	
 	private uint mPlayerID;
@@ -118,20 +118,20 @@ class CCameraScroll : PjGlobal, ICameraAlgorithm
 		if (CAM_CHASE_LEN < chase_len)
 		{
 			chase_len -= CAM_CHASE_LEN;
-			PjGlobal.Vec3Scale(out chase_vec, chase_vec, (float)(chase_len * MOVE_RATE));
+			PjGlobal.Vec3Scale(out chase_vec, chase_vec, chase_len * MOVE_RATE);
 			chase_vec.z = 0.0f;
 			PjGlobal.Vec3Add(out mPosition, mPosition, chase_vec);
 		}
 
 		//--- ズームアウト対応.
-		float camera_offset_z = (float)camera_dist_tbl[mCameraDist];
+		float camera_offset_z = camera_dist_tbl[mCameraDist];
 		if (CRenderManage.GetDivideNum() == 2)
 		{
 			// With two render divisions the camera pulls back twice as far and the field of view
 			// is halved.
 			camera_offset_z = camera_offset_z * 2;
 		}
-		mPosition.z += (camera_offset_z - mPosition.z) * (float)MOVE_RATE;
+		mPosition.z += (camera_offset_z - mPosition.z) * MOVE_RATE;
 		
 		//--- 現在の位置.
 		Vector3 tangle_offset;

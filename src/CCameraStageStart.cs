@@ -7,7 +7,7 @@ class CCameraStageStart : PjGlobal, ICameraAlgorithm
 	/// 10 units per 15 frames at 60 frames per second gives 40 units per second.
 	/// </summary>
 	private const float CAM_SPEED_MPS = (10.0f / 15.0f) * PjGlobal.PROJECT_FRAMERATE_F; // 10ドット / 15フレーム.
-	private const float CAM_DIST = (float)(PjGlobal.SCALE_1 * -10.0f);
+	private const float CAM_DIST = PjGlobal.SCALE_1 * -10.0f;
 	private const float DEF_FOVY = 54f;
 	private const float CAM_CHASE_LEN = 2f;
 	private const float CAM_CHASE_LENSQ = CAM_CHASE_LEN * CAM_CHASE_LEN;
