@@ -280,9 +280,9 @@ class CKiwiGame : CTask
 		CKiwiGame pclObject = CKiwiGame.GetInstance();
 		if (pclObject) {
 			if (sw) {
-				PjGlobal.PSTM_SET_BIT(ref pclObject.mStatus, (int)bStatus_DispPlayerInfo);
+				PjGlobal.PSTM_SET_BIT(ref pclObject.mStatus, bStatus_DispPlayerInfo);
 			} else {
-				PjGlobal.PSTM_CLEAR_BIT(ref pclObject.mStatus, (int)bStatus_DispPlayerInfo);
+				PjGlobal.PSTM_CLEAR_BIT(ref pclObject.mStatus, bStatus_DispPlayerInfo);
 			}
 		}
 	}
@@ -422,7 +422,7 @@ class CKiwiGame : CTask
 	{
 		CKiwiGame pclObject = CKiwiGame.GetInstance();
 		if (pclObject) {
-			return PjGlobal.PSTM_TEST_BIT(pclObject.mStatus, (int)bStatus_PlayerGoal);
+			return PjGlobal.PSTM_TEST_BIT(pclObject.mStatus, bStatus_PlayerGoal);
 		}
 		return false;
 	}
@@ -1190,7 +1190,7 @@ class CKiwiGame : CTask
 		UInt32 dat_bit = 0;			// データ初期化
 		// Only active players get kiwi objects; other slots stay null.
 		for (uint i = 0; i < CGameManage.GetPlayerNum(); i++) {
-			mpKiwi[i] = new CObjectKiwi((uint)i, dat_bit);
+			mpKiwi[i] = new CObjectKiwi(i, dat_bit);
 			if (mpKiwi[i] == null) {
 				Kill();
 				return;

@@ -297,8 +297,8 @@ internal class CMap : PjGlobal, IDisposable
 		}
 
 		info.idx = buff[b];
-		ushort c = (ushort)buff[b+1];
-		ushort d = (ushort)buff[b+2];
+		ushort c = buff[b+1];
+		ushort d = buff[b+2];
 		// Each record is 3 bytes: chip index, then a big-endian 16-bit repeat count. For example
 		// bytes 05 01 02 give chip 5 with num 0x0102 = 258.
 		info.num	 = (ushort)((c<<8)|d);
@@ -589,23 +589,23 @@ internal class CMap : PjGlobal, IDisposable
 		//ループ方向の計算
 		if( 0 < moveVec.x )		//左から右に移動した→0<
 		{
-			d.x = (int)1;
+			d.x = 1;
 			e.x++;
 		}
 		else					//右から左に移動した→0>
 		{
-			d.x = (int)-1;
+			d.x = -1;
 			e.x--;
 		}
 
 		if( 0 < moveVec.y )		//下から上に移動した→0<
 		{
-			d.y = (int)1;
+			d.y = 1;
 			e.y++;
 		}
 		else					//上から下に移動した→0>
 		{
-			d.y = (int)-1;
+			d.y = -1;
 			e.y--;
 		}
 
@@ -635,7 +635,7 @@ internal class CMap : PjGlobal, IDisposable
 				if( CheckHitSegChip( ref seg, j,i, ref offset ) )
 				{
 					int prev = chipType;
-					ret = mpChip[idx].CollisionObjectX(ref objOld ,ref objPos ,ref objVel ,(float)hw ,(float)hh, (float)j,(float)i,ref chipType );
+					ret = mpChip[idx].CollisionObjectX(ref objOld ,ref objPos ,ref objVel ,hw ,hh, (float)j,(float)i,ref chipType );
 
 					// A damage hit ends the scan at once and wins over any later block or goal
 					// result.
@@ -732,23 +732,23 @@ internal class CMap : PjGlobal, IDisposable
 		//ループ方向の計算
 		if( 0 < moveVec.x )		//左から右に移動した→0<
 		{
-			d.x = (int)1;
+			d.x = 1;
 			e.x++;
 		}
 		else					//右から左に移動した→0>
 		{
-			d.x = (int)-1;
+			d.x = -1;
 			e.x--;
 		}
 
 		if( 0 < moveVec.y )		//下から上に移動した→0<
 		{
-			d.y = (int)1;
+			d.y = 1;
 			e.y++;
 		}
 		else					//上から下に移動した→0>
 		{
-			d.y = (int)-1;
+			d.y = -1;
 			e.y--;
 		}
 
@@ -774,7 +774,7 @@ internal class CMap : PjGlobal, IDisposable
 				if( CheckHitSegChip( ref seg, j,i, ref offset ) )
 				{
 					int prev = chipType;
-					ret = mpChip[idx].CollisionObjectY(ref objOld ,ref objPos ,ref objVel ,(float)hw ,(float)hh, (float)j,(float)i,ref chipType );
+					ret = mpChip[idx].CollisionObjectY(ref objOld ,ref objPos ,ref objVel ,hw ,hh, (float)j,(float)i,ref chipType );
 
 					if( chipType==CMapChip.TYPE_DAMAGE )			//最優先
 					{
@@ -1150,6 +1150,6 @@ internal class CMap : PjGlobal, IDisposable
 	//-------------------------------------------------------
 	public CTask GetObjectRootTask()
 	{
-		return (CTask)(CTaskSystem.GetTaskPtr((uint)mObjectRootTask) );
+		return CTaskSystem.GetTaskPtr((uint)mObjectRootTask);
 	}
 };

@@ -86,7 +86,7 @@ class CTaskSystem : PjGlobal
 	}
 	
 	public static void Exec(){
-		if((bool)mpMainTask){
+		if(mpMainTask){
 			mpMainTask.Exec ();
 			mpMainTask.ExecChild();
 			
@@ -96,7 +96,7 @@ class CTaskSystem : PjGlobal
 		}
 	}
 	public static void Disp(){
-		if((bool)mpMainTask){
+		if(mpMainTask){
 			mpMainTask.Disp();
 			mpMainTask.DispChild();
 		}
@@ -104,7 +104,7 @@ class CTaskSystem : PjGlobal
 	public static void End(){
 		if (PSTM_TEST_BIT(mMainTaskFlag, MAINTASK_POSTEXEC))
 		{
-			if ((bool)mpMainTask){
+			if (mpMainTask){
 				mpMainTask.CheckKillChild ();
 			}
 			PSTM_CLEAR_BIT(ref mMainTaskFlag, MAINTASK_POSTEXEC);
@@ -116,7 +116,7 @@ class CTaskSystem : PjGlobal
 		CTaskIDManager pMan = CTaskIDManager.GetInstance();
 		
 		if(pMan!=null){
-			return pMan.GetTaskID((TASK_ID)task_id);
+			return pMan.GetTaskID(task_id);
 		}
 		
 		return null;
