@@ -134,15 +134,15 @@ class CCameraScroll : PjGlobal, ICameraAlgorithm
 		mPosition.z += (camera_offset_z - mPosition.z) * MOVE_RATE;
 		
 		//--- 現在の位置.
-		Vector3 tangle_offset;
+		Vector3 target_offset;
 		Vector3 camera_offset;
-		tangle_offset = mPosition;
-		tangle_offset.z = 0f;
+		target_offset = mPosition;
+		target_offset.z = 0f;
 
 		camera_offset = mPosition;
 
 		camera.mCamPos = camera_offset;
-		camera.mTgtPos = tangle_offset;
+		camera.mTgtPos = target_offset;
 		
 		//--- ズームアウト対応.
 		camera.mFovyAngDeg = DEF_FOVY;
