@@ -87,9 +87,9 @@ class CBgModel : CTask
 		mMdl = new CObjectModelEx();
 		// Stage numbers map to backdrops in groups of five within each block of fifty: stage 57
 		// gives 57 % 50 = 7, then 7 / 5 = 1.
-		int chip_type = mStageID % NORMAL_STAGE_MAX;
-		chip_type /= CHAPTER_STAGE_MAX;
-		mMdl.MakeModel(KiwiResourceMap.Get(chip_type));
+		int chap_no = mStageID % NORMAL_STAGE_MAX;
+		chap_no /= CHAPTER_STAGE_MAX;
+		mMdl.MakeModel(KiwiResourceMap.Get(chap_no));
 		mMdl.SetMatrix(new Vector3(0, 0, 250f), new Vector3(0, 180f, 0), Vector3.one);
 		return true;
 	}
