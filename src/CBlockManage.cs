@@ -474,7 +474,6 @@ class CBlockManage : CTask
 				{
 					mModelArray[i].Dispose();
 					mModelArray[i] = null;
-					mModelArray[i] = null;
 				}
 			}
 		}
