@@ -63,7 +63,7 @@ class CBlockManage : CTask
 		e_eModel_Max			= 7,
 	};
 
-	private const float	CHIP_SIZE = 1.0f;
+	private const float	CHIP_SIZE = CMap.CHIP_SIZE;
 
 	private const int 	WIDTH_MAX = 256;
 	private const int 	HEIGHT_MAX = 256;
@@ -247,22 +247,22 @@ class CBlockManage : CTask
 		// sets the BlockA and BlockB variants apart.
 		default:
 			rot_vec.y = 180.0f;
-			res_idx = 0;
+			res_idx = KiwiResource.ePref_Block;
 			break;
 		case (uint)eBlockManageModel.e_eModel_BlockB:
-			res_idx = 0;
+			res_idx = KiwiResource.ePref_Block;
 			break;
 		case (uint)eBlockManageModel.e_eModel_BlockRenga_A:
-			res_idx = 1;
+			res_idx = KiwiResource.ePref_BlockRenga;
 			break;
 		case (uint)eBlockManageModel.e_eModel_BlockRenga_B:
-			res_idx = 1;
+			res_idx = KiwiResource.ePref_BlockRenga;
 			break;
 		case (uint)eBlockManageModel.e_eModel_BlockRock_A:
-			res_idx = 2;
+			res_idx = KiwiResource.ePref_BlockIwa;
 			break;
 		case (uint)eBlockManageModel.e_eModel_BlockRock_B:
-			res_idx = 2;
+			res_idx = KiwiResource.ePref_BlockIwa;
 			break;
 		}
 		return res_idx;
