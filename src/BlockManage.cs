@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Empty component with no behaviour yet.
+/// Empty component with no behaviour.
 /// </summary>
 public class BlockManage : MonoBehaviour {
 

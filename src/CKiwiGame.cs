@@ -814,8 +814,7 @@ class CKiwiGame : CTask
 	{
 		CKiwiGame pclObject = CKiwiGame.GetInstance();
 		if (pclObject) {
-			// The count runs at 60 per second, for example 1800 gives 30; this assumes
-			// PROJECT_SEC_COUNT also uses 60.
+			// The count runs at 60 per second, for example 1800 gives 30.
 			return (pclObject.mTimeCount / PjGlobal.PROJECT_FRAMERATE);
 		}
 		return 0;

@@ -43,7 +43,7 @@ class CTaskSystem : PjGlobal
 				return false;
 			}
 			
-			// Creation order is likely the sibling execution order, with TL_SU first and TL_SUEND
+			// Creation order is the sibling execution order, with TL_SU first and TL_SUEND
 			// last.
 			TL_SU = new CTask(mpMainTask);
 			TL_MAINGAME = new CTask (mpMainTask);
