@@ -15,7 +15,7 @@ class CBgModel : CTask
 	{
 		mStageID = stage_no;
 
-		// 모델 생성.
+		// モデル生成.
 		if (!CreateModel())
 		{
 			Kill();
@@ -44,7 +44,7 @@ class CBgModel : CTask
 	
 	public override void Dispose()
 	{
-		// 모델의 배제.
+		// モデルの破棄.
 		ReleaseModel();
 		
 		base.Dispose();
@@ -63,7 +63,7 @@ class CBgModel : CTask
 			gDrawSetting = false;
 			if (gDrawFlag)
 			{
-				// 모델 생성.
+				// モデル生成.
 				if (mMdl == null)
 				{
 					CreateModel();
@@ -71,7 +71,7 @@ class CBgModel : CTask
 			}
 			else
 			{
-				// 모델 배제.
+				// モデル破棄.
 				if (mMdl != null)
 				{
 					ReleaseModel();
@@ -96,7 +96,7 @@ class CBgModel : CTask
 
 	public void ReleaseModel()
 	{
-		// 모델 삭제.
+		// モデル削除.
 		PjGlobal.PSTM_SAFE_DELETE(mMdl);
 		mMdl = null;
 	}

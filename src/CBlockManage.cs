@@ -329,7 +329,7 @@ class CBlockManage : CTask
 	
 	public override void Dispose()
 	{
-		// 모델의 배제.
+		// モデルの破棄.
 		ReleaseModel();
 		
 		sTaskID = TASK_ID.TASK_ID_NONE;
@@ -339,7 +339,7 @@ class CBlockManage : CTask
 	
 	public override void Exec()
 	{
-		// 모델 해제, 생성.
+		// モデル解放、生成.
 		if (PjGlobal.PSTM_TEST_BIT(mStatus, (uint)eBlockManageState.e_eState_Entried))
 		{
 			// Entries are only flagged here; all models are rebuilt on the next Exec so that many
@@ -448,7 +448,7 @@ class CBlockManage : CTask
 							res_idx = GetBlockModelResID(model_idx, out rot_vec);
 						}
 				
-						// 모델 생성.
+						// モデル生成.
 						pModel.MakeModel(KiwiResource.GetPref(res_idx));
 						PjGlobal.Vec3Set(out model_data.mPosition, (float)x * CHIP_SIZE, (float)y * CHIP_SIZE, 0);
 						PjGlobal.Vec3Add(out model_data.mPosition, model_data.mPosition, trans_offset_tbl[type]);
