@@ -15,7 +15,7 @@ class CBgModel : CTask
 	{
 		mStageID = stage_no;
 
-		// 모델 생성.
+		// モデル生成.
 		if (!CreateModel())
 		{
 			Kill();
@@ -44,7 +44,7 @@ class CBgModel : CTask
 	
 	public override void Dispose()
 	{
-		// 모델의 배제.
+		// モデルの破棄.
 		ReleaseModel();
 		
 		base.Dispose();
@@ -63,7 +63,7 @@ class CBgModel : CTask
 			gDrawSetting = false;
 			if (gDrawFlag)
 			{
-				// 모델 생성.
+				// モデル生成.
 				if (mMdl == null)
 				{
 					CreateModel();
@@ -71,7 +71,7 @@ class CBgModel : CTask
 			}
 			else
 			{
-				// 모델 배제.
+				// モデル破棄.
 				if (mMdl != null)
 				{
 					ReleaseModel();
@@ -87,16 +87,16 @@ class CBgModel : CTask
 		mMdl = new CObjectModelEx();
 		// Stage numbers map to backdrops in groups of five within each block of fifty: stage 57
 		// gives 57 % 50 = 7, then 7 / 5 = 1.
-		int chip_type = mStageID % 50;
-		chip_type /= 5;
-		mMdl.MakeModel(KiwiResourceMap.Get(chip_type));
+		int chap_no = mStageID % NORMAL_STAGE_MAX;
+		chap_no /= CHAPTER_STAGE_MAX;
+		mMdl.MakeModel(KiwiResourceMap.Get(chap_no));
 		mMdl.SetMatrix(new Vector3(0, 0, 250f), new Vector3(0, 180f, 0), Vector3.one);
 		return true;
 	}
 
 	public void ReleaseModel()
 	{
-		// 모델 삭제.
+		// モデル削除.
 		PjGlobal.PSTM_SAFE_DELETE(mMdl);
 		mMdl = null;
 	}

@@ -5,7 +5,7 @@ class CBlockManage : CTask
 {
 	class SColData
 	{
-		public byte[] data = new byte[32];
+		public byte[] data = new byte[DATA_COL_ELEMENT_NUM];
 
 		public SColData()
 		{
@@ -63,7 +63,7 @@ class CBlockManage : CTask
 		e_eModel_Max			= 7,
 	};
 
-	private const float	CHIP_SIZE = 1.0f;
+	private const float	CHIP_SIZE = CMap.CHIP_SIZE;
 
 	private const int 	WIDTH_MAX = 256;
 	private const int 	HEIGHT_MAX = 256;
@@ -115,10 +115,10 @@ class CBlockManage : CTask
 	private uint mEntryAllNum;
 
 	private SModelData[] mModelArray;
-	private SColData[][] mDataArray = new SColData[256][];
+	private SColData[][] mDataArray = new SColData[HEIGHT_MAX][];
 
 	private uint mPlayerID;
-	public static TASK_ID	sTaskID = (TASK_ID)(+4294967295U);
+	public static TASK_ID	sTaskID = TASK_ID.TASK_ID_NONE;
 	private static bool		gDrawSwitch = true;
 	
 	public CBlockManage(
@@ -132,10 +132,10 @@ class CBlockManage : CTask
 		mEntryAllNum = 0;
 		mModelArray = null;
 
-		for (int y = 0; y < 256; y++)
+		for (int y = 0; y < HEIGHT_MAX; y++)
 		{
-			mDataArray[y] = new SColData[5];
-			for (int type = 0; type < 5; type++)
+			mDataArray[y] = new SColData[eType_Max];
+			for (int type = 0; type < eType_Max; type++)
 			{	
 				mDataArray[y][type] = new SColData();
 				for (int i = 0; i < DATA_COL_ELEMENT_NUM; i++)
@@ -162,7 +162,7 @@ class CBlockManage : CTask
 		}
 
 		// A live task ID means an instance already exists, so a second one is refused.
-		if ((uint)sTaskID != +4294967295U)
+		if ((uint)sTaskID != TASK_ID.TASK_ID_NONE)
 		{
 			return false;
 		}
@@ -184,7 +184,7 @@ class CBlockManage : CTask
 			ins.Kill();
 		}
 
-		sTaskID = (TASK_ID)(+4294967295U);
+		sTaskID = TASK_ID.TASK_ID_NONE;
 	}
 	
 	public static bool Entry(uint player_id, int chip_type, uint x, uint y)
@@ -205,23 +205,23 @@ class CBlockManage : CTask
 		
 		switch (chip_type)
 		{
-		case 3:
+		case CMap.CHIP_BLOCK:
 			type = (uint)eBlockManageType.e_eType_Block;
 			break;
 		
-		case 7:
+		case CMap.CHIP_DAMAGE_LEFT:
 			type = (uint)eBlockManageType.e_eType_DamageLeft;
 			break;
 
-		case 6:
+		case CMap.CHIP_DAMAGE_RIGHT:
 			type = (uint)eBlockManageType.e_eType_DamageRight;
 			break;
 		
-		case 4:
+		case CMap.CHIP_DAMAGE_TOP:
 			type = (uint)eBlockManageType.e_eType_DamageTop;
 			break;
 			
-		case 5:
+		case CMap.CHIP_DAMAGE_BOTTOM:
 			type = (uint)eBlockManageType.e_eType_DamageDown;
 			break;
 		}
@@ -247,22 +247,22 @@ class CBlockManage : CTask
 		// sets the BlockA and BlockB variants apart.
 		default:
 			rot_vec.y = 180.0f;
-			res_idx = 0;
+			res_idx = KiwiResource.ePref_Block;
 			break;
 		case (uint)eBlockManageModel.e_eModel_BlockB:
-			res_idx = 0;
+			res_idx = KiwiResource.ePref_Block;
 			break;
 		case (uint)eBlockManageModel.e_eModel_BlockRenga_A:
-			res_idx = 1;
+			res_idx = KiwiResource.ePref_BlockRenga;
 			break;
 		case (uint)eBlockManageModel.e_eModel_BlockRenga_B:
-			res_idx = 1;
+			res_idx = KiwiResource.ePref_BlockRenga;
 			break;
 		case (uint)eBlockManageModel.e_eModel_BlockRock_A:
-			res_idx = 2;
+			res_idx = KiwiResource.ePref_BlockIwa;
 			break;
 		case (uint)eBlockManageModel.e_eModel_BlockRock_B:
-			res_idx = 2;
+			res_idx = KiwiResource.ePref_BlockIwa;
 			break;
 		}
 		return res_idx;
@@ -271,7 +271,7 @@ class CBlockManage : CTask
 	public static uint GetBlockGroupID( uint x, uint y, int stage_no )
 	{
 		uint type = GetModelIndex((uint)eBlockManageType.e_eType_Block, x, y, stage_no);
-		return (uint)0;
+		return 0;
 	}
 
 	public static void SetDrawSwitch(bool sw)
@@ -292,7 +292,7 @@ class CBlockManage : CTask
 		{
 			for (uint i = 0; i < mEntryAllNum; i++)
 			{
-				SModelData data = (SModelData)mModelArray[i];
+				SModelData data = mModelArray[i];
 				data.mModel.SetDrawSwitch(sw);
 			}
 		}
@@ -329,17 +329,17 @@ class CBlockManage : CTask
 	
 	public override void Dispose()
 	{
-		// 모델의 배제.
+		// モデルの破棄.
 		ReleaseModel();
 		
-		sTaskID = (TASK_ID)(+4294967295U);
+		sTaskID = TASK_ID.TASK_ID_NONE;
 
 		base.Dispose();
 	}
 	
 	public override void Exec()
 	{
-		// 모델 해제, 생성.
+		// モデル解放、生成.
 		if (PjGlobal.PSTM_TEST_BIT(mStatus, (uint)eBlockManageState.e_eState_Entried))
 		{
 			// Entries are only flagged here; all models are rebuilt on the next Exec so that many
@@ -430,13 +430,13 @@ class CBlockManage : CTask
 				{
 					// Copies for division div are stored in blocks of mEntryNum, so entry n of
 					// division 1 sits at n + mEntryNum.
-					SModelData model_data = mModelArray[mModelNum + (uint)(div * mEntryNum)];
+					SModelData model_data = mModelArray[mModelNum + div * mEntryNum];
 		
 					CObjectModelEx pModel = model_data.mModel;
 					if (pModel != null)
 					{
 						int res_idx;
-						Vector3 rot_vec = (Vector3)rotate_offset_tbl[type];
+						Vector3 rot_vec = rotate_offset_tbl[type];
 						if (model_idx == (uint)eBlockManageModel.e_eModel_Damage)
 						{
 							res_idx = (int)CCommon.EKiwiRes.eKiwiRes_SheetM;
@@ -448,7 +448,7 @@ class CBlockManage : CTask
 							res_idx = GetBlockModelResID(model_idx, out rot_vec);
 						}
 				
-						// 모델 생성.
+						// モデル生成.
 						pModel.MakeModel(KiwiResource.GetPref(res_idx));
 						PjGlobal.Vec3Set(out model_data.mPosition, (float)x * CHIP_SIZE, (float)y * CHIP_SIZE, 0);
 						PjGlobal.Vec3Add(out model_data.mPosition, model_data.mPosition, trans_offset_tbl[type]);
@@ -473,7 +473,6 @@ class CBlockManage : CTask
 				if (mModelArray[i] != null)
 				{
 					mModelArray[i].Dispose();
-					mModelArray[i] = null;
 					mModelArray[i] = null;
 				}
 			}

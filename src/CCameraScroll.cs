@@ -8,9 +8,9 @@ class CCameraScroll : PjGlobal, ICameraAlgorithm
 	private const float CAM_CHASE_LENSQ = CAM_CHASE_LEN * CAM_CHASE_LEN;
 
 	private float[] camera_dist_tbl = {
-		(float)(PjGlobal.SCALE_1 * -8.0f),
-		(float)(PjGlobal.SCALE_1 * -10.0f),
-		(float)(PjGlobal.SCALE_1 * -26.0f),
+		PjGlobal.SCALE_1 * -8.0f,
+		PjGlobal.SCALE_1 * -10.0f,
+		PjGlobal.SCALE_1 * -26.0f,
 	};
 	
 	private uint mPlayerID;
@@ -91,13 +91,13 @@ class CCameraScroll : PjGlobal, ICameraAlgorithm
 		mPlayerPosOld = pl_pos;
 
 		//--- 速度はNGでも（-mps～+mps）に丸め込む.
-		float t = temp.x * 60;
+		float t = temp.x * PjGlobal.PROJECT_FRAMERATE;
 		if (2.0f < PjGlobal.PSTM_ABS(t))
 		{
 			t = 0.0f > t ? -2.0f : 2.0f;
 		}
 		temp.x = t;
-		t = temp.y * 60;
+		t = temp.y * PjGlobal.PROJECT_FRAMERATE;
 		if (2.5f < PjGlobal.PSTM_ABS(t))
 		{
 			t = 0.0f > t ? -2.5f : 2.5f;
@@ -118,31 +118,31 @@ class CCameraScroll : PjGlobal, ICameraAlgorithm
 		if (CAM_CHASE_LEN < chase_len)
 		{
 			chase_len -= CAM_CHASE_LEN;
-			PjGlobal.Vec3Scale(out chase_vec, chase_vec, (float)(chase_len * MOVE_RATE));
+			PjGlobal.Vec3Scale(out chase_vec, chase_vec, chase_len * MOVE_RATE);
 			chase_vec.z = 0.0f;
 			PjGlobal.Vec3Add(out mPosition, mPosition, chase_vec);
 		}
 
 		//--- ズームアウト対応.
-		float camera_offset_z = (float)camera_dist_tbl[mCameraDist];
+		float camera_offset_z = camera_dist_tbl[mCameraDist];
 		if (CRenderManage.GetDivideNum() == 2)
 		{
 			// With two render divisions the camera pulls back twice as far and the field of view
 			// is halved.
 			camera_offset_z = camera_offset_z * 2;
 		}
-		mPosition.z += (camera_offset_z - mPosition.z) * (float)MOVE_RATE;
+		mPosition.z += (camera_offset_z - mPosition.z) * MOVE_RATE;
 		
 		//--- 現在の位置.
-		Vector3 tangle_offset;
+		Vector3 target_offset;
 		Vector3 camera_offset;
-		tangle_offset = mPosition;
-		tangle_offset.z = 0f;
+		target_offset = mPosition;
+		target_offset.z = 0f;
 
 		camera_offset = mPosition;
 
 		camera.mCamPos = camera_offset;
-		camera.mTgtPos = tangle_offset;
+		camera.mTgtPos = target_offset;
 		
 		//--- ズームアウト対応.
 		camera.mFovyAngDeg = DEF_FOVY;

@@ -20,11 +20,11 @@ class CKiwiGame : CTask
 	public const int bStatus_DispPlayerInfo		= 1;		// プレイヤーデバッグ情報を表示する
 	public const int bStatus_PlayerGoal			= 2;		// 全プレイヤーがゴールした
 	// ---------------------------------------------------------
-	public static uint[] gPlayerWinCount = new uint[4];
+	public static uint[] gPlayerWinCount = new uint[GameGlobal.ITEM_PLAYER_MAX];
 	/// <summary>
 	/// All-ones ID marks "no task"; Delete and the constructor reset and set it.
 	/// </summary>
-	public static TASK_ID sTaskID = (TASK_ID)(0xffffffff);
+	public static TASK_ID sTaskID = TASK_ID.TASK_ID_NONE;
 
 	// public method
 	// ---------------------------------------------------------
@@ -58,7 +58,7 @@ class CKiwiGame : CTask
 			pclObject.Kill();
 			pclObject = null;
 		}
-		sTaskID = (TASK_ID)(0xffffffff);
+		sTaskID = TASK_ID.TASK_ID_NONE;
 	}
 	/// <summary>
 	/// タスク有無チェック
@@ -280,9 +280,9 @@ class CKiwiGame : CTask
 		CKiwiGame pclObject = CKiwiGame.GetInstance();
 		if (pclObject) {
 			if (sw) {
-				PjGlobal.PSTM_SET_BIT(ref pclObject.mStatus, (int)bStatus_DispPlayerInfo);
+				PjGlobal.PSTM_SET_BIT(ref pclObject.mStatus, bStatus_DispPlayerInfo);
 			} else {
-				PjGlobal.PSTM_CLEAR_BIT(ref pclObject.mStatus, (int)bStatus_DispPlayerInfo);
+				PjGlobal.PSTM_CLEAR_BIT(ref pclObject.mStatus, bStatus_DispPlayerInfo);
 			}
 		}
 	}
@@ -422,7 +422,7 @@ class CKiwiGame : CTask
 	{
 		CKiwiGame pclObject = CKiwiGame.GetInstance();
 		if (pclObject) {
-			return PjGlobal.PSTM_TEST_BIT(pclObject.mStatus, (int)bStatus_PlayerGoal);
+			return PjGlobal.PSTM_TEST_BIT(pclObject.mStatus, bStatus_PlayerGoal);
 		}
 		return false;
 	}
@@ -563,8 +563,8 @@ class CKiwiGame : CTask
 		CKiwiGame.gPlayerWinCount[pc_index] += point;
 		// Win points are capped at 999, for example 995 + 10 gives 999. They are static, so they
 		// outlast Delete and Reset until ClearWinCount.
-		if (CKiwiGame.gPlayerWinCount[pc_index] > 999) {
-			CKiwiGame.gPlayerWinCount[pc_index] = 999;
+		if (CKiwiGame.gPlayerWinCount[pc_index] > PjGlobal.KIWI_GAME_DEF_MULTI_WIN_COUNT_MAX) {
+			CKiwiGame.gPlayerWinCount[pc_index] = PjGlobal.KIWI_GAME_DEF_MULTI_WIN_COUNT_MAX;
 		}
 	}
 	public static void ClearWinCount()
@@ -814,9 +814,8 @@ class CKiwiGame : CTask
 	{
 		CKiwiGame pclObject = CKiwiGame.GetInstance();
 		if (pclObject) {
-			// The count runs at 60 per second, for example 1800 gives 30; this assumes
-			// PROJECT_SEC_COUNT also uses 60.
-			return (pclObject.mTimeCount / 60);
+			// The count runs at 60 per second, for example 1800 gives 30.
+			return (pclObject.mTimeCount / PjGlobal.PROJECT_FRAMERATE);
 		}
 		return 0;
 	}
@@ -829,7 +828,7 @@ class CKiwiGame : CTask
 		CKiwiGame pclObject = CKiwiGame.GetInstance();
 		if (pclObject) {
 			// Seconds become frames, for example 90 gives 5400; very large values overflow uint.
-			pclObject.mTimeCount = sec * 60;
+			pclObject.mTimeCount = sec * PjGlobal.PROJECT_FRAMERATE;
 		}
 	}
 
@@ -837,7 +836,7 @@ class CKiwiGame : CTask
 	{
 		CKiwiGame pclObject = CKiwiGame.GetInstance();
 		if (pclObject) {
-			pclObject.mTimeCount =  60 * sec;
+			pclObject.mTimeCount =  PjGlobal.PROJECT_FRAMERATE * sec;
 			// Also resets the elapsed count used for goal times, which SetRestTimeSec does not.
 			pclObject.mPastTimeCount = 0;
 		}
@@ -1062,7 +1061,7 @@ class CKiwiGame : CTask
 			pBgModel.ReleaseModel();
 			pBgModel.Kill();
 		}
-		mBgModelTaskID = (TASK_ID)(0xffffffff);
+		mBgModelTaskID = TASK_ID.TASK_ID_NONE;
 	}
 	/// <summary>
 	/// ゲーム初期化
@@ -1095,12 +1094,12 @@ class CKiwiGame : CTask
 	/// </summary>
 	public void DeleteUFO()
 	{
-		if (mUfoID != (TASK_ID)(0xffffffff)) {
+		if (mUfoID != TASK_ID.TASK_ID_NONE) {
 			CTask pTask = CTaskSystem.GetTaskPtr( (uint)mUfoID );
 			if (pTask != null) {
 				pTask.Kill();
 				// The ID is cleared only when the task was found, so a dead ID stays stored.
-				mUfoID = (TASK_ID)(0xffffffff);
+				mUfoID = TASK_ID.TASK_ID_NONE;
 			}
 		}
 	}
@@ -1118,8 +1117,8 @@ class CKiwiGame : CTask
 	// ---------------------------------------------------------
 	// private member
 	// ---------------------------------------------------------
-	private TASK_ID	mBgModelTaskID = (TASK_ID)(0xffffffff);
-	private TASK_ID	mUfoID = (TASK_ID)(0xffffffff);
+	private TASK_ID	mBgModelTaskID = TASK_ID.TASK_ID_NONE;
+	private TASK_ID	mUfoID = TASK_ID.TASK_ID_NONE;
 
 	private CMap[]	mpMap = new CMap[GameGlobal.ITEM_PLAYER_MAX];
 	private CObjectKiwi[] mpKiwi = new CObjectKiwi[GameGlobal.ITEM_PLAYER_MAX];
@@ -1164,8 +1163,8 @@ class CKiwiGame : CTask
 	// ---------------------------------------------------------
 	public CKiwiGame( CTask pParent ) : base(pParent)
 	{
-		mBgModelTaskID = (TASK_ID)(0xffffffff);
-		mUfoID = (TASK_ID)0xffffffff;
+		mBgModelTaskID = TASK_ID.TASK_ID_NONE;
+		mUfoID = TASK_ID.TASK_ID_NONE;
 		mStatus = 0;
 		mGoalPlayerNum = 0;
 		mInvincibleNum = 0;
@@ -1190,7 +1189,7 @@ class CKiwiGame : CTask
 		UInt32 dat_bit = 0;			// データ初期化
 		// Only active players get kiwi objects; other slots stay null.
 		for (uint i = 0; i < CGameManage.GetPlayerNum(); i++) {
-			mpKiwi[i] = new CObjectKiwi((uint)i, dat_bit);
+			mpKiwi[i] = new CObjectKiwi(i, dat_bit);
 			if (mpKiwi[i] == null) {
 				Kill();
 				return;

@@ -297,8 +297,8 @@ internal class CMap : PjGlobal, IDisposable
 		}
 
 		info.idx = buff[b];
-		ushort c = (ushort)buff[b+1];
-		ushort d = (ushort)buff[b+2];
+		ushort c = buff[b+1];
+		ushort d = buff[b+2];
 		// Each record is 3 bytes: chip index, then a big-endian 16-bit repeat count. For example
 		// bytes 05 01 02 give chip 5 with num 0x0102 = 258.
 		info.num	 = (ushort)((c<<8)|d);
@@ -391,7 +391,7 @@ internal class CMap : PjGlobal, IDisposable
 
 					case CHIP_ITEM_BLOCK:
 						//クラス実体作成
-						Vec3Set( out	p.position	,(j*CHIP_SIZE)	,(i*CHIP_SIZE-0.5f)	,0 );
+						Vec3Set( out	p.position	,(j*CHIP_SIZE)	,(i*CHIP_SIZE-CHIP_HALF)	,0 );
 						new CObjectItemBlock( GetObjectRootTask(),p );
 						break;
 
@@ -411,7 +411,7 @@ internal class CMap : PjGlobal, IDisposable
 						break;
 
 					case CHIP_WATER_DROP:
-						Vec3Set( out	p.position	,j*CHIP_SIZE	,i*CHIP_SIZE+0.5f	,0 );
+						Vec3Set( out	p.position	,j*CHIP_SIZE	,i*CHIP_SIZE+CHIP_HALF	,0 );
 					{
 						CObjectWaterDrop r = new CObjectWaterDrop( GetObjectRootTask(),p );
 						if( r!=null )
@@ -481,7 +481,7 @@ internal class CMap : PjGlobal, IDisposable
 					case CHIP_GOAL_POS:
 						break;
 					case CHIP_GOAL_STAND:
-						Vec3Set( out	p.position	,(j*CHIP_SIZE)	,(i*CHIP_SIZE-0.5f)	,0 );
+						Vec3Set( out	p.position	,(j*CHIP_SIZE)	,(i*CHIP_SIZE-CHIP_HALF)	,0 );
 						new CObjectGoalStand( GetObjectRootTask(),p );
 						Vec3Set( out	mGoalPos, j*CHIP_SIZE	,i*CHIP_SIZE		,0		);
 						standPosSet = true;
@@ -589,23 +589,23 @@ internal class CMap : PjGlobal, IDisposable
 		//ループ方向の計算
 		if( 0 < moveVec.x )		//左から右に移動した→0<
 		{
-			d.x = (int)1;
+			d.x = 1;
 			e.x++;
 		}
 		else					//右から左に移動した→0>
 		{
-			d.x = (int)-1;
+			d.x = -1;
 			e.x--;
 		}
 
 		if( 0 < moveVec.y )		//下から上に移動した→0<
 		{
-			d.y = (int)1;
+			d.y = 1;
 			e.y++;
 		}
 		else					//上から下に移動した→0>
 		{
-			d.y = (int)-1;
+			d.y = -1;
 			e.y--;
 		}
 
@@ -635,7 +635,7 @@ internal class CMap : PjGlobal, IDisposable
 				if( CheckHitSegChip( ref seg, j,i, ref offset ) )
 				{
 					int prev = chipType;
-					ret = mpChip[idx].CollisionObjectX(ref objOld ,ref objPos ,ref objVel ,(float)hw ,(float)hh, (float)j,(float)i,ref chipType );
+					ret = mpChip[idx].CollisionObjectX(ref objOld ,ref objPos ,ref objVel ,hw ,hh, (float)j,(float)i,ref chipType );
 
 					// A damage hit ends the scan at once and wins over any later block or goal
 					// result.
@@ -732,23 +732,23 @@ internal class CMap : PjGlobal, IDisposable
 		//ループ方向の計算
 		if( 0 < moveVec.x )		//左から右に移動した→0<
 		{
-			d.x = (int)1;
+			d.x = 1;
 			e.x++;
 		}
 		else					//右から左に移動した→0>
 		{
-			d.x = (int)-1;
+			d.x = -1;
 			e.x--;
 		}
 
 		if( 0 < moveVec.y )		//下から上に移動した→0<
 		{
-			d.y = (int)1;
+			d.y = 1;
 			e.y++;
 		}
 		else					//上から下に移動した→0>
 		{
-			d.y = (int)-1;
+			d.y = -1;
 			e.y--;
 		}
 
@@ -774,7 +774,7 @@ internal class CMap : PjGlobal, IDisposable
 				if( CheckHitSegChip( ref seg, j,i, ref offset ) )
 				{
 					int prev = chipType;
-					ret = mpChip[idx].CollisionObjectY(ref objOld ,ref objPos ,ref objVel ,(float)hw ,(float)hh, (float)j,(float)i,ref chipType );
+					ret = mpChip[idx].CollisionObjectY(ref objOld ,ref objPos ,ref objVel ,hw ,hh, (float)j,(float)i,ref chipType );
 
 					if( chipType==CMapChip.TYPE_DAMAGE )			//最優先
 					{
@@ -1150,6 +1150,6 @@ internal class CMap : PjGlobal, IDisposable
 	//-------------------------------------------------------
 	public CTask GetObjectRootTask()
 	{
-		return (CTask)(CTaskSystem.GetTaskPtr((uint)mObjectRootTask) );
+		return CTaskSystem.GetTaskPtr((uint)mObjectRootTask);
 	}
 };

@@ -43,7 +43,7 @@ class CTaskSystem : PjGlobal
 				return false;
 			}
 			
-			// Creation order is likely the sibling execution order, with TL_SU first and TL_SUEND
+			// Creation order is the sibling execution order, with TL_SU first and TL_SUEND
 			// last.
 			TL_SU = new CTask(mpMainTask);
 			TL_MAINGAME = new CTask (mpMainTask);
@@ -86,7 +86,7 @@ class CTaskSystem : PjGlobal
 	}
 	
 	public static void Exec(){
-		if((bool)mpMainTask){
+		if(mpMainTask){
 			mpMainTask.Exec ();
 			mpMainTask.ExecChild();
 			
@@ -96,7 +96,7 @@ class CTaskSystem : PjGlobal
 		}
 	}
 	public static void Disp(){
-		if((bool)mpMainTask){
+		if(mpMainTask){
 			mpMainTask.Disp();
 			mpMainTask.DispChild();
 		}
@@ -104,7 +104,7 @@ class CTaskSystem : PjGlobal
 	public static void End(){
 		if (PSTM_TEST_BIT(mMainTaskFlag, MAINTASK_POSTEXEC))
 		{
-			if ((bool)mpMainTask){
+			if (mpMainTask){
 				mpMainTask.CheckKillChild ();
 			}
 			PSTM_CLEAR_BIT(ref mMainTaskFlag, MAINTASK_POSTEXEC);
@@ -116,7 +116,7 @@ class CTaskSystem : PjGlobal
 		CTaskIDManager pMan = CTaskIDManager.GetInstance();
 		
 		if(pMan!=null){
-			return pMan.GetTaskID((TASK_ID)task_id);
+			return pMan.GetTaskID(task_id);
 		}
 		
 		return null;
@@ -131,7 +131,7 @@ class CTaskSystem : PjGlobal
 		}
 		
 		// Same "no ID" value CSoundBGMPlayer checks for when no ID manager exists.
-		return (TASK_ID)0xffffffff;
+		return TASK_ID.TASK_ID_NONE;
 	}
 	
 	public static void ReleaseTaskID(TASK_ID release_id)
