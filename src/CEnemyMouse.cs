@@ -411,11 +411,11 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 			NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, false);
 			mRotation.y = mRotTarget;
 
-			CSoundManage.Play(17);
+			CSoundManage.Play(SND_OBJ_ENEMY_MOUSE);
 			
 			CObjectKiwi player = CKiwiGame.GetPlayer(mPlayerID);
 			if (player != null) {
-				player.GainScore(200);
+				player.GainScore(SCORE_BEAT_ENEMY);
 			}
 		}
 	}

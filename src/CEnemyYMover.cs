@@ -254,10 +254,10 @@ class CEnemyYMover : CObjectBase, ICollisionObject
 				NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, false);
 				mRotation.y = mRotTarget;
 
-				CSoundManage.Play(16);
+				CSoundManage.Play(SND_OBJ_ENEMY_CROW);
 				CObjectKiwi player = CKiwiGame.GetPlayer(mPlayerID);
 				if (player != null) {
-					player.GainScore(200);
+					player.GainScore(SCORE_BEAT_ENEMY);
 				}
 			}
 		}

@@ -144,12 +144,12 @@ class CObjectHardRock : CObjectChipBase, IActModeInterface
                     mModel.ReleaseModel();
                     NCharaColliSystem.ReleaseCharacterCollision(ref mCharaColliID);
 
-                    CSoundManage.Play((UInt32)CSoundManage.eSound_NormalEtc.cue_SE_BALLBREAK, 30);
+                    CSoundManage.Play((UInt32)CSoundManage.eSound_NormalEtc.cue_SE_BALLBREAK, SND_PC_BREAKROCK);
 
                     CObjectKiwi player = CKiwiGame.GetPlayer(mPlayerID);
                     if (player != null)
                     {
-                        player.GainScore(100);
+                        player.GainScore(SCORE_BREAK_BLOCK);
                     }
 
                     CMap map = CKiwiGame.GetMap(mPlayerID);

@@ -97,11 +97,11 @@ class CObjectItemBlock : CObjectChipBase
                 CObjectKiwi player = CKiwiGame.GetPlayer(mPlayerID);
                 if (player != null)
                 {
-                    player.GainScore(100);
+                    player.GainScore(SCORE_BREAK_BLOCK);
                 }
 
                 mModel.ReleaseModel();
-                CSoundManage.Play((uint)CSoundManage.eSound_NormalEtc.cue_SE_BALLBREAK, 30);
+                CSoundManage.Play((uint)CSoundManage.eSound_NormalEtc.cue_SE_BALLBREAK, SND_PC_BREAKROCK);
             }
 
         }

@@ -59,7 +59,7 @@ internal class CObjectKeyBlock : CObjectChipBase
 	{
 		mModelHedge = null;
 		SetTaskID();
-		mModel.MakeModel(KiwiResource.GetPref(19));
+		mModel.MakeModel(KiwiResource.GetPref(KiwiResource.ePref_KeyBlock));
 		mX = (int)(mPosition.x / 1f);
 		mY = (int)(mPosition.y / 1f);
 		CalcMatrix(false);
@@ -131,7 +131,7 @@ internal class CObjectKeyBlock : CObjectChipBase
 				// Skips the block's own tile so that only its neighbours get hedge models.
 				if (j != mY || k != mX)
 				{
-					mModelHedge[num3].MakeModel(KiwiResource.GetPref(23));
+					mModelHedge[num3].MakeModel(KiwiResource.GetPref(KiwiResource.ePref_Saku));
 					PjGlobal.Vec3Set(out var vec, (float)k * 1f, (float)j * 1f, mPosition.z);
 					float num4 = 0f;
 					// A horizontal span turns each hedge piece 90 degrees about z.
@@ -174,7 +174,7 @@ internal class CObjectKeyBlock : CObjectChipBase
 				{
 					// Dispose calls UnlockUnPause whether or not this pause was ever started.
 					CKiwiGame.UnlockPause(0.4f);
-					CSoundManage.Play(22);
+					CSoundManage.Play(SND_JNG_KEYOPEN);
 					mState = 1;
 				}
 			}
@@ -199,7 +199,7 @@ internal class CObjectKeyBlock : CObjectChipBase
 					}
 				}
 			}
-			CSoundManage.Play(3, 30);
+			CSoundManage.Play(E_SOUND_CATEGORY_PLAYER, SND_PC_BREAKROCK);
 			Kill();
 			// Once Kill is called, state 2 only counts down until the task goes away.
 			mState = 2;

@@ -89,9 +89,9 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 	//
 	private static readonly SStepMotionTbl[] step_motion_tbl = new SStepMotionTbl[]
 	{
-		new SStepMotionTbl( 41, new float[]{  2.0f, 22.0f,  } ),// eStepMotion_Run
-		new SStepMotionTbl( 41, new float[]{  21.0f,  } ),// eStepMotion_Ground
-		new SStepMotionTbl( 43, new float[]{  1.0f,  } ),// eStepMotion_DeadFall
+		new SStepMotionTbl( SND_PC_RUN, new float[]{  2.0f, 22.0f,  } ),// eStepMotion_Run
+		new SStepMotionTbl( SND_PC_RUN, new float[]{  21.0f,  } ),// eStepMotion_Ground
+		new SStepMotionTbl( SND_PC_DEAD_FALL, new float[]{  1.0f,  } ),// eStepMotion_DeadFall
 	};
 	//
 	private const float GRAVITY				= 0.0027222224f;
@@ -200,7 +200,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		// the 1.0 run rate are what apply after construction.
 		mModelID = 0;
         mMdl = new CObjectModelEx();
-        mMdl.MakeModel(KiwiResource.GetPref(6));
+        mMdl.MakeModel(KiwiResource.GetPref(KiwiResource.ePref_Kiwi));
 		mMdl_ScaleNode = mMdl.mpMdl.transform.Find( "scale_node" );
 //
 //着替え
@@ -667,7 +667,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 						{
 							ChangeMotion( (int)eKiwiMotion.e_eMotion_Landing  );
 							//SE
-					        CSoundManage.Play( 39 );
+					        CSoundManage.Play( SND_PC_GROUND );
 						}
 					}
 				}
@@ -681,11 +681,11 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 				NCharaColliSystem.SetSphereSingle( mCCID_Attack, 0.75f );
 				NCharaColliUtil.SetValid_Search( mPlayerID, mCCID_Attack, true );//検索空間のセットアップ;
 				mEffect.ReleaseModel();
-                mEffect.MakeModel( KiwiResource.GetPref( 27 ) );
+                mEffect.MakeModel( KiwiResource.GetPref( KiwiResource.ePref_EffKirimomi ) );
 				mEffect.SetMatrix( mPosition );
 				ChangeMotion( (int)eKiwiMotion.e_eMotion_Dive );
                 mMdl.SetMotionUpdateRate(2);
-				CSoundManage.Play( 38 );
+				CSoundManage.Play( SND_PC_ROLLING_ATTACK );
 			}
 			else
 			{
@@ -844,7 +844,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 						if( false == mLanding )
 						{
 							ChangeMotion( (int)eKiwiMotion.e_eMotion_Landing  );
-					        CSoundManage.Play( 39 );
+					        CSoundManage.Play( SND_PC_GROUND );
 						}
 					}
 				}
@@ -893,7 +893,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		{
 			map.SetMapGoalChipNone();
 			mFlagKirimomi = FLAG_KIRIMOMI_NONE;
-	        	CSoundManage.Play( 32 );
+	        	CSoundManage.Play( SND_PC_GOALJOY );
 
 			CKiwiGame.SetPlayerGoal( mPlayerID );
 			ChangeMotion( (int)eKiwiMotion.e_eMotion_Joy );
@@ -1010,7 +1010,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			// the model 30 degrees toward its facing before marking it dead.
 			if( 0 >= mLife )
 			{
-				CSoundManage.Play( 3 , 29 );
+				CSoundManage.Play( E_SOUND_CATEGORY_PLAYER , SND_PC_DEAD );
 				mFlagKirimomi = FLAG_KIRIMOMI_NONE;
 				mRotation.y = mRotTarget;
 				NCharaColliUtil.SetValid_Search( mPlayerID ,mCharaColliID, false );//検索空間のセットアップ
@@ -1161,7 +1161,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 				{
 					if( !CheckStatus( 7 ) )
 					{
-		        		CSoundManage.Play( 44 );
+		        		CSoundManage.Play( SND_PC_DEAD_HIT );
 					}
 					SetLife( mLife - 1 );
 					if( CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_MISS == category )
@@ -1230,7 +1230,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 					++mScoreItemNum;
 					++mScoreItemNumStage;
 
-					GainScore( 500 );
+					GainScore( SCORE_ITEM_SCORE );
 			        // Each coin adds 500 points; every 10 coins the count resets and a life is
 			        // added, up to 99. When lives are already 99 the coins still reset, but no
 			        // sound plays.
@@ -1239,20 +1239,20 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			            mScoreItemNum = 0;
 						if(LIFENUM_MAX > mNum )
 						{
-			            	CSoundManage.Play( 12 );
+			            	CSoundManage.Play( SND_JNG_LIFEUP );
 						    mNum++;
 						}
 			        }
 					else
 					{
-			            CSoundManage.Play( 31 );
+			            CSoundManage.Play( SND_PC_SCOREITEM );
 					}
 		        }
 				// The hit item's collision is released even if its task is gone, so it cannot be
 				// picked up a second time.
 				NCharaColliSystem.ReleaseCharacterCollision( workHit.hit_id );
 			}
-            new	CEffectOneShot( CTaskSystem.TL_TEMP,25,mPosition );
+            new	CEffectOneShot( CTaskSystem.TL_TEMP,KiwiResource.ePref_EffGet,mPosition );
         }
 
 
@@ -1275,15 +1275,15 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 					mCountMuteki = MUTEKI_COUNT;
 					SetStatus( 3 );//無敵
 					SetStatus( 7 );
-					mEffectMuteki.MakeModel( KiwiResource.GetPref( 24 ));
+					mEffectMuteki.MakeModel( KiwiResource.GetPref( KiwiResource.ePref_EffInvincible ));
 					mEffectMuteki.SetMatrix( mPosition );
-					CSoundBGMPlayer.ChangeRestart( 8, 0.0f, false );
+					CSoundBGMPlayer.ChangeRestart( SND_BGM_INVINCIBLE, 0.0f, false );
 		        }
 				NCharaColliSystem.ReleaseCharacterCollision( workHit.hit_id );
 			}
 			NCharaColliUtil.SetValid_Search( mPlayerID, mCCID_Attack, true );//検索空間のセットアップ;
             NCharaColliSystem.SetSphereSingle( mCCID_Attack, 0.75f );
-	        CSoundManage.Play( 40 );
+	        CSoundManage.Play( SND_PC_INVINCIBLEITEM );
         }
 
 
@@ -1306,8 +1306,8 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 				NCharaColliSystem.ReleaseCharacterCollision( workHit.hit_id );
 			}
 			SetStatus( 10 );//アイテム獲得
-            new CEffectOneShot( CTaskSystem.TL_TEMP,25,mPosition );//簡易エフェクト
-	        CSoundManage.Play( 31 );
+            new CEffectOneShot( CTaskSystem.TL_TEMP,KiwiResource.ePref_EffGet,mPosition );//簡易エフェクト
+	        CSoundManage.Play( SND_PC_SCOREITEM );
 			GameMenu.SetKeyEnable( true );
         }
 		// 判定を調べる
@@ -1323,12 +1323,12 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
                 if( taskptr )
 				{
 					taskptr.Kill();
-					GainScore( 3000 );
-				            CSoundManage.Play( 12 );
+					GainScore( SCORE_1UP );
+				            CSoundManage.Play( SND_JNG_LIFEUP );
 		        }
 				NCharaColliSystem.ReleaseCharacterCollision( workHit.hit_id );
 			}
-            new CEffectOneShot( CTaskSystem.TL_TEMP,25,mPosition );//簡易エフェクト
+            new CEffectOneShot( CTaskSystem.TL_TEMP,KiwiResource.ePref_EffGet,mPosition );//簡易エフェクト
 			SetStatus( 11 );//1UP
 			CKiwiGame.SetOneUpItemEnable( false );
 
@@ -1346,7 +1346,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
         {//地面の枠外を通ると強制終了
 			if( !CheckStatus( 7 ) )
 			{
-        		CSoundManage.Play( 11 );
+        		CSoundManage.Play( SND_OBJ_NEEDLE );
 			}
 
 			SetLife( mLife - 1 );
@@ -1446,14 +1446,14 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 				Vector3 effectpos = mPosition;
 				effectpos.y += 0.5f;
 
-				new CEffectOneShot( CTaskSystem.TL_TEMP,28,effectpos );
+				new CEffectOneShot( CTaskSystem.TL_TEMP,KiwiResource.ePref_EffDeath,effectpos );
 			}
 			else
 			{
 				Vector3 effectpos = mPosition;
 				effectpos.y += 0.5f;
-				new CEffectOneShot( CTaskSystem.TL_TEMP,28,effectpos );
-				CSoundManage.Play(42);
+				new CEffectOneShot( CTaskSystem.TL_TEMP,KiwiResource.ePref_EffDeath,effectpos );
+				CSoundManage.Play(SND_PC_WATER_DAMAGE);
 				if(!CheckStatus( 6 ))
 				{
 					mVelocity.x = 0;

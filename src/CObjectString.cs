@@ -248,10 +248,10 @@ class CObjectString : PjGlobal, System.IDisposable
 	/* ヒモのモデル作成 */
 	public bool CreateModel()
 	{
-		mMdlEdge[0].MakeModel(KiwiResource.GetPref(3));
-		mMdlEdge[1].MakeModel(KiwiResource.GetPref(5));
+		mMdlEdge[0].MakeModel(KiwiResource.GetPref(KiwiResource.ePref_LineStart));
+		mMdlEdge[1].MakeModel(KiwiResource.GetPref(KiwiResource.ePref_LineEnd));
 
-		Transform prefab = KiwiResource.GetPref(4);	// ジョイントはすべて同じモデル
+		Transform prefab = KiwiResource.GetPref(KiwiResource.ePref_LineBody);	// ジョイントはすべて同じモデル
 		
 		for (int i = 0; i < JOINT_NUM - 1; i++)
 		{
@@ -326,7 +326,7 @@ class CObjectString : PjGlobal, System.IDisposable
 					// spacing.
 					mLen = 0.5f;
 	
-					CSoundManage.Play(37);
+					CSoundManage.Play(SND_PC_SNAP_IVY);
 				}
 			}
 		#endregion

@@ -417,7 +417,7 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 				// frame is set to 1 ahead of time.
 				mString[mQueue[mTail]].SetMotionFrame(1.0f);					//後ろのはつぎはringバッファでもう一回使うので切りもみを設定しておく
 			}
-			CSoundManage.Play(34);
+			CSoundManage.Play(SND_PC_MAKE_IVY);
 			//描いた時のフラグ作成中にして
 			PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStingManageFlag.e_FLAG_CREATE);
 		}
@@ -458,7 +458,7 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 				// 接続済み音の発生
 				if (mpGOMake == null)
 				{
-					mpGOMake = CSoundManage.CreateSoundGameObject(33);
+					mpGOMake = CSoundManage.CreateSoundGameObject(SND_PC_HOLD_IVY);
 				}
 				// ＧＯ生成できたら音を鳴らす
 				AudioSource source = null;
@@ -563,7 +563,7 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 							mpPull = sel;
 							mPullIdx = con_string_num;
 							mString[con_string_num].SetCount(0);					
-							CSoundManage.Play(34);
+							CSoundManage.Play(SND_PC_MAKE_IVY);
 						}
 					}
 				}
@@ -627,7 +627,7 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 
 					//ひもの先端が人物の体から出てる時にボタン放した時のの無音問題対策
 					if(!force_end)
-						CSoundManage.Play(36);
+						CSoundManage.Play(SND_PC_RELEASE_IVY);
 				}
 			}
 		}

@@ -97,7 +97,7 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 		SetTaskID();
 		
 		// モデル生成
-		mModel.MakeModel(KiwiResource.GetPref(14));
+		mModel.MakeModel(KiwiResource.GetPref(KiwiResource.ePref_Water));
 		
 		// animation の wrapMode を Clamp に変更
 		Animation	anime = mModel.mpMdl.GetComponentInChildren<Animation>();
@@ -405,7 +405,7 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 			new CEffectOneShot(CTaskSystem.TL_TEMP, (int)CEffectOneShot.eTYPE.SPLASH, mPosition, 90.0f);
 			
 		 	//---------	
-			AudioSource source = CSoundManage.PlayOneShot(10);
+			AudioSource source = CSoundManage.PlayOneShot(SND_OBJ_WARTER_DROP);
 			if (null != source)
 			{
 				// The one-shot sound is replayed at the drop's position for 3D placement.

@@ -8,7 +8,7 @@ internal class CObjectWaterDropCeiling : CObjectChipBase
 {
 	public CObjectWaterDropCeiling(CTask pParent, SObjectParam obj_param) : base(pParent, obj_param)
 	{
-		mModel.MakeModel(KiwiResource.GetPref(16));
+		mModel.MakeModel(KiwiResource.GetPref(KiwiResource.ePref_WaterCeiling));
 		CalcMatrix();
 	}
 
