@@ -13,8 +13,8 @@ class CCreateHedgeLength : CCreateHedge
     public void Create(out Int32 x1, out Int32 y1, out Int32 x2, out Int32 y2, CObjectKeyBlock obj)
     {
         // Truncation toward zero gives the chip cell of the block.
-        Int32 x = (Int32)(obj.GetPosition().x / 1.0f);
-        Int32 y = (Int32)(obj.GetPosition().y / 1.0f);
+        Int32 x = (Int32)(obj.GetPosition().x / CMap.CHIP_SIZE);
+        Int32 y = (Int32)(obj.GetPosition().y / CMap.CHIP_SIZE);
 
         x1 = x;
         x2 = x;
@@ -22,7 +22,7 @@ class CCreateHedgeLength : CCreateHedge
         y2 = y;
 
         // 上方向に
-        for (Int32 yy = y + 1; yy < 256; yy++)
+        for (Int32 yy = y + 1; yy < CMap.MAP_Y; yy++)
         {
             if (CKiwiGame.GetMap(0).GetMapChipType(x, yy) == (int)CBlock.eType_Hard)
             {

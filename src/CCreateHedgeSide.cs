@@ -12,8 +12,8 @@ class CCreateHedgeSide : CCreateHedge
 
     public void Create(out Int32 x1, out Int32 y1, out Int32 x2, out Int32 y2, CObjectKeyBlock obj)
     {
-        Int32 x = (Int32)(obj.GetPosition().x / 1.0f);
-        Int32 y = (Int32)(obj.GetPosition().y / 1.0f);
+        Int32 x = (Int32)(obj.GetPosition().x / CMap.CHIP_SIZE);
+        Int32 y = (Int32)(obj.GetPosition().y / CMap.CHIP_SIZE);
 
         x1 = x;
         x2 = x;
@@ -21,7 +21,7 @@ class CCreateHedgeSide : CCreateHedge
         y2 = y;
 
         // 右方向に
-        for (Int32 xx = x + 1; xx < 256; xx++)
+        for (Int32 xx = x + 1; xx < CMap.MAP_X; xx++)
         {
             if (CKiwiGame.GetMap(0).GetMapChipType(xx, y) == (int)CBlock.eType_Hard)
             {

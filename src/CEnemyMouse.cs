@@ -67,7 +67,7 @@ class CEnemyMouse : CObjectBase, ICollisionObject
         
         mMdl = new CObjectModelEx();
         mMdl.MakeModel(KiwiResource.GetPref((int)NMap.eMap.eMap_Ingame_Mouse));
-        ChangeMotion(0);
+        ChangeMotion(eMotion_Run);
 
 		// キャラ当り判定を生成
 		SEntryColliInfo sphere = PjGlobal.CCM_SHAPE_SPHERE(mPosition.x, mPosition.y, mPosition.z, COL_RADIUS, 1.0f);
@@ -236,7 +236,7 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 		}
 		// A map hit on chip kind 1 marks a hazard. The life loss is applied at the end of this
 		// method.
-		if (0 != move && 1 == chipKind) {
+		if (0 != move && CMapChip.TYPE_DAMAGE == chipKind) {
 			chipdkFlag	= true;
 		}
 		mPosition.y += mVelocity.y - RADIUS * mAccel.y + mOffset.y;
@@ -260,7 +260,7 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 		{
 			mLanding = false;
 		}
-		if (0 != move1 && 1 == chipKind) {
+		if (0 != move1 && CMapChip.TYPE_DAMAGE == chipKind) {
 			chipdkFlag	= true;
 		}
 		// Probe half a radius ahead of the feet. If the enemy is grounded but no floor is found

@@ -91,7 +91,7 @@ class CObjectItemBlock : CObjectChipBase
                 if (map != null)
                 {
                     // The cleared chip is one cell above the truncated block position.
-                    map.SetMapChipNone((Int32)(mPosition.x / 1.0f), (Int32)(mPosition.y / 1.0f) + 1);
+                    map.SetMapChipNone((Int32)(mPosition.x / CMap.CHIP_SIZE), (Int32)(mPosition.y / CMap.CHIP_SIZE) + 1);
                 }
 
                 CObjectKiwi player = CKiwiGame.GetPlayer(mPlayerID);
@@ -116,8 +116,8 @@ class CObjectItemBlock : CObjectChipBase
                 {
                     SObjectParam obj_param;
                     obj_param = new SObjectParam();
-                    obj_param.x = (Int32)(mPosition.x / 1.0f);
-                    obj_param.y = (Int32)(mPosition.y / 1.0f) + 1;
+                    obj_param.x = (Int32)(mPosition.x / CMap.CHIP_SIZE);
+                    obj_param.y = (Int32)(mPosition.y / CMap.CHIP_SIZE) + 1;
                     obj_param.mPlayerID = mPlayerID;
                     Vec3Set(out obj_param.position, mPosition.x, mPosition.y + 0.5f, 0.0f);
                     // GetMap is not null-checked here.

@@ -60,10 +60,10 @@ internal class CObjectKeyBlock : CObjectChipBase
 		mModelHedge = null;
 		SetTaskID();
 		mModel.MakeModel(KiwiResource.GetPref(KiwiResource.ePref_KeyBlock));
-		mX = (int)(mPosition.x / 1f);
-		mY = (int)(mPosition.y / 1f);
+		mX = (int)(mPosition.x / CMap.CHIP_SIZE);
+		mY = (int)(mPosition.y / CMap.CHIP_SIZE);
 		CalcMatrix(false);
-		mState = 0;
+		mState = STATE_WAIT;
 		mCount = 0;
 	}
 
@@ -132,7 +132,7 @@ internal class CObjectKeyBlock : CObjectChipBase
 				if (j != mY || k != mX)
 				{
 					mModelHedge[num3].MakeModel(KiwiResource.GetPref(KiwiResource.ePref_Saku));
-					PjGlobal.Vec3Set(out var vec, (float)k * 1f, (float)j * 1f, mPosition.z);
+					PjGlobal.Vec3Set(out var vec, (float)k * CMap.CHIP_SIZE, (float)j * CMap.CHIP_SIZE, mPosition.z);
 					float num4 = 0f;
 					// A horizontal span turns each hedge piece 90 degrees about z.
 					if (minX != maxX)
@@ -146,11 +146,11 @@ internal class CObjectKeyBlock : CObjectChipBase
 		}
 		float num5 = 2f;
 		float num6 = 1f;
-		PjGlobal.Vec3Set(out var vec2, (float)(maxX - minX) * 1f * 0.5f + (float)minX * 1f, (float)(maxY - minY) * 1f * 0.5f + (float)minY * 1f, 0f);
+		PjGlobal.Vec3Set(out var vec2, (float)(maxX - minX) * CMap.CHIP_SIZE * 0.5f + (float)minX * CMap.CHIP_SIZE, (float)(maxY - minY) * CMap.CHIP_SIZE * 0.5f + (float)minY * CMap.CHIP_SIZE, 0f);
 		// The collision column is centred on the block's own position, not on the span centre in
 		// vec2.
 		SEntryColliInfo entryCollisionInfo = PjGlobal.CCM_SHAPE_COLUMN(mPosition.x, mPosition.y, mPosition.z, num5, num6, 1f);
-		mCharaColliID = NCharaColliSystem.EntryCharacterCollision(entryCollisionInfo, (TASK_ID)uint.MaxValue, CHARACOLLI_CATEGORY.FIXED);
+		mCharaColliID = NCharaColliSystem.EntryCharacterCollision(entryCollisionInfo, TASK_ID.Null, CHARACOLLI_CATEGORY.FIXED);
 		NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, true);
 		NCharaColliSystem.SetPushLevel(mCharaColliID, NCharaColliSystem_Define.EPushLevel.cv_CC_PUSHLEVEL_FIXED);
 		mX1 = minX;
@@ -163,24 +163,24 @@ internal class CObjectKeyBlock : CObjectChipBase
 	{
 		switch (mState)
 		{
-		case 0:
+		case STATE_WAIT:
 		{
-			uint num2 = NCharaColliSystem.CheckHit(mCharaColliID, 1u, NCharaColliUtil.GetSearchTreeType(mPlayerID));
+			uint num2 = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_KIWI, NCharaColliUtil.GetSearchTreeType(mPlayerID));
 			// Opening needs both a player hit and player status 10.
 			if (0 < num2)
 			{
 				CObjectKiwi player = CKiwiGame.GetPlayer(mPlayerID);
-				if (player != null && player.CheckStatus(10))
+				if (player != null && player.CheckStatus(eKiwiStat_GetKey))
 				{
 					// Dispose calls UnlockUnPause whether or not this pause was ever started.
 					CKiwiGame.UnlockPause(0.4f);
 					CSoundManage.Play(SND_JNG_KEYOPEN);
-					mState = 1;
+					mState = STATE_SETUP_BREAK;
 				}
 			}
 			break;
 		}
-		case 1:
+		case STATE_SETUP_BREAK:
 		{
 			for (int i = 0; i < mMdlNum; i++)
 			{
@@ -202,10 +202,10 @@ internal class CObjectKeyBlock : CObjectChipBase
 			CSoundManage.Play(E_SOUND_CATEGORY_PLAYER, SND_PC_BREAKROCK);
 			Kill();
 			// Once Kill is called, state 2 only counts down until the task goes away.
-			mState = 2;
+			mState = STATE_BREAK;
 			break;
 		}
-		case 2:
+		case STATE_BREAK:
 			mCount--;
 			break;
 		}

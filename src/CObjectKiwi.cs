@@ -182,13 +182,13 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 //プレイデータを初期化
 
         mScore = 0;
-        mNum = 3;
+        mNum = DEF_LIFE_NUM;
         mScoreItemNum = 0;
         mScoreItemNumStage = 0;
         mScoreStage = 0;
         mModelID = model_id;
         mStatus = 0;
-		mCamEntryID = (CAM_ENTRY_ID)(-1);
+		mCamEntryID = CAM_ENTRY_ID.CAM_ENTRY_ID_NONE;
 		mMotionFrame = 0.0f;
         mCountMultiMuteki = 0;
 		mGoalHeight = 0.0f;
@@ -237,7 +237,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			mPosition.x,
 			mPosition.y,
 			mPosition.z,
-			0.75f,1.0f);
+			KIRIMOMI_RADIUS,1.0f);
 
 		mCCID_Attack = NCharaColliSystem.EntryCharacterCollision( colliInfo, CTaskSystem.TL_ALL
             , CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ENEMY_HIT );
@@ -369,14 +369,14 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			mCountBata = 0;
 			mCountKirimomi = 0;
 			mCountKirimomiEnd = 0;
-			ClearStatus( 3 );//無敵
-			ClearStatus( 7 );
-			ClearStatus( 11 );//1UP
-			ClearStatus( 12 );
-			ClearStatus( 14 );//スコア獲得
+			ClearStatus( eKiwiStat_UnDead );//無敵
+			ClearStatus( eKiwiStat_DisableDamageEff );
+			ClearStatus( eKiwiStat_Get1UP );//1UP
+			ClearStatus( eKiwiStat_AddGoalScore );
+			ClearStatus( eKiwiStat_GetScore );//スコア獲得
 			if( false == key_no_clear )
 			{
-				ClearStatus( 10 );//アイテム獲得
+				ClearStatus( eKiwiStat_GetKey );//アイテム獲得
 			}		
 		
 	}
@@ -385,15 +385,15 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 	public override void Exec()
 	{
 //リトライ
-		if ( CheckStatus( 0 ) )
+		if ( CheckStatus( eKiwiStat_Pause ) )
 		{
 			return;
 		}
 //ミス
-		if ( CheckStatus( 2 ) )
+		if ( CheckStatus( eKiwiStat_Dead ) )
 		{
 			UpdateSound();
-			if( CheckStatus( 5 ) )//復活
+			if( CheckStatus( eKiwiStat_DeadToReset ) )//復活
 			{
 				if( mMdl.CheckMotionEnd() )
 				{
@@ -407,11 +407,11 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 						Init(true);
 						ChangeMotion( (int)eKiwiMotion.e_eMotion_Run );
 
-						SetStatus( 6 );
+						SetStatus( eKiwiStat_MultiUnDead );
 
 						/* 復活時に無敵フラグを立て、キウィも点滅開始させる */
-						SetStatus( 7 );
-						SetStatus( 13 );//点滅
+						SetStatus( eKiwiStat_DisableDamageEff );
+						SetStatus( eKiwiStat_ColorBlink );//点滅
 
 						/* 復活時の無敵時間をマルチ用に調整 */
 						mCountMultiMuteki = MULTI_MUTEKI_COUNT;
@@ -445,7 +445,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 				sin_rad = PjGlobal.TSinDeg( FUNBARI_MAX );
 			}
 		}
-		if( 3 == mAnmId && mMdl.CheckMotionEnd() )
+		if( eMotion_Landing == mAnmId && mMdl.CheckMotionEnd() )
 		{
 			ChangeMotion( (int)eKiwiMotion.e_eMotion_Run );
 		}
@@ -499,8 +499,8 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			{
 				mCountMuteki = 0;
 				mEffectMuteki.ReleaseModel();
-				ClearStatus( 3 );//無敵
-				ClearStatus( 7 );
+				ClearStatus( eKiwiStat_UnDead );//無敵
+				ClearStatus( eKiwiStat_DisableDamageEff );
 				CSoundBGMPlayer.RestartStageBGM();
 			    if( FLAG_KIRIMOMI != mFlagKirimomi )
 				{
@@ -510,17 +510,17 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			}
 		}
 //MULTI後、復活時に使用
-		if( CheckStatus( 6 ) )
+		if( CheckStatus( eKiwiStat_MultiUnDead ) )
 		{
 			mCountMultiMuteki--;
 			if ( 0 >= mCountMultiMuteki )
 			{
 				mCountMultiMuteki = 0;
-				ClearStatus( 6 );
-				ClearStatus( 13 );//点滅
+				ClearStatus( eKiwiStat_MultiUnDead );
+				ClearStatus( eKiwiStat_ColorBlink );//点滅
 				if( 0 >= mCountMuteki )
 				{
-					ClearStatus( 7 );
+					ClearStatus( eKiwiStat_DisableDamageEff );
 				}
 				SetModelColorBlink( false );
 				NCharaColliUtil.SetValid_Search( mPlayerID, mCharaColliID, true );//検索空間のセットアップ
@@ -537,7 +537,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			--mCountKirimomiEnd;
 			if ( 0 >= mCountKirimomiEnd )
 			{
-	    		NCharaColliSystem.SetSphereSingle( mCCID_Attack, 0.75f );
+	    		NCharaColliSystem.SetSphereSingle( mCCID_Attack, KIRIMOMI_RADIUS );
 			    if( 0.0f >= mCountMuteki )
 			    {
 			        NCharaColliUtil.SetValid_Search( mPlayerID, mCCID_Attack, false );//検索空間のセットアップ;
@@ -554,9 +554,9 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		UpdateColorBlink();
 		Vector3 rot = mRotation;
 		Vector3 pos = mPosition;
-		if( CheckStatus( 2 ) )
+		if( CheckStatus( eKiwiStat_Dead ) )
 		{
-			if( 5 == mAnmId )
+			if( eMotion_Dead2 == mAnmId )
 			{
 				pos.y += mDeadAnimHeightCorrect;
 			}
@@ -619,8 +619,8 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 
 	public void CollisionString()
 	{
-		if( CheckStatus( 0 ) ||
-		    CheckStatus( 2 ) )
+		if( CheckStatus( eKiwiStat_Pause ) ||
+		    CheckStatus( eKiwiStat_Dead ) )
 		{
 			return;
 		}
@@ -637,7 +637,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		shitstring =  new SHitStringInfo();
 		shitstring.mPrevIdx = (int)mStrIdx;
 
-		if( CheckStatus( 6 ) )
+		if( CheckStatus( eKiwiStat_MultiUnDead ) )
 		{
 			CObjectStringManage.LimitEnableString( mPlayerID );
 		}
@@ -651,7 +651,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			ref mAccel,
 			ref mOffset,
 			ref prevPos,
-			RADIUS, 0.75f, 0.25f,
+			RADIUS, PUSH_RATE, VEL_RATE,
 			ref mSlope,
 			ref flag,
 			ref shitstring
@@ -659,7 +659,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		{
 			if( mVelocity.y < LANDING_SPEED )
 			{
-				if( 3 != mAnmId )
+				if( eMotion_Landing != mAnmId )
 				{
 					if( false == mLanding )
 					{
@@ -672,13 +672,13 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 					}
 				}
 			}
-			// Bit 2 from the line collision means sand was hit: the dive starts with the attack
-			// sphere on and lasts at least KIRIMOMI_SEC.
-			if( PjGlobal.PSTM_TEST_BIT( (uint)flag, 2u ) )
+			// The pull-end flag from the line collision starts the dive: the attack sphere is
+			// on and it lasts at least KIRIMOMI_SEC.
+			if( PjGlobal.PSTM_TEST_BIT( (uint)flag, CObjectString.FLAG_KIRIMOMI ) )
 			{
 				mFlagKirimomi = FLAG_KIRIMOMI;
 				mCountKirimomi = PjGlobal.PROJECT_SEC_COUNT( KIRIMOMI_SEC );
-				NCharaColliSystem.SetSphereSingle( mCCID_Attack, 0.75f );
+				NCharaColliSystem.SetSphereSingle( mCCID_Attack, KIRIMOMI_RADIUS );
 				NCharaColliUtil.SetValid_Search( mPlayerID, mCCID_Attack, true );//検索空間のセットアップ;
 				mEffect.ReleaseModel();
                 mEffect.MakeModel( KiwiResource.GetPref( KiwiResource.ePref_EffKirimomi ) );
@@ -715,7 +715,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 
 	public void CollisionMap()
 	{
-		if( CheckStatus( 0 ) )
+		if( CheckStatus( eKiwiStat_Pause ) )
 		{
 			return;
 		}
@@ -725,7 +725,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			CollisionMapAfterGoal();
 			return;
 		}
-		if( CheckStatus( 2 ) )
+		if( CheckStatus( eKiwiStat_Dead ) )
 		{
 			CollisionMapWaterDead();
 			return;
@@ -766,7 +766,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		int moveType = 0;
 		float tmpX;
 		int chip_type = -1;
-		if(CheckStatus( 4 ))//ブロック押し状態
+		if(CheckStatus( eKiwiStat_StopMoveX ))//ブロック押し状態
 		{
 			mVelocity.x = 0.0f;
 			mOffset.x = 0.0f;
@@ -780,16 +780,16 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		tmpX = mPosition.x;//マップの当たり判定
 		moveType = map.CollisionObjectX(
 		    mPrevPos, ref mPosition, ref mVelocity, RADIUS, 0.5f, ref chip_type );
-		// Sand chips (type 3) do not block a diving character; the pre-collision coordinate is put
+		// Broken-rock chips do not block a diving character; the pre-collision coordinate is put
 		// back so it passes through.
-		if( chip_type == 3 && FLAG_KIRIMOMI == mFlagKirimomi )
+		if( chip_type == CMapChip.TYPE_BROKEN_BLOCK && FLAG_KIRIMOMI == mFlagKirimomi )
 		{
 			mPosition.x = tmpX;
 		}
 
 		// Bumping a wall or moving backwards turns the character round, except on the goal chip,
 		// so touching the goal never causes a turn.
-		if( chip_type != 2 )//ゴール以外
+		if( chip_type != CMapChip.TYPE_GOAL )//ゴール以外
 		{
 			if(
 				( mPosition.x - mPrevPos.x) * mDirection.x < 0 ||
@@ -816,7 +816,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		float old_velo = mVelocity.y;
 		moveType = map.CollisionObjectY(
 		    mPrevPos, ref mPosition, ref mVelocity, RADIUS, 0.5f,ref chip_type );
-		if( chip_type == 3 && FLAG_KIRIMOMI == mFlagKirimomi )
+		if( chip_type == CMapChip.TYPE_BROKEN_BLOCK && FLAG_KIRIMOMI == mFlagKirimomi )
 		{
 			mPosition.y = tmpX;
 		}
@@ -839,7 +839,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 				// faster than LANDING_SPEED plays the landing motion and sound.
 				if( old_velo < LANDING_SPEED )
 				{
-					if( 3 != mAnmId )
+					if( eMotion_Landing != mAnmId )
 					{
 						if( false == mLanding )
 						{
@@ -866,7 +866,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		{
 			if( false == mLanding )
 			{
-				if( 2 != mAnmId )
+				if( eMotion_Bata != mAnmId )
 				{
 					if ( FLAG_KIRIMOMI_NONE == mFlagKirimomi )
 					{
@@ -879,8 +879,8 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 
 		if( mLanding)
 		{
-			if (		1  != mAnmId
-					&& 3  != mAnmId
+			if (		eMotion_Run  != mAnmId
+					&& eMotion_Landing  != mAnmId
 					&& FLAG_KIRIMOMI_NONE == mFlagKirimomi )
 			{
 				ChangeMotion( (int)eKiwiMotion.e_eMotion_Run, 0.2f  );//走る前のつなぎ用モーション
@@ -889,7 +889,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		Vector2	tmp2 = new Vector2( 0, 0 );
 		mOffset = tmp2;
 		mAccel =  tmp2;
-		if( 1 == mGoal )
+		if( eGoal_Goal == mGoal )
 		{
 			map.SetMapGoalChipNone();
 			mFlagKirimomi = FLAG_KIRIMOMI_NONE;
@@ -907,8 +907,8 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 				{
 					mCountMuteki = 0;
 
-					ClearStatus( 3 );//無敵
-					ClearStatus( 7 );
+					ClearStatus( eKiwiStat_UnDead );//無敵
+					ClearStatus( eKiwiStat_DisableDamageEff );
 				}
 		}
 		NCharaColliSystem.SetPositionSingle( mCharaColliID, mPosition, false );
@@ -931,8 +931,8 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 	//ゴール後
 	public void CollisionMapAfterGoal()
 	{
-		if( CheckStatus( 0 ) ||
-		    CheckStatus( 2 ) )
+		if( CheckStatus( eKiwiStat_Pause ) ||
+		    CheckStatus( eKiwiStat_Dead ) )
 		{
 			return;
 		}
@@ -968,11 +968,11 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			mOffset = zero;
 		}
 
-		if(!CheckStatus( 2 ))
+		if(!CheckStatus( eKiwiStat_Dead ))
 		{
 			return;
 		}
-		if( 5 != mAnmId )
+		if( eMotion_Dead2 != mAnmId )
 		{
 			return;
 		}
@@ -995,8 +995,8 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 
 		// While dead, invincible, reviving or in status 8 or 9, lethal values are ignored but
 		// raising life is still allowed.
-		if(CheckStatus( 2 ) || CheckStatus( 3 ) || CheckStatus( 8 )
-		 	|| CheckStatus( 6 ) || CheckStatus( 9 ) )
+		if(CheckStatus( eKiwiStat_Dead ) || CheckStatus( eKiwiStat_UnDead ) || CheckStatus( eKiwiStat_SysUnDead )
+		 	|| CheckStatus( eKiwiStat_MultiUnDead ) || CheckStatus( eKiwiStat_DbgUnDead ) )
 		{
 			if ( 0 >= life )
 			{
@@ -1027,11 +1027,11 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 					mRotation.y = 30;
 				}
 				mCountRevive = 0;
-				SetStatus( 2 );//死亡
+				SetStatus( eKiwiStat_Dead );//死亡
             }
             else
             {
-				ClearStatus( 2 );
+				ClearStatus( eKiwiStat_Dead );
             }
 		}
 	}
@@ -1069,7 +1069,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		{
 			mScore = 9999999;
 		}
-		SetStatus( 14 );//スコア獲得
+		SetStatus( eKiwiStat_GetScore );//スコア獲得
 
 	}
 	public void StoreStartData() {
@@ -1159,18 +1159,18 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 				}
 				if( 0 < mLife )
 				{
-					if( !CheckStatus( 7 ) )
+					if( !CheckStatus( eKiwiStat_DisableDamageEff ) )
 					{
 		        		CSoundManage.Play( SND_PC_DEAD_HIT );
 					}
 					SetLife( mLife - 1 );
 					if( CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_MISS == category )
 					{
-						mAnmDead = 5;
+						mAnmDead = eMotion_Dead2;
 					}
 					else
 					{
-						mAnmDead = 4;
+						mAnmDead = eMotion_Dead;
 					}
 					ChangeAnmDead();
 				}
@@ -1273,8 +1273,8 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 					// Starting the power-up sets status 3 and 7 and turns on the attack sphere;
 					// the Exec countdown clears them when it ends.
 					mCountMuteki = MUTEKI_COUNT;
-					SetStatus( 3 );//無敵
-					SetStatus( 7 );
+					SetStatus( eKiwiStat_UnDead );//無敵
+					SetStatus( eKiwiStat_DisableDamageEff );
 					mEffectMuteki.MakeModel( KiwiResource.GetPref( KiwiResource.ePref_EffInvincible ));
 					mEffectMuteki.SetMatrix( mPosition );
 					CSoundBGMPlayer.ChangeRestart( SND_BGM_INVINCIBLE, 0.0f, false );
@@ -1282,7 +1282,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 				NCharaColliSystem.ReleaseCharacterCollision( workHit.hit_id );
 			}
 			NCharaColliUtil.SetValid_Search( mPlayerID, mCCID_Attack, true );//検索空間のセットアップ;
-            NCharaColliSystem.SetSphereSingle( mCCID_Attack, 0.75f );
+            NCharaColliSystem.SetSphereSingle( mCCID_Attack, KIRIMOMI_RADIUS );
 	        CSoundManage.Play( SND_PC_INVINCIBLEITEM );
         }
 
@@ -1305,7 +1305,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		        }
 				NCharaColliSystem.ReleaseCharacterCollision( workHit.hit_id );
 			}
-			SetStatus( 10 );//アイテム獲得
+			SetStatus( eKiwiStat_GetKey );//アイテム獲得
             new CEffectOneShot( CTaskSystem.TL_TEMP,KiwiResource.ePref_EffGet,mPosition );//簡易エフェクト
 	        CSoundManage.Play( SND_PC_SCOREITEM );
 			GameMenu.SetKeyEnable( true );
@@ -1329,7 +1329,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 				NCharaColliSystem.ReleaseCharacterCollision( workHit.hit_id );
 			}
             new CEffectOneShot( CTaskSystem.TL_TEMP,KiwiResource.ePref_EffGet,mPosition );//簡易エフェクト
-			SetStatus( 11 );//1UP
+			SetStatus( eKiwiStat_Get1UP );//1UP
 			CKiwiGame.SetOneUpItemEnable( false );
 
         }
@@ -1342,22 +1342,22 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
         {
             return;
         }
-        if ( 1 == chipType )
+        if ( CMapChip.TYPE_DAMAGE == chipType )
         {//地面の枠外を通ると強制終了
-			if( !CheckStatus( 7 ) )
+			if( !CheckStatus( eKiwiStat_DisableDamageEff ) )
 			{
         		CSoundManage.Play( SND_OBJ_NEEDLE );
 			}
 
 			SetLife( mLife - 1 );
-			if( CheckStatus( 2 ) )
+			if( CheckStatus( eKiwiStat_Dead ) )
 			{
-				mAnmDead = 4;
+				mAnmDead = eMotion_Dead;
 			}
 		}
-        else if ( 2 == chipType )
+        else if ( CMapChip.TYPE_GOAL == chipType )
         {//ゴール
-            mGoal = 1;
+            mGoal = eGoal_Goal;
             mGoalHeight = mPosition.y;
         }
     }
@@ -1419,9 +1419,9 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 	{
 		// While statuses 7, 8 or 9 are set, a queued death motion is thrown away instead of
 		// played.
-		if( CheckStatus( 7 )
-			|| CheckStatus( 8 )
-			|| CheckStatus( 9 ) )
+		if( CheckStatus( eKiwiStat_DisableDamageEff )
+			|| CheckStatus( eKiwiStat_SysUnDead )
+			|| CheckStatus( eKiwiStat_DbgUnDead ) )
 		{
 			mAnmDead = -1;
 			return;
@@ -1441,7 +1441,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		        mMdl.SetMotionUpdateRate(1);
 			}
 
-			if( 4 == mAnmDead )
+			if( eMotion_Dead == mAnmDead )
 			{
 				Vector3 effectpos = mPosition;
 				effectpos.y += 0.5f;
@@ -1454,7 +1454,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 				effectpos.y += 0.5f;
 				new CEffectOneShot( CTaskSystem.TL_TEMP,KiwiResource.ePref_EffDeath,effectpos );
 				CSoundManage.Play(SND_PC_WATER_DAMAGE);
-				if(!CheckStatus( 6 ))
+				if(!CheckStatus( eKiwiStat_MultiUnDead ))
 				{
 					mVelocity.x = 0;
 					// The dead2 fall starts with an upward kick of sixty frames of gravity;
@@ -1473,7 +1473,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 	//========================================
 	public void UpdateColorBlink()
 	{
-		if( false == CheckStatus( 13 ) )
+		if( false == CheckStatus( eKiwiStat_ColorBlink ) )
 		{
 			return;
 		}

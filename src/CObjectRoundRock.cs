@@ -207,7 +207,7 @@ class CObjectRoundRock : CObjectBase, ICollisionObject {
 		hit = map.CollisionObjectX(mPrevPos, ref mPosition, ref mVelocity, RADIUS, 0.5f, ref hit_map_index);
 		// When the map reports index 3 while the rock is still moving, the pushed-back x is
 		// discarded and the unresolved x is kept.
-		if ((hit_map_index == 3) && (Vec2LenSq(mVelocity) > COL_SPEED)) {
+		if ((hit_map_index == CMapChip.TYPE_BROKEN_BLOCK) && (Vec2LenSq(mVelocity) > COL_SPEED)) {
 			// 値が戻ってしまったので、戻す
 			mPosition.x = keep;
 		}
@@ -225,7 +225,7 @@ class CObjectRoundRock : CObjectBase, ICollisionObject {
 		mPosition.y += mVelocity.y - 0.5f * mAccel.y + mOffset.y;
 		keep = mPosition.y;
 		hit = map.CollisionObjectY(mPrevPos, ref mPosition, ref mVelocity, RADIUS, 0.5f, ref hit_map_index);
-		if ((hit_map_index == 3) && (Vec2LenSq(mVelocity) > COL_SPEED)) {
+		if ((hit_map_index == CMapChip.TYPE_BROKEN_BLOCK) && (Vec2LenSq(mVelocity) > COL_SPEED)) {
 			// 値が戻ってしまったので、戻す
 			mPosition.y = keep;
 		}

@@ -324,7 +324,7 @@ class CObjectString : PjGlobal, System.IDisposable
 					mMdlJoint[5].SetDrawSwitch(false);
 					// Rest length after the snap, so both loose halves pull back to a fixed
 					// spacing.
-					mLen = 0.5f;
+					mLen = DEFAULT_LEN;
 	
 					CSoundManage.Play(SND_PC_SNAP_IVY);
 				}

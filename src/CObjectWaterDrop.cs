@@ -123,13 +123,13 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 		int len_int_under = map.GetUnderGroundY(obj_param.x, obj_param.y);
 		// Drop height in world units from the spawn cell down to the ground below.
 		float len = MAP_SIZE * (obj_param.y - len_int_under);
-		mCullRange.x	= 12.0f;
+		mCullRange.x	= DEF_CULL_LEN_X;
 		if (2 == CRenderManage.GetDivideNum()) {
 			mCullRange.x *= 2;
 		}
 		// Cull box is centred halfway down the fall and widened by half the height, so the whole
 		// drop path stays in range; split screen doubles the width.
-		mCullRange.y	= 10 + len * 0.5f;
+		mCullRange.y	= DEF_CULL_LEN_Y + len * 0.5f;
 		mCullBasePos.y	-= len * 0.5f;
 		
 		// 当たり判定球を登録
