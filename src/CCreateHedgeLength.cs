@@ -24,7 +24,7 @@ class CCreateHedgeLength : CCreateHedge
         // 上方向に
         for (Int32 yy = y + 1; yy < CMap.MAP_Y; yy++)
         {
-            if (CKiwiGame.GetMap(0).GetMapChipType(x, yy) == (int)CBlock.eType_Hard)
+            if (CKiwiGame.GetMap(0).GetMapChipType(x, yy) == CBlock.eType_Hard)
             {
                 break;
             }
@@ -35,7 +35,7 @@ class CCreateHedgeLength : CCreateHedge
         // 下方向に
         for (Int32 yy = y - 1; yy >= 0; yy--)
         {
-            if (CKiwiGame.GetMap(0).GetMapChipType(x, yy) == (int)CBlock.eType_Hard)
+            if (CKiwiGame.GetMap(0).GetMapChipType(x, yy) == CBlock.eType_Hard)
             {
                 break;
             }

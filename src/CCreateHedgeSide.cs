@@ -23,7 +23,7 @@ class CCreateHedgeSide : CCreateHedge
         // 右方向に
         for (Int32 xx = x + 1; xx < CMap.MAP_X; xx++)
         {
-            if (CKiwiGame.GetMap(0).GetMapChipType(xx, y) == (int)CBlock.eType_Hard)
+            if (CKiwiGame.GetMap(0).GetMapChipType(xx, y) == CBlock.eType_Hard)
             {
                 break;
             }
@@ -34,7 +34,7 @@ class CCreateHedgeSide : CCreateHedge
         // 左方向に
         for (Int32 xx = x - 1; xx >= 0; xx--)
         {
-            if (CKiwiGame.GetMap(0).GetMapChipType(xx, y) == (int)CBlock.eType_Hard)
+            if (CKiwiGame.GetMap(0).GetMapChipType(xx, y) == CBlock.eType_Hard)
             {
                 break;
             }

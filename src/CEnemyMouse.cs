@@ -71,7 +71,7 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 
 		// キャラ当り判定を生成
 		SEntryColliInfo sphere = PjGlobal.CCM_SHAPE_SPHERE(mPosition.x, mPosition.y, mPosition.z, COL_RADIUS, 1.0f);
-		mCharaColliID = NCharaColliSystem.EntryCharacterCollision(sphere, (uint)GetTaskID(), CHARACOLLI_CATEGORY.HATE_PLAYER);
+		mCharaColliID = NCharaColliSystem.EntryCharacterCollision(sphere, GetTaskID(), CHARACOLLI_CATEGORY.HATE_PLAYER);
 		NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, true);
 		// 位置反映
 		NCharaColliSystem.SetPositionSingle(mCharaColliID, mPosition);
@@ -315,7 +315,7 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 			return;
 		}
 		
-		uint hitNum = NCharaColliSystem.CheckHit(mCharaColliID, (uint)(CHARACOLLI_CATEGORY.HIT_PLAYER_ATTACK | CHARACOLLI_CATEGORY.HATE_PLAYER), NCharaColliUtil.GetSearchTreeType(mPlayerID));
+		uint hitNum = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.HIT_PLAYER_ATTACK | CHARACOLLI_CATEGORY.HATE_PLAYER, NCharaColliUtil.GetSearchTreeType(mPlayerID));
 		if(0 < hitNum) {
 			for (uint index = 0; index < hitNum; ++index) {
 				// 当たり判定キャラクター情報
@@ -351,7 +351,7 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 		}
 		
 		// Any contact in the vulnerable-player category kills it.
-		uint hitNum1 = NCharaColliSystem.CheckHit(mCharaColliID, (uint)(CHARACOLLI_CATEGORY.PLAYER_VULNERABLE), NCharaColliUtil.GetSearchTreeType(mPlayerID));
+		uint hitNum1 = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.PLAYER_VULNERABLE, NCharaColliUtil.GetSearchTreeType(mPlayerID));
 		if(0 < hitNum1)
 		{
 			// 死亡

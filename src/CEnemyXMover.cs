@@ -56,7 +56,7 @@ class CEnemyXMover : CObjectBase, ICollisionObject
 
 		// キャラ当り判定を生成
 		SEntryColliInfo sphere = PjGlobal.CCM_SHAPE_SPHERE(mPosition.x, mPosition.y, mPosition.z, COL_RADIUS, 1.0f);
-		mCharaColliID = NCharaColliSystem.EntryCharacterCollision(sphere, (uint)GetTaskID(), CHARACOLLI_CATEGORY.ENEMY);
+		mCharaColliID = NCharaColliSystem.EntryCharacterCollision(sphere, GetTaskID(), CHARACOLLI_CATEGORY.ENEMY);
 		NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, true);
 		// 位置反映
 		NCharaColliSystem.SetPositionSingle(mCharaColliID, mPosition);
@@ -186,7 +186,7 @@ class CEnemyXMover : CObjectBase, ICollisionObject
 			return;
 		}
 		
-		uint hitNum = NCharaColliSystem.CheckHit(mCharaColliID, (uint)(CHARACOLLI_CATEGORY.HIT_PLAYER_ATTACK), NCharaColliUtil.GetSearchTreeType(mPlayerID));
+		uint hitNum = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.HIT_PLAYER_ATTACK, NCharaColliUtil.GetSearchTreeType(mPlayerID));
 		if(0 < hitNum) {
 			for (uint index = 0; index < hitNum; ++index) {
 				// 当たり判定キャラクター情報
@@ -218,7 +218,7 @@ class CEnemyXMover : CObjectBase, ICollisionObject
 		}
 		
 		// One contact kills it: dead motion, no further search, a sound, and 200 points.
-		uint hitNum1 = NCharaColliSystem.CheckHit(mCharaColliID, (uint)(CHARACOLLI_CATEGORY.PLAYER_VULNERABLE), NCharaColliUtil.GetSearchTreeType(mPlayerID));
+		uint hitNum1 = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.PLAYER_VULNERABLE, NCharaColliUtil.GetSearchTreeType(mPlayerID));
 		if(0 < hitNum1)
 		{
 			// 死亡

@@ -136,7 +136,7 @@ class CObjectBrokenRock : CObjectChipBase, IActModeInterface
             case EActModeID.e_eAct_Check:
                 {
                     // Touch by the hero body or a hard attack breaks this rock.
-                    UInt32 col_task_id = NCharaColliSystem.CheckHit(mCharaColliID, (UInt32)(CHARACOLLI_CATEGORY.HERO_RIGIDBODY | CHARACOLLI_CATEGORY.HERO_ATTACK_HARD), NCharaColliUtil.GetSearchTreeType(mPlayerID));
+                    UInt32 col_task_id = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.HERO_RIGIDBODY | CHARACOLLI_CATEGORY.HERO_ATTACK_HARD, NCharaColliUtil.GetSearchTreeType(mPlayerID));
                     if (0 < col_task_id)
                     {
                         mActMode.ChangeReq((int)eMode.e_eMode_Break);

@@ -114,7 +114,7 @@ class CObjectHardRock : CObjectChipBase, IActModeInterface
             case EActModeID.e_eAct_Check:
                 {
                     // Only a hard attack breaks this rock; touching it with the body does not.
-                    UInt32 col_task_id = NCharaColliSystem.CheckHit(mCharaColliID, (UInt32)CHARACOLLI_CATEGORY.HERO_ATTACK_HARD, NCharaColliUtil.GetSearchTreeType(mPlayerID));
+                    UInt32 col_task_id = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.HERO_ATTACK_HARD, NCharaColliUtil.GetSearchTreeType(mPlayerID));
                     if (0 < col_task_id)
                     {
                         mActMode.ChangeReq((int)eMode.e_eMode_Break);

@@ -78,7 +78,7 @@ class CObjectItemBlock : CObjectChipBase
     {
         if (!mFlag)
         {
-            UInt32 col_task_id = NCharaColliSystem.CheckHit(mCharaColliID, (UInt32)CHARACOLLI_CATEGORY.HERO_RIGIDBODY, NCharaColliUtil.GetSearchTreeType(mPlayerID));
+            UInt32 col_task_id = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.HERO_RIGIDBODY, NCharaColliUtil.GetSearchTreeType(mPlayerID));
             if (0 < col_task_id)
             {
                 // The countdown runs SEC seconds before the fruit appears.

@@ -132,7 +132,7 @@ internal class CObjectKeyBlock : CObjectChipBase
 				if (j != mY || k != mX)
 				{
 					mModelHedge[num3].MakeModel(KiwiResource.GetPref(KiwiResource.ePref_Saku));
-					PjGlobal.Vec3Set(out var vec, (float)k * CMap.CHIP_SIZE, (float)j * CMap.CHIP_SIZE, mPosition.z);
+					PjGlobal.Vec3Set(out var vec, k * CMap.CHIP_SIZE, j * CMap.CHIP_SIZE, mPosition.z);
 					float num4 = 0f;
 					// A horizontal span turns each hedge piece 90 degrees about z.
 					if (minX != maxX)
@@ -146,7 +146,7 @@ internal class CObjectKeyBlock : CObjectChipBase
 		}
 		float num5 = 2f;
 		float num6 = 1f;
-		PjGlobal.Vec3Set(out var vec2, (float)(maxX - minX) * CMap.CHIP_SIZE * 0.5f + (float)minX * CMap.CHIP_SIZE, (float)(maxY - minY) * CMap.CHIP_SIZE * 0.5f + (float)minY * CMap.CHIP_SIZE, 0f);
+		PjGlobal.Vec3Set(out var vec2, (maxX - minX) * CMap.CHIP_SIZE * 0.5f + minX * CMap.CHIP_SIZE, (maxY - minY) * CMap.CHIP_SIZE * 0.5f + minY * CMap.CHIP_SIZE, 0f);
 		// The collision column is centred on the block's own position, not on the span centre in
 		// vec2.
 		SEntryColliInfo entryCollisionInfo = PjGlobal.CCM_SHAPE_COLUMN(mPosition.x, mPosition.y, mPosition.z, num5, num6, 1f);

@@ -635,7 +635,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		//========================================
 		SHitStringInfo shitstring;
 		shitstring =  new SHitStringInfo();
-		shitstring.mPrevIdx = (int)mStrIdx;
+		shitstring.mPrevIdx = mStrIdx;
 
 		if( CheckStatus( eKiwiStat_MultiUnDead ) )
 		{
@@ -704,7 +704,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			}
 			mLanding = true;
 			mHitStr = true;
-			mStrIdx = (int)shitstring.mNowIdx;
+			mStrIdx = shitstring.mNowIdx;
 		}
 		CObjectStringManage.UnLimitEnableString();
 
@@ -1125,7 +1125,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 
 	public void UpdateCharaColli()
 	{
-        uint hit_num = NCharaColliSystem.CheckHit( mCharaColliID, (uint)CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ENEMY_BODY | (uint)CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_PUT | (uint)CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ENEMY_ATTACK | (uint)CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_MISS, NCharaColliUtil.GetSearchTreeType( mPlayerID ) );
+        uint hit_num = NCharaColliSystem.CheckHit( mCharaColliID, CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ENEMY_BODY | CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_PUT | CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ENEMY_ATTACK | CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_MISS, NCharaColliUtil.GetSearchTreeType( mPlayerID ) );
         if ( 0 < hit_num )
 		{
 			NCharaColliSystem_Define.SCheckHitWork workHit;
@@ -1139,7 +1139,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 				if( CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_MISS == category )
 				{
 					TASK_ID taskid = NCharaColliSystem.GetEntryTaskID( workHit.hit_id );
-					CObjectWaterDrop drop = (CObjectWaterDrop)CTaskSystem.GetTaskPtr( (uint)taskid );
+					CObjectWaterDrop drop = (CObjectWaterDrop)CTaskSystem.GetTaskPtr( taskid );
 					// The cast to CTask checks that the task still exists before the drop is used.
 					if( ( CTask )drop )
 					{
@@ -1152,7 +1152,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 					}
 				}
 				//砂埋め中は敵をすり抜ける
-				if( PjGlobal.PSTM_TEST_BIT( (uint)category, (uint)CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ENEMY_BODY | (uint)CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ENEMY_ATTACK )
+				if( PjGlobal.PSTM_TEST_BIT( category, CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ENEMY_BODY | CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ENEMY_ATTACK )
 					&& FLAG_KIRIMOMI_NONE != mFlagKirimomi )
 				{
 					break;
@@ -1180,7 +1180,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 
 		// 判定を調べる
 
-		uint hit_num2 = NCharaColliSystem.CheckHit( mCharaColliID, (uint)CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_DRESS, NCharaColliUtil.GetSearchTreeType( mPlayerID ) );	// 判定（当たっているタスクIDを返す）
+		uint hit_num2 = NCharaColliSystem.CheckHit( mCharaColliID, CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_DRESS, NCharaColliUtil.GetSearchTreeType( mPlayerID ) );	// 判定（当たっているタスクIDを返す）
         if ( 0 < hit_num2 )
         {
 			NCharaColliSystem_Define.SCheckHitWork workHit;
@@ -1215,7 +1215,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
         }
 
 		// 判定を調べる
-		uint hit_num3 = NCharaColliSystem.CheckHit( mCharaColliID, (uint)CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ITEM, NCharaColliUtil.GetSearchTreeType( mPlayerID ) );	// 判定（当たっているタスクIDを返す）
+		uint hit_num3 = NCharaColliSystem.CheckHit( mCharaColliID, CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ITEM, NCharaColliUtil.GetSearchTreeType( mPlayerID ) );	// 判定（当たっているタスクIDを返す）
         if ( 0 < hit_num3 )
 		{
 			NCharaColliSystem_Define.SCheckHitWork workHit;
@@ -1223,7 +1223,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			{
 		        NCharaColliSystem.GetHitInfo( out workHit, i );
 				TASK_ID taskid = NCharaColliSystem.GetEntryTaskID( workHit.hit_id );
-                CTask taskptr = CTaskSystem.GetTaskPtr( (uint)taskid );
+                CTask taskptr = CTaskSystem.GetTaskPtr( taskid );
                 if( taskptr )
 				{
 					taskptr.Kill();
@@ -1258,7 +1258,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 
 
 		// 判定を調べる
-		uint hit_num5 = NCharaColliSystem.CheckHit( mCharaColliID, (uint)CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ITEM_BUFF_1, NCharaColliUtil.GetSearchTreeType( mPlayerID ) );	// 判定（当たっているタスクIDを返す）
+		uint hit_num5 = NCharaColliSystem.CheckHit( mCharaColliID, CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ITEM_BUFF_1, NCharaColliUtil.GetSearchTreeType( mPlayerID ) );	// 判定（当たっているタスクIDを返す）
         if ( 0 < hit_num5 )
 		{
 			NCharaColliSystem_Define.SCheckHitWork workHit;
@@ -1266,7 +1266,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			{
 		        NCharaColliSystem.GetHitInfo( out workHit, i );
 				TASK_ID taskid = NCharaColliSystem.GetEntryTaskID( workHit.hit_id );
-                CTask taskptr = CTaskSystem.GetTaskPtr( (uint)taskid );
+                CTask taskptr = CTaskSystem.GetTaskPtr( taskid );
                 if( taskptr )
 				{
 					taskptr.Kill();
@@ -1290,7 +1290,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 
 
 		// 判定を調べる
-		uint hit_num4 = NCharaColliSystem.CheckHit( mCharaColliID, (uint)CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ITEM_SHORTEN, NCharaColliUtil.GetSearchTreeType( mPlayerID ) );	// 判定（当たっているタスクIDを返す）
+		uint hit_num4 = NCharaColliSystem.CheckHit( mCharaColliID, CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ITEM_SHORTEN, NCharaColliUtil.GetSearchTreeType( mPlayerID ) );	// 判定（当たっているタスクIDを返す）
         if ( 0 < hit_num4 )
 		{
 			NCharaColliSystem_Define.SCheckHitWork workHit;
@@ -1298,7 +1298,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			{
 		        NCharaColliSystem.GetHitInfo( out workHit, i );
 				TASK_ID taskid = NCharaColliSystem.GetEntryTaskID( workHit.hit_id );
-                CTask taskptr = CTaskSystem.GetTaskPtr( (uint)taskid );
+                CTask taskptr = CTaskSystem.GetTaskPtr( taskid );
                 if( taskptr )
 				{
 					taskptr.Kill();
@@ -1311,7 +1311,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			GameMenu.SetKeyEnable( true );
         }
 		// 判定を調べる
-		uint hit_num6 = NCharaColliSystem.CheckHit( mCharaColliID, (uint)CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ITEM_1UP, NCharaColliUtil.GetSearchTreeType( mPlayerID ) );	// 判定（当たっているタスクIDを返す）
+		uint hit_num6 = NCharaColliSystem.CheckHit( mCharaColliID, CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_ITEM_1UP, NCharaColliUtil.GetSearchTreeType( mPlayerID ) );	// 判定（当たっているタスクIDを返す）
         if ( 0 < hit_num6 )
 		{
 			NCharaColliSystem_Define.SCheckHitWork workHit;
@@ -1319,7 +1319,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 			{
 		        NCharaColliSystem.GetHitInfo( out workHit, i );
 				TASK_ID taskid = NCharaColliSystem.GetEntryTaskID( workHit.hit_id );
-                CTask taskptr = CTaskSystem.GetTaskPtr( (uint)taskid );
+                CTask taskptr = CTaskSystem.GetTaskPtr( taskid );
                 if( taskptr )
 				{
 					taskptr.Kill();

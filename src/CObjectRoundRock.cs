@@ -249,7 +249,7 @@ class CObjectRoundRock : CObjectBase, ICollisionObject {
 	*/
 	void UpdateCharaColli() {
 		// Only overlaps with strings and other rocks produce a push.
-		uint hit_num = NCharaColliSystem.CheckHit(mCharaColliID, (uint)(CHARACOLLI_CATEGORY.cv_CC_CATEGORY_STRING | CHARACOLLI_CATEGORY.cv_CC_CATEGORY_ROUNDROCK), NCharaColliUtil.GetSearchTreeType(mPlayerID));
+		uint hit_num = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.cv_CC_CATEGORY_STRING | CHARACOLLI_CATEGORY.cv_CC_CATEGORY_ROUNDROCK, NCharaColliUtil.GetSearchTreeType(mPlayerID));
 		if (0 < hit_num) {
 			NCharaColliSystem_Define.SCheckHitWork hit_work = new NCharaColliSystem_Define.SCheckHitWork();
 			uint hit_loop = 0;

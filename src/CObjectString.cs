@@ -312,7 +312,7 @@ class CObjectString : PjGlobal, System.IDisposable
 
 				// Half the mean spacing between the two end joints becomes the spring rest length;
 				// e.g. ends 6 apart give 6 / 12 * 0.5 = 0.25.
-				mLen = Vec2Len(dist) / (float)JOINT_NUM * 0.5f;
+				mLen = Vec2Len(dist) / JOINT_NUM * 0.5f;
 				
 				// Past LENGTH_MAX the rope snaps between joints 5 and 6: Stretch skips a pair with
 				// both marked, and the segment model between them is hidden.
@@ -402,7 +402,7 @@ class CObjectString : PjGlobal, System.IDisposable
 		}
 		// Mean joint thickness, halved and quartered, is the rope's hit radius; with every scale.y
 		// at 1 this is 0.125.
-		mRadius = mRadius / (float)JOINT_NUM * 0.5f;
+		mRadius = mRadius / JOINT_NUM * 0.5f;
 		mRadius *= 0.25f;
 
 		Vector3 pos = mJoint[0].mPosition;
