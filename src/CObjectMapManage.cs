@@ -7,15 +7,15 @@ class CObjectMapManage
 {
 	public enum eObjectMapManageMapType
 	{
-		e_ONEWAY_STOP_UP		= CMap.CHIP_DAMAGE_TOP,		// とげ(上).
-		e_ONEWAY_STOP_DOWN		= CMap.CHIP_DAMAGE_BOTTOM,	// とげ(下).
-		e_ONEWAY_STOP_LEFT		= CMap.CHIP_DAMAGE_LEFT,	// とげ(左).
-		e_ONEWAY_STOP_RIGHT		= CMap.CHIP_DAMAGE_RIGHT,	// とげ(右).
-		e_MAP_MAX				= CMap.CHIP_BLOCK,			// ブロック.
-		e_ONEWAY_GOAL_UP		= CMap.CHIP_BROKEN_ROCK,	// 壊れる岩.
-		e_ONEWAY_GOAL_DOWN		= CMap.CHIP_HARD_ROCK,		// 固い岩.
-		e_ONEWAY_GOAL_LEFT		= CMap.CHIP_ITEM_BLOCK,		// アイテムブロック.
-		e_ONEWAY_GOAL_RIGHT		= CMap.CHIP_KEY_HEDGE,		// 生垣.
+		e_STOP_DAMAGE_TOP		= CMap.CHIP_DAMAGE_TOP,		// とげ(上).
+		e_STOP_DAMAGE_BOTTOM	= CMap.CHIP_DAMAGE_BOTTOM,	// とげ(下).
+		e_STOP_DAMAGE_LEFT		= CMap.CHIP_DAMAGE_LEFT,	// とげ(左).
+		e_STOP_DAMAGE_RIGHT		= CMap.CHIP_DAMAGE_RIGHT,	// とげ(右).
+		e_STOP_BLOCK			= CMap.CHIP_BLOCK,			// ブロック.
+		e_GOAL_BROKEN_ROCK		= CMap.CHIP_BROKEN_ROCK,	// 壊れる岩.
+		e_GOAL_HARD_ROCK		= CMap.CHIP_HARD_ROCK,		// 固い岩.
+		e_GOAL_ITEM_BLOCK		= CMap.CHIP_ITEM_BLOCK,		// アイテムブロック.
+		e_GOAL_KEY_HEDGE		= CMap.CHIP_KEY_HEDGE,		// 生垣.
 		e_GOAL					= CMap.CHIP_GOAL_1,			// ゴールブロック.
 	};
 }

@@ -72,7 +72,7 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 	CEffectHandle       mEffectBlot;
 	Vector3				mCullBasePos;		// カリング用座標
 	Vector2				mCullRange;			// カリング範囲
-	float				mGroundHeihgt;
+	float				mGroundHeight;
 	bool				mCheckAll;
 
 	//////////////////////////////
@@ -90,7 +90,7 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 		mHitGround = false;
 		// Max means no motion yet, so the Pop/DropStart checks fail until ChangeMotion runs.
 		mMotionID = (int)eMotion.e_eMotion_Max;
-		mGroundHeihgt = 0.0f;
+		mGroundHeight = 0.0f;
 		mCheckAll = false;
 
 		// タスクＩＤの設定
@@ -240,8 +240,8 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 		} else {
 			float y = mPosition.y + COL_OFFSET_Y;
 			
-			if (y < mGroundHeihgt) {
-				mPosition.y = mGroundHeihgt;
+			if (y < mGroundHeight) {
+				mPosition.y = mGroundHeight;
 				IsHit = true;
 			}
 		}
@@ -461,19 +461,19 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 		{
 			byte map_type = CKiwiGame.GetMap(0).GetMapChipType(x, search_y);
 			
-			if ((byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_STOP_UP		== map_type ||
-				(byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_STOP_DOWN	== map_type ||
-				(byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_STOP_LEFT	== map_type ||
-				(byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_STOP_RIGHT	== map_type ||
-				(byte)CObjectMapManage.eObjectMapManageMapType.e_MAP_MAX			== map_type)
+			if ((byte)CObjectMapManage.eObjectMapManageMapType.e_STOP_DAMAGE_TOP	== map_type ||
+				(byte)CObjectMapManage.eObjectMapManageMapType.e_STOP_DAMAGE_BOTTOM	== map_type ||
+				(byte)CObjectMapManage.eObjectMapManageMapType.e_STOP_DAMAGE_LEFT	== map_type ||
+				(byte)CObjectMapManage.eObjectMapManageMapType.e_STOP_DAMAGE_RIGHT	== map_type ||
+				(byte)CObjectMapManage.eObjectMapManageMapType.e_STOP_BLOCK			== map_type)
 			{
 				mCheckAll = false;
 				break;
 			}
-			if ((byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_GOAL_UP		== map_type ||
-				(byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_GOAL_DOWN	== map_type ||
-				(byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_GOAL_LEFT	== map_type ||
-				(byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_GOAL_RIGHT	== map_type ||
+			if ((byte)CObjectMapManage.eObjectMapManageMapType.e_GOAL_BROKEN_ROCK	== map_type ||
+				(byte)CObjectMapManage.eObjectMapManageMapType.e_GOAL_HARD_ROCK		== map_type ||
+				(byte)CObjectMapManage.eObjectMapManageMapType.e_GOAL_ITEM_BLOCK	== map_type ||
+				(byte)CObjectMapManage.eObjectMapManageMapType.e_GOAL_KEY_HEDGE		== map_type ||
 				(byte)CObjectMapManage.eObjectMapManageMapType.e_GOAL				== map_type)
 			{
 				mCheckAll = true;
@@ -483,6 +483,6 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 	
 		// Ground is the top of the stopping cell; if the scan reaches row -1 without a match,
 		// height becomes 0 and mCheckAll keeps its previous value.
-		mGroundHeihgt = (search_y + 1) * MAP_SIZE;
+		mGroundHeight = (search_y + 1) * MAP_SIZE;
 	}
 }
