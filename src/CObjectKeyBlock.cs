@@ -78,9 +78,9 @@ internal class CObjectKeyBlock : CObjectChipBase
 		NCharaColliSystem.ReleaseCharacterCollision(mCharaColliID);
 		if (mModelHedge != null)
 		{
-			for (uint num = 0u; num < mMdlNum; num++)
+			for (uint i = 0u; i < mMdlNum; i++)
 			{
-				mModelHedge[num].ReleaseModel();
+				mModelHedge[i].ReleaseModel();
 			}
 			mModelHedge = null;
 		}
@@ -92,15 +92,15 @@ internal class CObjectKeyBlock : CObjectChipBase
 		pFunc.Create(out var minX, out var minY, out var maxX, out var maxY, this);
 		if (minX > maxX)
 		{
-			int num = minX;
+			int tmp = minX;
 			minX = maxX;
-			maxX = num;
+			maxX = tmp;
 		}
 		if (minY > maxY)
 		{
-			int num2 = minY;
+			int tmp = minY;
 			minY = maxY;
-			maxY = num2;
+			maxY = tmp;
 		}
 		// Counts hedge pieces on a straight line, excluding the block's own tile: a span from 3 to
 		// 7 gives 4 pieces, which is what the placement loop fills.
@@ -123,7 +123,7 @@ internal class CObjectKeyBlock : CObjectChipBase
 		{
 			mModelHedge[i] = new CObjectModelEx();
 		}
-		int num3 = 0;
+		int piece = 0;
 		for (int j = minY; j <= maxY; j++)
 		{
 			for (int k = minX; k <= maxX; k++)
@@ -131,25 +131,25 @@ internal class CObjectKeyBlock : CObjectChipBase
 				// Skips the block's own tile so that only its neighbours get hedge models.
 				if (j != mY || k != mX)
 				{
-					mModelHedge[num3].MakeModel(KiwiResource.GetPref(KiwiResource.ePref_Saku));
+					mModelHedge[piece].MakeModel(KiwiResource.GetPref(KiwiResource.ePref_Saku));
 					PjGlobal.Vec3Set(out var vec, k * CMap.CHIP_SIZE, j * CMap.CHIP_SIZE, mPosition.z);
-					float num4 = 0f;
+					float rotZ = 0f;
 					// A horizontal span turns each hedge piece 90 degrees about z.
 					if (minX != maxX)
 					{
-						num4 = 90f;
+						rotZ = 90f;
 					}
-					mModelHedge[num3].SetMatrix(vec, new Vector3(mRotation.x, mRotation.y, mRotation.z + num4), mScale);
-					num3++;
+					mModelHedge[piece].SetMatrix(vec, new Vector3(mRotation.x, mRotation.y, mRotation.z + rotZ), mScale);
+					piece++;
 				}
 			}
 		}
-		float num5 = 2f;
-		float num6 = 1f;
+		float header = 2f;
+		float footer = 1f;
 		PjGlobal.Vec3Set(out var vec2, (maxX - minX) * CMap.CHIP_SIZE * 0.5f + minX * CMap.CHIP_SIZE, (maxY - minY) * CMap.CHIP_SIZE * 0.5f + minY * CMap.CHIP_SIZE, 0f);
 		// The collision column is centred on the block's own position, not on the span centre in
 		// vec2.
-		SEntryColliInfo entryCollisionInfo = PjGlobal.CCM_SHAPE_COLUMN(mPosition.x, mPosition.y, mPosition.z, num5, num6, 1f);
+		SEntryColliInfo entryCollisionInfo = PjGlobal.CCM_SHAPE_COLUMN(mPosition.x, mPosition.y, mPosition.z, header, footer, 1f);
 		mCharaColliID = NCharaColliSystem.EntryCharacterCollision(entryCollisionInfo, TASK_ID.Null, CHARACOLLI_CATEGORY.FIXED);
 		NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, true);
 		NCharaColliSystem.SetPushLevel(mCharaColliID, NCharaColliSystem_Define.EPushLevel.cv_CC_PUSHLEVEL_FIXED);
@@ -165,9 +165,9 @@ internal class CObjectKeyBlock : CObjectChipBase
 		{
 		case STATE_WAIT:
 		{
-			uint num2 = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_KIWI, NCharaColliUtil.GetSearchTreeType(mPlayerID));
+			uint colTaskId = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.CHARACOLLI_CATEGORY_KIWI, NCharaColliUtil.GetSearchTreeType(mPlayerID));
 			// Opening needs both a player hit and player status 10.
-			if (0 < num2)
+			if (0 < colTaskId)
 			{
 				CObjectKiwi player = CKiwiGame.GetPlayer(mPlayerID);
 				if (player != null && player.CheckStatus(eKiwiStat_GetKey))

@@ -199,15 +199,15 @@ class CObjectRoundRock : CObjectBase, ICollisionObject {
 	public void CollisionMap(CMap map) {
 		int hit = 0;
 		float keep;
-		int hit_map_index = 0;
+		int chip_type = 0;
 		// 横
 		// 座標を動かします
 		mPosition.x += mVelocity.x - 0.5f * mAccel.x + mOffset.x;
 		keep = mPosition.x;
-		hit = map.CollisionObjectX(mPrevPos, ref mPosition, ref mVelocity, RADIUS, 0.5f, ref hit_map_index);
+		hit = map.CollisionObjectX(mPrevPos, ref mPosition, ref mVelocity, RADIUS, 0.5f, ref chip_type);
 		// When the map reports index 3 while the rock is still moving, the pushed-back x is
 		// discarded and the unresolved x is kept.
-		if ((hit_map_index == CMapChip.TYPE_BROKEN_BLOCK) && (Vec2LenSq(mVelocity) > COL_SPEED)) {
+		if ((chip_type == CMapChip.TYPE_BROKEN_BLOCK) && (Vec2LenSq(mVelocity) > COL_SPEED)) {
 			// 値が戻ってしまったので、戻す
 			mPosition.x = keep;
 		}
@@ -224,8 +224,8 @@ class CObjectRoundRock : CObjectBase, ICollisionObject {
 		// 座標を動かします
 		mPosition.y += mVelocity.y - 0.5f * mAccel.y + mOffset.y;
 		keep = mPosition.y;
-		hit = map.CollisionObjectY(mPrevPos, ref mPosition, ref mVelocity, RADIUS, 0.5f, ref hit_map_index);
-		if ((hit_map_index == CMapChip.TYPE_BROKEN_BLOCK) && (Vec2LenSq(mVelocity) > COL_SPEED)) {
+		hit = map.CollisionObjectY(mPrevPos, ref mPosition, ref mVelocity, RADIUS, 0.5f, ref chip_type);
+		if ((chip_type == CMapChip.TYPE_BROKEN_BLOCK) && (Vec2LenSq(mVelocity) > COL_SPEED)) {
 			// 値が戻ってしまったので、戻す
 			mPosition.y = keep;
 		}
@@ -254,12 +254,11 @@ class CObjectRoundRock : CObjectBase, ICollisionObject {
 			NCharaColliSystem_Define.SCheckHitWork hit_work = new NCharaColliSystem_Define.SCheckHitWork();
 			uint hit_loop = 0;
 			for (; hit_loop < hit_num; hit_loop++) {
-				CSphere my_sp = new CSphere();
 				CSphere tgt_sp = new CSphere();
+				CSphere my_sp = new CSphere();
 				NCharaColliSystem.GetHitInfo(out hit_work, hit_loop);
-				// Despite the names, tgt_sp holds this rock's sphere and my_sp holds the other
-				// one's, so tmp points away from the other sphere.
-				NCharaColliSystem.GetSphereInfoSingle(mCharaColliID, ref tgt_sp);
+				// tmp points away from the other sphere.
+				NCharaColliSystem.GetSphereInfoSingle(mCharaColliID, ref my_sp);
 				// 形状タイプ確認
 				NCharaColliSystem_Define.EShapeType type = NCharaColliSystem_Define.EShapeType.e_CC_SHAPETYPE_MAX;
 				if (!NCharaColliSystem.GetShapeTypeSingle(hit_work.hit_id, out type)) {
@@ -270,15 +269,15 @@ class CObjectRoundRock : CObjectBase, ICollisionObject {
 				if (type != NCharaColliSystem_Define.EShapeType.e_CC_SHAPETYPE_SPHERE) {
 					return;
 				}
-				NCharaColliSystem.GetSphereInfoSingle(hit_work.hit_id, ref my_sp);
-				Vector3 tmp = tgt_sp.C - my_sp.C;
+				NCharaColliSystem.GetSphereInfoSingle(hit_work.hit_id, ref tgt_sp);
+				Vector3 tmp = my_sp.C - tgt_sp.C;
 				float len3 = Vec3Len(tmp);
 				// Coincident centres give no direction and are skipped to avoid dividing by zero.
 				if (len3 != 0f) {
 					Vec3Scale(out tmp, tmp, 1f / len3);
 					// The push equals the overlap depth: radii 0.5 and 0.5 at distance 0.8 give a
 					// push of 0.2 away from the other sphere.
-					Vec3Scale(out tmp, tmp,(my_sp.r + tgt_sp.r - len3));
+					Vec3Scale(out tmp, tmp,(tgt_sp.r + my_sp.r - len3));
 					// Half the overlap is applied as position offset, and a quarter of it is added
 					// to both accel and velocity.
 					mOffset.x += tmp.x * 0.5f;

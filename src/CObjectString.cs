@@ -667,22 +667,22 @@ class CObjectString : PjGlobal, System.IDisposable
 
 			objOld = objOld0;
 
-			Vector2 pos_8;
-			Vec2Set(out pos_8,
+			Vector2 objPos;
+			Vec2Set(out objPos,
 				objOld.x + objVel.x - 0.5f * objAcc.x + objOffset.x, objOld.y + objVel.y - 0.5f * objAcc.y + objOffset.y);
 
 			// 円判定
-			if (!CCollision.Circle_Circle(mJointBtwn[i].mCenter, mJointBtwn[i].mRadius, pos_8, r2))
+			if (!CCollision.Circle_Circle(mJointBtwn[i].mCenter, mJointBtwn[i].mRadius, objPos, r2))
 			{
 				continue;
 			}
 
-			Vector2 pos0_56 = Vector2.zero, pos1_56 = Vector2.zero, pos0_7 = Vector2.zero, pos1_7 = Vector2.zero;
+			Vector2 prev0 = Vector2.zero, prev1 = Vector2.zero, cur0 = Vector2.zero, cur1 = Vector2.zero;
 			
-			Vec2Set(out pos0_56, mJoint[i].mPrevPos.x, mJoint[i].mPrevPos.y);
-			Vec2Set(out pos1_56, mJoint[next_idx].mPrevPos.x, mJoint[next_idx].mPrevPos.y);
-			Vec2Set(out pos0_7, mJoint[i].mPosition.x + mJoint[i].mOffset.x, mJoint[i].mPosition.y + mJoint[i].mOffset.y);
-			Vec2Set(out pos1_7, mJoint[next_idx].mPosition.x + mJoint[next_idx].mOffset.x, mJoint[next_idx].mPosition.y + mJoint[next_idx].mOffset.y);
+			Vec2Set(out prev0, mJoint[i].mPrevPos.x, mJoint[i].mPrevPos.y);
+			Vec2Set(out prev1, mJoint[next_idx].mPrevPos.x, mJoint[next_idx].mPrevPos.y);
+			Vec2Set(out cur0, mJoint[i].mPosition.x + mJoint[i].mOffset.x, mJoint[i].mPosition.y + mJoint[i].mOffset.y);
+			Vec2Set(out cur1, mJoint[next_idx].mPosition.x + mJoint[next_idx].mOffset.x, mJoint[next_idx].mPosition.y + mJoint[next_idx].mOffset.y);
 
 			Vector2 n0 = Vector2.zero, n1 = Vector2.zero;
 			Vec2Set(out n0, mJointBtwn[i].mPrevNormal.x, mJointBtwn[i].mPrevNormal.y);
@@ -690,7 +690,7 @@ class CObjectString : PjGlobal, System.IDisposable
 
 			// Normals are flipped to the side the object started on, so pushes always return it to
 			// that side.
-			if (Vec2Dot(n0, objOld - pos0_56) < 0)
+			if (Vec2Dot(n0, objOld - prev0) < 0)
 			{			
 				n1 = -n1;
 				n0 = -n0;
@@ -700,7 +700,7 @@ class CObjectString : PjGlobal, System.IDisposable
 			
 			// Angle the segment turned this frame; the object's target is rotated back and shifted
 			// into last frame's segment space, so the sweep test runs against a fixed segment.
-			float deg = TAtan2Deg(pos1_56.y - pos0_56.y, pos1_56.x - pos0_56.x) - TAtan2Deg(pos1_7.y - pos0_7.y, pos1_7.x - pos0_7.x);
+			float deg = TAtan2Deg(prev1.y - prev0.y, prev1.x - prev0.x) - TAtan2Deg(cur1.y - cur0.y, cur1.x - cur0.x);
 
 			// Guards a NaN angle that would spread into the position.
 			if(isnan(deg))
@@ -712,26 +712,26 @@ class CObjectString : PjGlobal, System.IDisposable
 			Matrix4x4 mtx;
 			Mtx34RotXYZDeg(out mtx, 0.0f, 0.0f, deg);				
 			Vector3 trans;
-			trans.x = pos_8.x - pos0_7.x;
-			trans.y = pos_8.y - pos0_7.y;
+			trans.x = objPos.x - cur0.x;
+			trans.y = objPos.y - cur0.y;
 			trans.z = 0.0f;
 			Vec3TransformCoord(out trans, mtx, trans);
-			Vec2Set(out pos_8, pos0_7.x + trans.x, pos0_7.y + trans.y);
-			pos_8 -= (pos0_7 - pos0_56);
+			Vec2Set(out objPos, cur0.x + trans.x, cur0.y + trans.y);
+			objPos -= (cur0 - prev0);
 
-			float len01_56 = Vec2Len(pos1_56 - pos0_56);
-			float len01_7 = Vec2Len(pos1_7 - pos0_7);
+			float prevLen = Vec2Len(prev1 - prev0);
+			float curLen = Vec2Len(cur1 - cur0);
 
-			if (len01_7 != 0.0f)
+			if (curLen != 0.0f)
 			{
-				float rate = len01_56 / len01_7;
+				float rate = prevLen / curLen;
 				Vector2 d = Vector2.zero;
-				Vec2Normalize(out d, pos1_56 - pos0_56);
+				Vec2Normalize(out d, prev1 - prev0);
 
-				d *= Vec2Dot(pos1_56 - pos0_56, pos_8 - pos0_56);
+				d *= Vec2Dot(prev1 - prev0, objPos - prev0);
 				d *= rate;
 
-				pos_8 -= d;
+				objPos -= d;
 			}
 
 			// 半径を伸ばす
@@ -740,26 +740,26 @@ class CObjectString : PjGlobal, System.IDisposable
 			bool is_cross = false;
 			// The previous-frame segment is offset by r2 toward the object so the test covers the
 			// combined radius.
-			Vec2Add(out pos0_56, pos0_56, n0 * r2);
-			Vec2Add(out pos1_56, pos1_56, n0 * r2);
-			is_cross = CCollision.Segment_Segment(objOld, pos_8, pos0_56, pos1_56, ref pos);
+			Vec2Add(out prev0, prev0, n0 * r2);
+			Vec2Add(out prev1, prev1, n0 * r2);
+			is_cross = CCollision.Segment_Segment(objOld, objPos, prev0, prev1, ref pos);
 
 			if (!is_cross)
 			{
 				// If the path did not cross, a ray of 2*r2 along the normal catches an object
 				// already resting inside the band.
-				Vector2 pos8_0 = Vector2.zero;
+				Vector2 rayEnd = Vector2.zero;
 
-				Vec2Set(out pos8_0, objOld.x + n0.x * r2 * 2.0f, objOld.y + n0.y * r2 * 2.0f);
+				Vec2Set(out rayEnd, objOld.x + n0.x * r2 * 2.0f, objOld.y + n0.y * r2 * 2.0f);
 
 				// 境界を通ったか
-				is_cross = CCollision.Segment_Segment(objOld, pos8_0, pos0_56, pos1_56, ref pos);
+				is_cross = CCollision.Segment_Segment(objOld, rayEnd, prev0, prev1, ref pos);
 			}
 
 			// "当たった"
 			if (is_cross)
 			{
-				float hankei = Vec2Dot(n0, pos - pos_8);
+				float hankei = Vec2Dot(n0, pos - objPos);
 				Vector2 jki = n1 * FltAbs(hankei);
 
 				if(!PSTM_TEST_BIT(mFlag, FLAG_CUT))
@@ -775,24 +775,24 @@ class CObjectString : PjGlobal, System.IDisposable
 				Vec2Add(out objOffset, objOffset, jki * pushRateJoint);
 				Vec2Add(out objVel, objVel, jki * velRateJoint);
 
-				float bLen01_56 = Vec2Len(pos - pos0_56);
-				float bLen01_7 = Vec2Len(pos - pos1_56);
+				float dist0 = Vec2Len(pos - prev0);
+				float dist1 = Vec2Len(pos - prev1);
 
-				float rateLen = bLen01_56 + bLen01_7;
+				float rateLen = dist0 + dist1;
 				// Weights split the reaction between the segment's two joints by how far along it
 				// the hit lies.
-				bLen01_56 /= rateLen;
-				bLen01_7 /= rateLen;
+				dist0 /= rateLen;
+				dist1 /= rateLen;
 				// End joints are skipped so the rope's reaction never moves the anchors.
 				if (i != 0)
 				{
-					Vec2Sub(out mJoint[i].mOffset, mJoint[i].mOffset, jki * pushRateBreak * bLen01_56);
-					Vec2Sub(out mJoint[i].mVelocity, mJoint[i].mVelocity, jki * velRateBreak * bLen01_56);
+					Vec2Sub(out mJoint[i].mOffset, mJoint[i].mOffset, jki * pushRateBreak * dist0);
+					Vec2Sub(out mJoint[i].mVelocity, mJoint[i].mVelocity, jki * velRateBreak * dist0);
 				}
 				if (next_idx != JOINT_NUM - 1)
 				{
-					Vec2Sub(out mJoint[next_idx].mOffset, mJoint[next_idx].mOffset, jki * pushRateBreak * bLen01_7);
-					Vec2Sub(out mJoint[next_idx].mVelocity, mJoint[next_idx].mVelocity, jki * velRateBreak * bLen01_7);
+					Vec2Sub(out mJoint[next_idx].mOffset, mJoint[next_idx].mOffset, jki * pushRateBreak * dist1);
+					Vec2Sub(out mJoint[next_idx].mVelocity, mJoint[next_idx].mVelocity, jki * velRateBreak * dist1);
 				}
 				is_col = true;				
 			}
