@@ -216,7 +216,7 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 			
 		int move 	= 0;	// 動いた量
 		int chipKind = 0;
-		bool chipdkFlag = false;
+		bool chipDamageFlag = false;
 		
 		// X is moved and resolved before Y, so the wall turn uses the X result alone.
 		mPosition.x += mVelocity.x - RADIUS * mAccel.x + mOffset.x;
@@ -237,7 +237,7 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 		// A map hit on chip kind 1 marks a hazard. The life loss is applied at the end of this
 		// method.
 		if (0 != move && CMapChip.TYPE_DAMAGE == chipKind) {
-			chipdkFlag	= true;
+			chipDamageFlag	= true;
 		}
 		mPosition.y += mVelocity.y - RADIUS * mAccel.y + mOffset.y;
 
@@ -261,7 +261,7 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 			mLanding = false;
 		}
 		if (0 != move1 && CMapChip.TYPE_DAMAGE == chipKind) {
-			chipdkFlag	= true;
+			chipDamageFlag	= true;
 		}
 		// Probe half a radius ahead of the feet. If the enemy is grounded but no floor is found
 		// there, it is at a ledge, so it turns back and its X step is undone.
@@ -304,7 +304,7 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 		NCharaColliSystem.SetPositionSingle(mCharaColliID, mPosition);
 		
 		// Hazard death is applied last, after the collision position has been updated.
-		if (chipdkFlag) {
+		if (chipDamageFlag) {
 			SetLife(mLife - 1);	
 		}
 	}

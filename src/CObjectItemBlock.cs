@@ -11,7 +11,7 @@ class CObjectItemBlock : CObjectChipBase
 
     public CHARACOLLI_ID mCharaColliID;  // キャラ当たり判定識別ID
     public Int32 mCount; // タイマー
-    public bool mFlag; // アイテムを出す判定
+    public bool mBroken; // アイテムを出す判定
 
     /**
      * @brief コンストラクタ
@@ -50,7 +50,7 @@ class CObjectItemBlock : CObjectChipBase
         NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, true);
         NCharaColliSystem.SetPushLevel(mCharaColliID, NCharaColliSystem_Define.EPushLevel.cv_CC_PUSHLEVEL_FIXED);
 
-        mFlag = false;
+        mBroken = false;
         mCount = 0;
     }
 
@@ -76,7 +76,7 @@ class CObjectItemBlock : CObjectChipBase
      */
     override public void Exec()
     {
-        if (!mFlag)
+        if (!mBroken)
         {
             UInt32 col_task_id = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.HERO_RIGIDBODY, NCharaColliUtil.GetSearchTreeType(mPlayerID));
             if (0 < col_task_id)
@@ -84,7 +84,7 @@ class CObjectItemBlock : CObjectChipBase
                 // The countdown runs SEC seconds before the fruit appears.
                 mCount = PROJECT_SEC_COUNT(SEC); // 4 * 60 / 60.0f で約 0.26秒間(keyの2倍)
 
-                mFlag = true;
+                mBroken = true;
                 NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, false);
 
                 CMap map = CKiwiGame.GetMap(mPlayerID);
@@ -120,7 +120,6 @@ class CObjectItemBlock : CObjectChipBase
                     obj_param.y = (Int32)(mPosition.y / CMap.CHIP_SIZE) + 1;
                     obj_param.mPlayerID = mPlayerID;
                     Vec3Set(out obj_param.position, mPosition.x, mPosition.y + 0.5f, 0.0f);
-                    // GetMap is not null-checked here.
                     new CObjectOneUp(CKiwiGame.GetMap(mPlayerID).GetObjectRootTask(), obj_param);
 
                     CSoundManage.Play((UInt32)CSoundManage.eSound_NormalEtc.cue_SE_RELEASE);

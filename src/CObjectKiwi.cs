@@ -167,7 +167,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 	private int  mCountRevive;
 	private uint mStatus;
 	private uint mStartNum; //初期のnum
-	private uint mStartmScoreItemNum; //初期の mScoreItemNum
+	private uint mStartScoreItemNum; //初期の mScoreItemNum
 
 	private uint mGoal;
 	private bool mLanding;
@@ -1074,11 +1074,11 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 	}
 	public void StoreStartData() {
 		mStartNum = mNum;
-		mStartmScoreItemNum = mScoreItemNum;
+		mStartScoreItemNum = mScoreItemNum;
 	}
 	public void LoadStartData(){
 		mNum = mStartNum;
-		mScoreItemNum = mStartmScoreItemNum;
+		mScoreItemNum = mStartScoreItemNum;
 	}
 	public void ChangeMotion_Run(){	ChangeMotion( (int)eKiwiMotion.e_eMotion_Run,0.2f );}
 	public void ChangeMotion_Wait(){

@@ -40,7 +40,7 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 	const int	KIRIMOMI_COUNT	= 16;			//切りもみ時間[frame]
 	const float KIRIMOMI_SEC = 0.25f;
 	const float GRIP_OK_COUNT = 0.15f;				//押し続けられる時間[sec]
-	const float MULIT_LIFE = 3.0f;			//誰かが作ったひもは3秒で消える
+	const float MULTI_LIFE = 3.0f;			//誰かが作ったひもは3秒で消える
 
 	///////////////////////////////////////////////
 	enum eObjectStingManageFlag
@@ -405,12 +405,12 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 				Vector3 startpos;
 				Vec3Set(out startpos, wp.x, wp.y, 0.0f);
 				mString[mIdx].Initialize(startpos, sid);//初期化
-				// A string drawn in another player's world gets a limited life of MULIT_LIFE
+				// A string drawn in another player's world gets a limited life of MULTI_LIFE
 				// seconds.
 				if (mPlayerID != sid)
 				{
 					//ひもの生存時間設定
-					mString[mIdx].SetLifeFrame(PROJECT_SEC_COUNT(MULIT_LIFE));		//人間とオバケのマルチプレイには必要かもしれない
+					mString[mIdx].SetLifeFrame(PROJECT_SEC_COUNT(MULTI_LIFE));		//人間とオバケのマルチプレイには必要かもしれない
 				}
 				mString[mIdx].SetMotionFrame(0.0f);							//切りもみ用となるため、最初から引っ張ってたら終わり
 				// After dequeue, mTail points at the next string the ring will reuse; its motion
