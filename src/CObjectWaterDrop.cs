@@ -364,7 +364,7 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 				// next frame's velocity.
 				float jump = mVelocityY + GRAVITY_FRAME * 0.5f;
 				// Terminal speed per frame at 60 fps: -20/60 ≈ -0.333.
-				float spd_max = SPD_MAX / 60.0f;
+				float spd_max = SPD_MAX / PROJECT_FRAMERATE_F;
 				if (spd_max > jump)
 				{
 					mPosition.y += spd_max;
