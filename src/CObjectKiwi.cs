@@ -764,7 +764,7 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		mAccel = mVelocity - mPrevVel;
 
 		int moveType = 0;
-		float tmpX;
+		float keep;
 		int chip_type = -1;
 		if(CheckStatus( eKiwiStat_StopMoveX ))//ブロック押し状態
 		{
@@ -777,14 +777,14 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		// and moving lines, applied for this frame only.
 		mPosition.x += mVelocity.x - 0.5f*mAccel.x + mOffset.x;
 
-		tmpX = mPosition.x;//マップの当たり判定
+		keep = mPosition.x;//マップの当たり判定
 		moveType = map.CollisionObjectX(
 		    mPrevPos, ref mPosition, ref mVelocity, RADIUS, 0.5f, ref chip_type );
 		// Broken-rock chips do not block a diving character; the pre-collision coordinate is put
 		// back so it passes through.
 		if( chip_type == CMapChip.TYPE_BROKEN_BLOCK && FLAG_KIRIMOMI == mFlagKirimomi )
 		{
-			mPosition.x = tmpX;
+			mPosition.x = keep;
 		}
 
 		// Bumping a wall or moving backwards turns the character round, except on the goal chip,
@@ -812,13 +812,13 @@ internal class CObjectKiwi : CObjectMoveBase, System.IDisposable, ICollisionObje
 		chip_type		= -1;
 		mPosition.y += mVelocity.y - 0.5f*mAccel.y + mOffset.y;
 
-		tmpX = mPosition.y;
+		keep = mPosition.y;
 		float old_velo = mVelocity.y;
 		moveType = map.CollisionObjectY(
 		    mPrevPos, ref mPosition, ref mVelocity, RADIUS, 0.5f,ref chip_type );
 		if( chip_type == CMapChip.TYPE_BROKEN_BLOCK && FLAG_KIRIMOMI == mFlagKirimomi )
 		{
-			mPosition.y = tmpX;
+			mPosition.y = keep;
 		}
 		CheckHitChip( chip_type );
 

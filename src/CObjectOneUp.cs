@@ -85,9 +85,9 @@ class CObjectOneUp : CObjectChipBase {
 		NCharaColliSystem.SetPositionSingle(mCharaColliID, mPosition, false);
 		// Damped spring pulling scale back to 1, e.g. from 1.5 the first step gives velocity
 		// -0.375 and scale 1.125, then it overshoots and settles.
-		float attenution = 0.9f;
+		float attenuation = 0.9f;
 		float rate = 0.75f;
-		Vec3Scale(out mSclVel, mSclVel,  attenution);
+		Vec3Scale(out mSclVel, mSclVel,  attenuation);
 		mSclVel.x += (1f - mScale.x) * rate;
 		mSclVel.y += (1f - mScale.y) * rate;
 		mSclVel.z += (1f - mScale.z) * rate;

@@ -43,7 +43,7 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 	const float MULTI_LIFE = 3.0f;			//誰かが作ったひもは3秒で消える
 
 	///////////////////////////////////////////////
-	enum eObjectStingManageFlag
+	enum eObjectStringManageFlag
 	{
 		e_FLAG_GRIP_OK	= 0x01	,		//掴めるフラグ
 		e_FLAG_HOLD		= 0x02	,			//インデックスが入っている
@@ -366,7 +366,7 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 		if (0 > mCountGripOK)
 		{
 			mCountGripOK = 0;
-			PSTM_CLEAR_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStingManageFlag.e_FLAG_GRIP_OK);
+			PSTM_CLEAR_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStringManageFlag.e_FLAG_GRIP_OK);
 		}
 		//
 		if (PSTM_TEST_BIT(hold, CKiwiInputManage.eTriangleButton))
@@ -419,7 +419,7 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 			}
 			CSoundManage.Play(SND_PC_MAKE_IVY);
 			//描いた時のフラグ作成中にして
-			PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStingManageFlag.e_FLAG_CREATE);
+			PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStringManageFlag.e_FLAG_CREATE);
 		}
 
 		//★★配列にひも突っ込んだらなんか追加♪順次はじめから
@@ -492,7 +492,7 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 			}
 			//クリックから指はなしたら☆☆☆☆☆☆☆☆
 			mIdx = -1;
-			PSTM_CLEAR_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStingManageFlag.e_FLAG_CREATE);
+			PSTM_CLEAR_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStringManageFlag.e_FLAG_CREATE);
 		}
         return (0 <= mIdx);
     }
@@ -555,11 +555,11 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 					if (null != player)
 					{
 						// ひもに気になる(掴める)ビットが立つのは一つじゃない
-						PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStingManageFlag.e_FLAG_GRIP_OK);
+						PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStringManageFlag.e_FLAG_GRIP_OK);
 						//入力ボタン押した場合、ひも発射――
 						if (PSTM_TEST_BIT(hold, CKiwiInputManage.eCrossButton))
 						{
-							PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStingManageFlag.e_FLAG_HOLD);
+							PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStringManageFlag.e_FLAG_HOLD);
 							mpPull = sel;
 							mPullIdx = con_string_num;
 							mString[con_string_num].SetCount(0);					
@@ -620,8 +620,8 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 					}
 					mPullIdx = -1;
 					mpPull = null;
-					PSTM_CLEAR_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStingManageFlag.e_FLAG_HOLD);
-					PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStingManageFlag.e_FLAG_GRIP_OK);
+					PSTM_CLEAR_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStringManageFlag.e_FLAG_HOLD);
+					PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStringManageFlag.e_FLAG_GRIP_OK);
 					// ひもを離した瞬間はひもを掴めない時間を設ける
                 	mCountGripOK = PROJECT_SEC_COUNT(GRIP_OK_COUNT);
 
