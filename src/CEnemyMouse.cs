@@ -67,11 +67,11 @@ class CEnemyMouse : CObjectBase, ICollisionObject
         
         mMdl = new CObjectModelEx();
         mMdl.MakeModel(KiwiResource.GetPref((int)NMap.eMap.eMap_Ingame_Mouse));
-        ChangeMotion(0);
+        ChangeMotion(eMotion_Run);
 
 		// キャラ当り判定を生成
 		SEntryColliInfo sphere = PjGlobal.CCM_SHAPE_SPHERE(mPosition.x, mPosition.y, mPosition.z, COL_RADIUS, 1.0f);
-		mCharaColliID = NCharaColliSystem.EntryCharacterCollision(sphere, (uint)GetTaskID(), CHARACOLLI_CATEGORY.HATE_PLAYER);
+		mCharaColliID = NCharaColliSystem.EntryCharacterCollision(sphere, GetTaskID(), CHARACOLLI_CATEGORY.HATE_PLAYER);
 		NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, true);
 		// 位置反映
 		NCharaColliSystem.SetPositionSingle(mCharaColliID, mPosition);
@@ -216,7 +216,7 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 			
 		int move 	= 0;	// 動いた量
 		int chipKind = 0;
-		bool chipdkFlag = false;
+		bool chipDamageFlag = false;
 		
 		// X is moved and resolved before Y, so the wall turn uses the X result alone.
 		mPosition.x += mVelocity.x - RADIUS * mAccel.x + mOffset.x;
@@ -236,8 +236,8 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 		}
 		// A map hit on chip kind 1 marks a hazard. The life loss is applied at the end of this
 		// method.
-		if (0 != move && 1 == chipKind) {
-			chipdkFlag	= true;
+		if (0 != move && CMapChip.TYPE_DAMAGE == chipKind) {
+			chipDamageFlag	= true;
 		}
 		mPosition.y += mVelocity.y - RADIUS * mAccel.y + mOffset.y;
 
@@ -260,8 +260,8 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 		{
 			mLanding = false;
 		}
-		if (0 != move1 && 1 == chipKind) {
-			chipdkFlag	= true;
+		if (0 != move1 && CMapChip.TYPE_DAMAGE == chipKind) {
+			chipDamageFlag	= true;
 		}
 		// Probe half a radius ahead of the feet. If the enemy is grounded but no floor is found
 		// there, it is at a ledge, so it turns back and its X step is undone.
@@ -304,7 +304,7 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 		NCharaColliSystem.SetPositionSingle(mCharaColliID, mPosition);
 		
 		// Hazard death is applied last, after the collision position has been updated.
-		if (chipdkFlag) {
+		if (chipDamageFlag) {
 			SetLife(mLife - 1);	
 		}
 	}
@@ -315,7 +315,7 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 			return;
 		}
 		
-		uint hitNum = NCharaColliSystem.CheckHit(mCharaColliID, (uint)(CHARACOLLI_CATEGORY.HIT_PLAYER_ATTACK | CHARACOLLI_CATEGORY.HATE_PLAYER), NCharaColliUtil.GetSearchTreeType(mPlayerID));
+		uint hitNum = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.HIT_PLAYER_ATTACK | CHARACOLLI_CATEGORY.HATE_PLAYER, NCharaColliUtil.GetSearchTreeType(mPlayerID));
 		if(0 < hitNum) {
 			for (uint index = 0; index < hitNum; ++index) {
 				// 当たり判定キャラクター情報
@@ -351,7 +351,7 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 		}
 		
 		// Any contact in the vulnerable-player category kills it.
-		uint hitNum1 = NCharaColliSystem.CheckHit(mCharaColliID, (uint)(CHARACOLLI_CATEGORY.PLAYER_VULNERABLE), NCharaColliUtil.GetSearchTreeType(mPlayerID));
+		uint hitNum1 = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.PLAYER_VULNERABLE, NCharaColliUtil.GetSearchTreeType(mPlayerID));
 		if(0 < hitNum1)
 		{
 			// 死亡
@@ -411,11 +411,11 @@ class CEnemyMouse : CObjectBase, ICollisionObject
 			NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, false);
 			mRotation.y = mRotTarget;
 
-			CSoundManage.Play(17);
+			CSoundManage.Play(SND_OBJ_ENEMY_MOUSE);
 			
 			CObjectKiwi player = CKiwiGame.GetPlayer(mPlayerID);
 			if (player != null) {
-				player.GainScore(200);
+				player.GainScore(SCORE_BEAT_ENEMY);
 			}
 		}
 	}

@@ -114,7 +114,7 @@ class CObjectHardRock : CObjectChipBase, IActModeInterface
             case EActModeID.e_eAct_Check:
                 {
                     // Only a hard attack breaks this rock; touching it with the body does not.
-                    UInt32 col_task_id = NCharaColliSystem.CheckHit(mCharaColliID, (UInt32)CHARACOLLI_CATEGORY.HERO_ATTACK_HARD, NCharaColliUtil.GetSearchTreeType(mPlayerID));
+                    UInt32 col_task_id = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.HERO_ATTACK_HARD, NCharaColliUtil.GetSearchTreeType(mPlayerID));
                     if (0 < col_task_id)
                     {
                         mActMode.ChangeReq((int)eMode.e_eMode_Break);
@@ -144,12 +144,12 @@ class CObjectHardRock : CObjectChipBase, IActModeInterface
                     mModel.ReleaseModel();
                     NCharaColliSystem.ReleaseCharacterCollision(ref mCharaColliID);
 
-                    CSoundManage.Play((UInt32)CSoundManage.eSound_NormalEtc.cue_SE_BALLBREAK, 30);
+                    CSoundManage.Play((UInt32)CSoundManage.eSound_NormalEtc.cue_SE_BALLBREAK, SND_PC_BREAKROCK);
 
                     CObjectKiwi player = CKiwiGame.GetPlayer(mPlayerID);
                     if (player != null)
                     {
-                        player.GainScore(100);
+                        player.GainScore(SCORE_BREAK_BLOCK);
                     }
 
                     CMap map = CKiwiGame.GetMap(mPlayerID);

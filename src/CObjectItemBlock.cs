@@ -11,7 +11,7 @@ class CObjectItemBlock : CObjectChipBase
 
     public CHARACOLLI_ID mCharaColliID;  // キャラ当たり判定識別ID
     public Int32 mCount; // タイマー
-    public bool mFlag; // アイテムを出す判定
+    public bool mBroken; // アイテムを出す判定
 
     /**
      * @brief コンストラクタ
@@ -50,7 +50,7 @@ class CObjectItemBlock : CObjectChipBase
         NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, true);
         NCharaColliSystem.SetPushLevel(mCharaColliID, NCharaColliSystem_Define.EPushLevel.cv_CC_PUSHLEVEL_FIXED);
 
-        mFlag = false;
+        mBroken = false;
         mCount = 0;
     }
 
@@ -76,32 +76,32 @@ class CObjectItemBlock : CObjectChipBase
      */
     override public void Exec()
     {
-        if (!mFlag)
+        if (!mBroken)
         {
-            UInt32 col_task_id = NCharaColliSystem.CheckHit(mCharaColliID, (UInt32)CHARACOLLI_CATEGORY.HERO_RIGIDBODY, NCharaColliUtil.GetSearchTreeType(mPlayerID));
+            UInt32 col_task_id = NCharaColliSystem.CheckHit(mCharaColliID, CHARACOLLI_CATEGORY.HERO_RIGIDBODY, NCharaColliUtil.GetSearchTreeType(mPlayerID));
             if (0 < col_task_id)
             {
                 // The countdown runs SEC seconds before the fruit appears.
                 mCount = PROJECT_SEC_COUNT(SEC); // 4 * 60 / 60.0f で約 0.26秒間(keyの2倍)
 
-                mFlag = true;
+                mBroken = true;
                 NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, false);
 
                 CMap map = CKiwiGame.GetMap(mPlayerID);
                 if (map != null)
                 {
                     // The cleared chip is one cell above the truncated block position.
-                    map.SetMapChipNone((Int32)(mPosition.x / 1.0f), (Int32)(mPosition.y / 1.0f) + 1);
+                    map.SetMapChipNone((Int32)(mPosition.x / CMap.CHIP_SIZE), (Int32)(mPosition.y / CMap.CHIP_SIZE) + 1);
                 }
 
                 CObjectKiwi player = CKiwiGame.GetPlayer(mPlayerID);
                 if (player != null)
                 {
-                    player.GainScore(100);
+                    player.GainScore(SCORE_BREAK_BLOCK);
                 }
 
                 mModel.ReleaseModel();
-                CSoundManage.Play((uint)CSoundManage.eSound_NormalEtc.cue_SE_BALLBREAK, 30);
+                CSoundManage.Play((uint)CSoundManage.eSound_NormalEtc.cue_SE_BALLBREAK, SND_PC_BREAKROCK);
             }
 
         }
@@ -116,11 +116,10 @@ class CObjectItemBlock : CObjectChipBase
                 {
                     SObjectParam obj_param;
                     obj_param = new SObjectParam();
-                    obj_param.x = (Int32)(mPosition.x / 1.0f);
-                    obj_param.y = (Int32)(mPosition.y / 1.0f) + 1;
+                    obj_param.x = (Int32)(mPosition.x / CMap.CHIP_SIZE);
+                    obj_param.y = (Int32)(mPosition.y / CMap.CHIP_SIZE) + 1;
                     obj_param.mPlayerID = mPlayerID;
                     Vec3Set(out obj_param.position, mPosition.x, mPosition.y + 0.5f, 0.0f);
-                    // GetMap is not null-checked here.
                     new CObjectOneUp(CKiwiGame.GetMap(mPlayerID).GetObjectRootTask(), obj_param);
 
                     CSoundManage.Play((UInt32)CSoundManage.eSound_NormalEtc.cue_SE_RELEASE);

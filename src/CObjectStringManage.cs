@@ -40,10 +40,10 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 	const int	KIRIMOMI_COUNT	= 16;			//切りもみ時間[frame]
 	const float KIRIMOMI_SEC = 0.25f;
 	const float GRIP_OK_COUNT = 0.15f;				//押し続けられる時間[sec]
-	const float MULIT_LIFE = 3.0f;			//誰かが作ったひもは3秒で消える
+	const float MULTI_LIFE = 3.0f;			//誰かが作ったひもは3秒で消える
 
 	///////////////////////////////////////////////
-	enum eObjectStingManageFlag
+	enum eObjectStringManageFlag
 	{
 		e_FLAG_GRIP_OK	= 0x01	,		//掴めるフラグ
 		e_FLAG_HOLD		= 0x02	,			//インデックスが入っている
@@ -366,7 +366,7 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 		if (0 > mCountGripOK)
 		{
 			mCountGripOK = 0;
-			PSTM_CLEAR_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStingManageFlag.e_FLAG_GRIP_OK);
+			PSTM_CLEAR_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStringManageFlag.e_FLAG_GRIP_OK);
 		}
 		//
 		if (PSTM_TEST_BIT(hold, CKiwiInputManage.eTriangleButton))
@@ -405,21 +405,21 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 				Vector3 startpos;
 				Vec3Set(out startpos, wp.x, wp.y, 0.0f);
 				mString[mIdx].Initialize(startpos, sid);//初期化
-				// A string drawn in another player's world gets a limited life of MULIT_LIFE
+				// A string drawn in another player's world gets a limited life of MULTI_LIFE
 				// seconds.
 				if (mPlayerID != sid)
 				{
 					//ひもの生存時間設定
-					mString[mIdx].SetLifeFrame(PROJECT_SEC_COUNT(MULIT_LIFE));		//人間とオバケのマルチプレイには必要かもしれない
+					mString[mIdx].SetLifeFrame(PROJECT_SEC_COUNT(MULTI_LIFE));		//人間とオバケのマルチプレイには必要かもしれない
 				}
 				mString[mIdx].SetMotionFrame(0.0f);							//切りもみ用となるため、最初から引っ張ってたら終わり
 				// After dequeue, mTail points at the next string the ring will reuse; its motion
 				// frame is set to 1 ahead of time.
 				mString[mQueue[mTail]].SetMotionFrame(1.0f);					//後ろのはつぎはringバッファでもう一回使うので切りもみを設定しておく
 			}
-			CSoundManage.Play(34);
+			CSoundManage.Play(SND_PC_MAKE_IVY);
 			//描いた時のフラグ作成中にして
-			PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStingManageFlag.e_FLAG_CREATE);
+			PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStringManageFlag.e_FLAG_CREATE);
 		}
 
 		//★★配列にひも突っ込んだらなんか追加♪順次はじめから
@@ -458,7 +458,7 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 				// 接続済み音の発生
 				if (mpGOMake == null)
 				{
-					mpGOMake = CSoundManage.CreateSoundGameObject(33);
+					mpGOMake = CSoundManage.CreateSoundGameObject(SND_PC_HOLD_IVY);
 				}
 				// ＧＯ生成できたら音を鳴らす
 				AudioSource source = null;
@@ -492,7 +492,7 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 			}
 			//クリックから指はなしたら☆☆☆☆☆☆☆☆
 			mIdx = -1;
-			PSTM_CLEAR_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStingManageFlag.e_FLAG_CREATE);
+			PSTM_CLEAR_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStringManageFlag.e_FLAG_CREATE);
 		}
         return (0 <= mIdx);
     }
@@ -555,15 +555,15 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 					if (null != player)
 					{
 						// ひもに気になる(掴める)ビットが立つのは一つじゃない
-						PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStingManageFlag.e_FLAG_GRIP_OK);
+						PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStringManageFlag.e_FLAG_GRIP_OK);
 						//入力ボタン押した場合、ひも発射――
 						if (PSTM_TEST_BIT(hold, CKiwiInputManage.eCrossButton))
 						{
-							PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStingManageFlag.e_FLAG_HOLD);
+							PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStringManageFlag.e_FLAG_HOLD);
 							mpPull = sel;
 							mPullIdx = con_string_num;
 							mString[con_string_num].SetCount(0);					
-							CSoundManage.Play(34);
+							CSoundManage.Play(SND_PC_MAKE_IVY);
 						}
 					}
 				}
@@ -620,14 +620,14 @@ class CObjectStringManage : PjGlobal, System.IDisposable
 					}
 					mPullIdx = -1;
 					mpPull = null;
-					PSTM_CLEAR_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStingManageFlag.e_FLAG_HOLD);
-					PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStingManageFlag.e_FLAG_GRIP_OK);
+					PSTM_CLEAR_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStringManageFlag.e_FLAG_HOLD);
+					PSTM_SET_BIT(ref mFlag, (uint)CObjectStringManage.eObjectStringManageFlag.e_FLAG_GRIP_OK);
 					// ひもを離した瞬間はひもを掴めない時間を設ける
                 	mCountGripOK = PROJECT_SEC_COUNT(GRIP_OK_COUNT);
 
 					//ひもの先端が人物の体から出てる時にボタン放した時のの無音問題対策
 					if(!force_end)
-						CSoundManage.Play(36);
+						CSoundManage.Play(SND_PC_RELEASE_IVY);
 				}
 			}
 		}

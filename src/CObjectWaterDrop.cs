@@ -72,7 +72,7 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 	CEffectHandle       mEffectBlot;
 	Vector3				mCullBasePos;		// カリング用座標
 	Vector2				mCullRange;			// カリング範囲
-	float				mGroundHeihgt;
+	float				mGroundHeight;
 	bool				mCheckAll;
 
 	//////////////////////////////
@@ -90,14 +90,14 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 		mHitGround = false;
 		// Max means no motion yet, so the Pop/DropStart checks fail until ChangeMotion runs.
 		mMotionID = (int)eMotion.e_eMotion_Max;
-		mGroundHeihgt = 0.0f;
+		mGroundHeight = 0.0f;
 		mCheckAll = false;
 
 		// タスクＩＤの設定
 		SetTaskID();
 		
 		// モデル生成
-		mModel.MakeModel(KiwiResource.GetPref(14));
+		mModel.MakeModel(KiwiResource.GetPref(KiwiResource.ePref_Water));
 		
 		// animation の wrapMode を Clamp に変更
 		Animation	anime = mModel.mpMdl.GetComponentInChildren<Animation>();
@@ -123,13 +123,13 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 		int len_int_under = map.GetUnderGroundY(obj_param.x, obj_param.y);
 		// Drop height in world units from the spawn cell down to the ground below.
 		float len = MAP_SIZE * (obj_param.y - len_int_under);
-		mCullRange.x	= 12.0f;
+		mCullRange.x	= DEF_CULL_LEN_X;
 		if (2 == CRenderManage.GetDivideNum()) {
 			mCullRange.x *= 2;
 		}
 		// Cull box is centred halfway down the fall and widened by half the height, so the whole
 		// drop path stays in range; split screen doubles the width.
-		mCullRange.y	= 10 + len * 0.5f;
+		mCullRange.y	= DEF_CULL_LEN_Y + len * 0.5f;
 		mCullBasePos.y	-= len * 0.5f;
 		
 		// 当たり判定球を登録
@@ -240,8 +240,8 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 		} else {
 			float y = mPosition.y + COL_OFFSET_Y;
 			
-			if (y < mGroundHeihgt) {
-				mPosition.y = mGroundHeihgt;
+			if (y < mGroundHeight) {
+				mPosition.y = mGroundHeight;
 				IsHit = true;
 			}
 		}
@@ -364,7 +364,7 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 				// next frame's velocity.
 				float jump = mVelocityY + GRAVITY_FRAME * 0.5f;
 				// Terminal speed per frame at 60 fps: -20/60 ≈ -0.333.
-				float spd_max = SPD_MAX / 60.0f;
+				float spd_max = SPD_MAX / PROJECT_FRAMERATE_F;
 				if (spd_max > jump)
 				{
 					mPosition.y += spd_max;
@@ -405,7 +405,7 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 			new CEffectOneShot(CTaskSystem.TL_TEMP, (int)CEffectOneShot.eTYPE.SPLASH, mPosition, 90.0f);
 			
 		 	//---------	
-			AudioSource source = CSoundManage.PlayOneShot(10);
+			AudioSource source = CSoundManage.PlayOneShot(SND_OBJ_WARTER_DROP);
 			if (null != source)
 			{
 				// The one-shot sound is replayed at the drop's position for 3D placement.
@@ -461,19 +461,19 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 		{
 			byte map_type = CKiwiGame.GetMap(0).GetMapChipType(x, search_y);
 			
-			if ((byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_STOP_UP		== map_type ||
-				(byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_STOP_DOWN	== map_type ||
-				(byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_STOP_LEFT	== map_type ||
-				(byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_STOP_RIGHT	== map_type ||
-				(byte)CObjectMapManage.eObjectMapManageMapType.e_MAP_MAX			== map_type)
+			if ((byte)CObjectMapManage.eObjectMapManageMapType.e_STOP_DAMAGE_TOP	== map_type ||
+				(byte)CObjectMapManage.eObjectMapManageMapType.e_STOP_DAMAGE_BOTTOM	== map_type ||
+				(byte)CObjectMapManage.eObjectMapManageMapType.e_STOP_DAMAGE_LEFT	== map_type ||
+				(byte)CObjectMapManage.eObjectMapManageMapType.e_STOP_DAMAGE_RIGHT	== map_type ||
+				(byte)CObjectMapManage.eObjectMapManageMapType.e_STOP_BLOCK			== map_type)
 			{
 				mCheckAll = false;
 				break;
 			}
-			if ((byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_GOAL_UP		== map_type ||
-				(byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_GOAL_DOWN	== map_type ||
-				(byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_GOAL_LEFT	== map_type ||
-				(byte)CObjectMapManage.eObjectMapManageMapType.e_ONEWAY_GOAL_RIGHT	== map_type ||
+			if ((byte)CObjectMapManage.eObjectMapManageMapType.e_GOAL_BROKEN_ROCK	== map_type ||
+				(byte)CObjectMapManage.eObjectMapManageMapType.e_GOAL_HARD_ROCK		== map_type ||
+				(byte)CObjectMapManage.eObjectMapManageMapType.e_GOAL_ITEM_BLOCK	== map_type ||
+				(byte)CObjectMapManage.eObjectMapManageMapType.e_GOAL_KEY_HEDGE		== map_type ||
 				(byte)CObjectMapManage.eObjectMapManageMapType.e_GOAL				== map_type)
 			{
 				mCheckAll = true;
@@ -483,6 +483,6 @@ class CObjectWaterDrop : CObjectChipBase, IActModeInterface, ICollisionObject
 	
 		// Ground is the top of the stopping cell; if the scan reaches row -1 without a match,
 		// height becomes 0 and mCheckAll keeps its previous value.
-		mGroundHeihgt = (search_y + 1) * MAP_SIZE;
+		mGroundHeight = (search_y + 1) * MAP_SIZE;
 	}
 }
