@@ -1,7 +1,6 @@
 using UnityEngine;
-using Gpu = PjGlobal;
 
-class CInputDevice : Gpu
+class CInputDevice : PjGlobal
 {
 	public const uint BUTTON_A = 0x00000010;
 	public const uint BUTTON_B = 0x00000020;
@@ -46,21 +45,21 @@ class CInputDevice : Gpu
 			if (bPush)
 			{
 				// Trigger bit is set on the first frame of a press only; hold stays set while held.
-				if (!Gpu.PSTM_TEST_BIT(mBtnHold, uButton))
+				if (!PjGlobal.PSTM_TEST_BIT(mBtnHold, uButton))
 				{
-					Gpu.PSTM_SET_BIT(ref mBtnTrig, uButton);
+					PjGlobal.PSTM_SET_BIT(ref mBtnTrig, uButton);
 				}
 				else
 				{
-					Gpu.PSTM_CLEAR_BIT(ref mBtnTrig, uButton);
+					PjGlobal.PSTM_CLEAR_BIT(ref mBtnTrig, uButton);
 				}
 
-				Gpu.PSTM_SET_BIT(ref mBtnHold, uButton);
+				PjGlobal.PSTM_SET_BIT(ref mBtnHold, uButton);
 			}
 			else
 			{
-				Gpu.PSTM_CLEAR_BIT(ref mBtnTrig, uButton);
-				Gpu.PSTM_CLEAR_BIT(ref mBtnHold, uButton);
+				PjGlobal.PSTM_CLEAR_BIT(ref mBtnTrig, uButton);
+				PjGlobal.PSTM_CLEAR_BIT(ref mBtnHold, uButton);
 			}
 		}
 	}

@@ -1,10 +1,9 @@
 using UnityEngine;
-using Gpu = PjGlobal;
 
 /// <summary>
 /// Wraps one instantiated model with its Animation and Renderer found in children.
 /// </summary>
-class CObjectModelEx : Gpu, System.IDisposable
+class CObjectModelEx : PjGlobal, System.IDisposable
 {
 	public CObjectModelEx()
 	{
@@ -165,7 +164,7 @@ class CObjectModelEx : Gpu, System.IDisposable
 			else
 			{
 				Quaternion q;
-				Gpu.QuatMakeRotXYZDeg(out q, rot);
+				PjGlobal.QuatMakeRotXYZDeg(out q, rot);
 				trans.localRotation = q;
 			}
 
@@ -179,7 +178,7 @@ class CObjectModelEx : Gpu, System.IDisposable
 		{
 			Transform trans = mpMdl.transform;
 			Quaternion q;
-			Gpu.QuatMakeRotXYZDeg(out q, rot);
+			PjGlobal.QuatMakeRotXYZDeg(out q, rot);
 
 			trans.localPosition = pos;
 			trans.localRotation = q;

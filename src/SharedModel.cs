@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gpu = PjGlobal;
 
 /// <summary>
 /// Empty component with no behaviour.
