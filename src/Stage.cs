@@ -157,7 +157,7 @@ public class StageButton
 		// have been found in the prefab or this throws.
 		for (int i = 1; i < (int)eSprite.Max; i++)
 		{
-			mpSpriteBuf[i].gameObject.SetActive(value: false);
+			mpSpriteBuf[i].gameObject.SetActive(false);
 		}
 	}
 
@@ -179,7 +179,7 @@ public class StageButton
 		}
 		digits = MenuUtilEx.ConvertNum(chap_stg, 1, zero_flag: false);
 		SetNumber(eSprite.Chap_2, digits[0]);
-		ChangeActive(eSprite.Chap_minus, flg: true);
+		ChangeActive(eSprite.Chap_minus, true);
 		digits = MenuUtilEx.ConvertNum(score, 5, zero_flag: false);
 		for (int i = 0; i < digits.Length; i++)
 		{
@@ -199,17 +199,17 @@ public class StageButton
 			{
 				SetNumber(eSprite.Time_0 + k, time_digits[k]);
 			}
-			ChangeActive(eSprite.Time_Sep_0, flg: true);
-			ChangeActive(eSprite.Time_Sep_1, flg: true);
+			ChangeActive(eSprite.Time_Sep_0, true);
+			ChangeActive(eSprite.Time_Sep_1, true);
 		}
 		else
 		{
 			for (int l = 0; l < 6; l++)
 			{
-				ChangeActive(eSprite.Time_0 + l, flg: false);
+				ChangeActive(eSprite.Time_0 + l, false);
 			}
-			ChangeActive(eSprite.Time_Sep_0, flg: false);
-			ChangeActive(eSprite.Time_Sep_1, flg: false);
+			ChangeActive(eSprite.Time_Sep_0, false);
+			ChangeActive(eSprite.Time_Sep_1, false);
 		}
 		mpSpriteBuf[(int)eSprite.Challenge].gameObject.SetActive(challenge_flg);
 		// Any medal value outside the four background sprites falls back to the plain background.
@@ -225,10 +225,10 @@ public class StageButton
 		UISprite spr = mpSpriteBuf[(int)idx];
 		if (string.IsNullOrEmpty(name))
 		{
-			spr.gameObject.SetActive(value: false);
+			spr.gameObject.SetActive(false);
 			return;
 		}
-		spr.gameObject.SetActive(value: true);
+		spr.gameObject.SetActive(true);
 		spr.spriteName = name;
 		spr.MakePixelPerfect();
 	}
@@ -314,7 +314,7 @@ public class ChapterButton
 			{
 				mAlpha = 0f;
 				mMode = eMode.Off;
-				SetDrawSwitch(flg: false);
+				SetDrawSwitch(false);
 			}
 			UpdateAlpha(mAlpha);
 			break;
@@ -338,7 +338,7 @@ public class ChapterButton
 			{
 				mMode = eMode.FadeIn;
 				mAlpha = 0f;
-				SetDrawSwitch(flg: true);
+				SetDrawSwitch(true);
 				UpdateAlpha(mAlpha);
 			}
 			break;
@@ -432,7 +432,7 @@ public class StageSelectBG
 					mpMdl.layer = mLayer;
 				}
 			}
-			mCamera.gameObject.SetActive(value: true);
+			mCamera.gameObject.SetActive(true);
 		}
 	}
 
@@ -466,11 +466,11 @@ public class StageSelectBG
 		if (pixelRect.width <= 0f)
 		{
 			pixelRect.width = 0.1f;
-			cam.gameObject.SetActive(value: false);
+			cam.gameObject.SetActive(false);
 		}
 		else
 		{
-			cam.gameObject.SetActive(value: true);
+			cam.gameObject.SetActive(true);
 			pixelRect.y = 0f;
 			pixelRect.height = Screen.height;
 			cam.pixelRect = pixelRect;
@@ -484,13 +484,13 @@ public class StageSelectBG
 			float tan_half = Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
 			float near_h = nearClipPlane * tan_half * 2f;
 			float near_w = near_h * cam.aspect;
-			float left = (0f - near_w) * 0.5f;
+			float left = -near_w * 0.5f;
 			float right = near_w * 0.5f;
 			float top = near_h * 0.5f;
-			float bottom = (0f - near_h) * 0.5f;
+			float bottom = -near_h * 0.5f;
 			float rect_cx = pixelRect.x + pixelRect.width * 0.5f;
 			float slid_cx = px + (float)Screen.width * 0.5f;
-			float shift = (0f - (slid_cx - rect_cx)) * (float)Screen.width / pixelRect.width;
+			float shift = -(slid_cx - rect_cx) * (float)Screen.width / pixelRect.width;
 			shift *= near_w / (float)Screen.width;
 			left += shift;
 			right += shift;
@@ -501,7 +501,7 @@ public class StageSelectBG
 			float m11 = 2f * nearClipPlane / (top - bottom);
 			float m02 = (right + left) / (right - left);
 			float m12 = (top + bottom) / (top - bottom);
-			float m22 = (0f - (farClipPlane + nearClipPlane)) / (farClipPlane - nearClipPlane);
+			float m22 = -(farClipPlane + nearClipPlane) / (farClipPlane - nearClipPlane);
 			float m23 = -2f * farClipPlane * nearClipPlane / (farClipPlane - nearClipPlane);
 			float m32 = -1f;
 			Matrix4x4 proj = Matrix4x4.identity;
