@@ -162,7 +162,7 @@ class CBlockManage : CTask
 		}
 
 		// A live task ID means an instance already exists, so a second one is refused.
-		if ((uint)sTaskID != TASK_ID.TASK_ID_NONE)
+		if (sTaskID != TASK_ID.TASK_ID_NONE)
 		{
 			return false;
 		}

@@ -150,7 +150,7 @@ internal class CObjectKeyBlock : CObjectChipBase
 		// The collision column is centred on the block's own position, not on the span centre in
 		// vec2.
 		SEntryColliInfo entryCollisionInfo = PjGlobal.CCM_SHAPE_COLUMN(mPosition.x, mPosition.y, mPosition.z, header, footer, 1f);
-		mCharaColliID = NCharaColliSystem.EntryCharacterCollision(entryCollisionInfo, TASK_ID.Null, CHARACOLLI_CATEGORY.FIXED);
+		mCharaColliID = NCharaColliSystem.EntryCharacterCollision(entryCollisionInfo, TASK_ID.TASK_ID_NONE, CHARACOLLI_CATEGORY.FIXED);
 		NCharaColliUtil.SetValid_Search(mPlayerID, mCharaColliID, true);
 		NCharaColliSystem.SetPushLevel(mCharaColliID, NCharaColliSystem_Define.EPushLevel.cv_CC_PUSHLEVEL_FIXED);
 		mX1 = minX;

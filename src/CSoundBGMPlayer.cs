@@ -4,10 +4,10 @@ using UnityEngine;
 class CSoundBGMPlayer : CTask
 {
 	/// <summary>
-	/// TID_NONE marks "no task registered"; Initialize, GetInstance and FinalizeEx all test for
+	/// TASK_ID_NONE marks "no task registered"; Initialize, GetInstance and FinalizeEx all test for
 	/// it.
 	/// </summary>
-	static TASK_ID sTaskID = TID_NONE;
+	static TASK_ID sTaskID = TASK_ID.TASK_ID_NONE;
 	
 	/// <summary>
 	/// One entry per chapter of five stages; ReqStart indexes it with (stage % 50) / 5, so it needs
@@ -29,7 +29,7 @@ class CSoundBGMPlayer : CTask
 	public static bool Initialize()
 	{
 		// Only one player is created; a second Initialize returns true without making another.
-		if ((uint)sTaskID == TID_NONE)
+		if (sTaskID == TASK_ID.TASK_ID_NONE)
 		{
 			CSoundBGMPlayer pTask = new CSoundBGMPlayer();
 			
@@ -38,7 +38,7 @@ class CSoundBGMPlayer : CTask
 				sTaskID = pTask.SetTaskID();
 			}
 		}
-		return ((uint)sTaskID != TID_NONE);
+		return (sTaskID != TASK_ID.TASK_ID_NONE);
 	}
 	public static void FinalizeEx(){
 		CSoundBGMPlayer pTask = GetInstance ();
@@ -48,10 +48,10 @@ class CSoundBGMPlayer : CTask
 		}
 		
 		// Cleared even when no live task was found, so a later Initialize can register afresh.
-		sTaskID = TID_NONE;
+		sTaskID = TASK_ID.TASK_ID_NONE;
 	}
 	public static CSoundBGMPlayer GetInstance(){
-		if ((uint)sTaskID == TID_NONE){
+		if (sTaskID == TASK_ID.TASK_ID_NONE){
 			return null;
 		}
 		
